@@ -1,0 +1,31 @@
+using System.Collections;
+using UnityEngine;
+
+public class SpearSkill2 : SkillEffectPrefab
+{
+  public float delay;
+
+  private void OnEnable() => this.StartCoroutine(this.SkillCoroutine());
+
+  private IEnumerator SkillCoroutine()
+  {
+    yield return new WaitForSeconds(this.delay);
+    SoundManager.instance.Play("skill_spear_flashoflight");
+    yield return new WaitForSeconds(this.destroyTime * 0.3f);
+    RaycastHit2D[] hit2DArray = Physics2D.RaycastAll((Vector2) (this.transform.position + Vector3.up * 0.3f + Vector3.left * this.range), Vector2.right, this.range * 2f, 1 << LayerMask.NameToLayer("Monster") | 1 << LayerMask.NameToLayer("Named"));
+    float finalDamage = 0.0f;
+    finalDamage = this.isCastedAI ? GameManager.instance.aiController.finalDamage * this.damageFactor : GameManager.instance.playerController.skillDamage * this.damageFactor;
+    if (hit2DArray.Length != 0)
+    {
+      for (int index = 0; index < hit2DArray.Length; ++index)
+      {
+        CharacterController component = hit2DArray[index].collider.GetComponent<CharacterController>();
+        component.HitDamage(HIT.NORMAL, finalDamage);
+      }
+    }
+    GameManager.instance.cameraController.Shake(0.15f, 0.5f);
+    SoundManager.instance.Play("skill_spear_flashoflight_explosion");
+    yield return new WaitForSeconds(this.destroyTime * 0.7f);
+    Object.Destroy(this.gameObject);
+  }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class Spear : Weapon  {
+    public Spear() {
+    }
+}

@@ -1,0 +1,46 @@
+using System.Collections;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.PostProcessing;
+
+public class PostProcessingController : MonoBehaviour {
+	public PostProcessingBehaviour PBehaviour_Main;
+	public PostProcessingBehaviour PBehaviour_Popup;
+
+	public GameObject obj_DarkScreen;
+	void Start(){
+		GameManager.instance.event_GameStart += this.Initialize;
+		GameManager.instance.event_PvPGameStart += this.Initialize;
+		PlayChromaticAberration(1f);
+	}
+
+	public void Initialize(){
+		var colorgrading = PBehaviour_Main.profile.chromaticAberration.settings;
+		colorgrading.intensity = 0f;
+		PBehaviour_Main.profile.chromaticAberration.settings = colorgrading;
+	}
+
+	public void PlayChromaticAberration(float time){
+		StartCoroutine(ChromaticAberrationCoroutine(time));
+	}
+	IEnumerator ChromaticAberrationCoroutine(float time){
+		float t = 0f;
+		PBehaviour_Main.enabled = true;
+
+		var colorgrading = PBehaviour_Main.profile.chromaticAberration.settings;
+
+		while(t < time){
+			colorgrading.intensity = Mathf.Lerp(1f, 0f, t / time);
+			PBehaviour_Main.profile.chromaticAberration.settings = colorgrading;
+			t += Time.deltaTime;
+			yield return null;
+		}
+		colorgrading.intensity = 0f;
+		PBehaviour_Main.profile.chromaticAberration.settings = colorgrading;
+		PBehaviour_Main.enabled = false;
+	}
+
+	public void SetBlur(bool isOn){
+		obj_DarkScreen.SetActive(isOn);
+	}
+}
