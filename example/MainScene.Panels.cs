@@ -86,6 +86,7 @@ public static partial class MainScene
 
         // the sub-popups over the list: blind, title, enchant, dismantle, reroll, level-up, big hit
         inv.obj_Blind = Btn("obj_Blind", t, () => { inv.DisableBlind(); gm.playerController.PPController.SetBlur(false); }, null, false).gameObject;
+        Cover(inv.obj_Blind.GetComponent<Image>());
         inv.obj_Title = Ui<RectTransform>("obj_Title", t, false).gameObject;
         inv.text_Title = Txt("text_Title", inv.obj_Title.transform);
         inv.obj_Enchant = Ui<RectTransform>("obj_Enchant", t, false).gameObject;       // first Text: the cost; first Button: enchant
@@ -255,6 +256,7 @@ public static partial class MainScene
 
         // the buy popup
         UI_Popup_Shop popup = Ui<UI_Popup_Shop>("popup_Shop", canvas, false);
+        Cover(popup.gameObject.AddComponent<Image>());
         shop.popup_Shop = popup;
         popup.arrObj_Skull = Objs(3, "Skull", popup.transform, false);
         popup.arrObj_Pet = Objs(5, "Pet", popup.transform, false);
@@ -314,6 +316,7 @@ public static partial class MainScene
         }).ToArray();
         pvp.arrSprite_Costume = Sprites("Costume", 6);
         pvp.obj_Reward_Popup = Btn("obj_Reward_Popup", t, null, null, false).gameObject;
+        Cover(pvp.obj_Reward_Popup.GetComponent<Image>());
         pvp.obj_Reward_Popup.GetComponent<Button>().onClick.AddListener(() => pvp.obj_Reward_Popup.SetActive(false));
         pvp.image_Reward_Popup_Icon = Ui<Image>("image_Reward_Popup_Icon", pvp.obj_Reward_Popup.transform);
         pvp.text_Reward_Popup_Name = Tmp("text_Reward_Popup_Name", pvp.obj_Reward_Popup.transform);
@@ -379,8 +382,9 @@ public static partial class MainScene
         talent.text_InfoDiscription = Tmp("text_InfoDiscription", talent.obj_Info.transform);
         talent.obj_NoTalent = Ui<RectTransform>("obj_NoTalent", t, false).gameObject;
         talent.arrSprite_Category = Sprites("TalentCategory", 2);
-        talent.obj_BlockInput = Ui<Image>("obj_BlockInput", t, false).gameObject;
+        talent.obj_BlockInput = Cover(Ui<Image>("obj_BlockInput", t, false)).gameObject;
         talent.obj_Popup = Btn("obj_Popup", t, null, null, false).gameObject;
+        Cover(talent.obj_Popup.GetComponent<Image>());
         talent.obj_Popup.GetComponent<Button>().onClick.AddListener(() => talent.obj_Popup.SetActive(false));
         Transform popup = talent.obj_Popup.transform;
         talent.image_Popup_Category = Ui<Image>("image_Popup_Category", popup);
@@ -416,7 +420,7 @@ public static partial class MainScene
     // ---------------------------------------------------------------- boss package (J23)
     static void BuildBossPackagePopup()
     {
-        Transform popup = Ui<RectTransform>("obj_BossPackage", canvas, false);
+        Transform popup = Cover(Ui<Image>("obj_BossPackage", canvas, false)).transform;
         ui.obj_BossPackage = popup.gameObject;
         popup.gameObject.AddComponent<BossPackagePopupAnimation>().animator = popup.gameObject.AddComponent<Animator>();   // its shine (V08)
         ui.arrObj_BossPackageButton = bossPackageSigns;

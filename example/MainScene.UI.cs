@@ -264,7 +264,7 @@ public static partial class MainScene
     // ---------------------------------------------------------------- popups, tutorial, loading overlays (J03, J04, J02)
     static void BuildPopups()
     {
-        Transform popup = Ui<RectTransform>("panel_Popup", canvas, false);
+        Transform popup = Cover(Ui<Image>("panel_Popup", canvas, false)).transform;
         ui.panel_Popup = popup.gameObject;
         ui.text_Popup = Txt("text_Popup", popup);
         ui.obj_Popup_YesOrNo = Ui<RectTransform>("obj_Popup_YesOrNo", popup).gameObject;
@@ -276,7 +276,7 @@ public static partial class MainScene
         Lang(ui.obj_Popup_YesOrNo.transform.Find("button_PopupNo"), "NO");
         Lang(ui.obj_Popup_Ok.transform.Find("button_PopupOk"), "OK");
 
-        ui.obj_Popup_Update_Notice_Talent = Ui<RectTransform>("obj_Popup_Update_Notice_Talent", canvas, false).gameObject;
+        ui.obj_Popup_Update_Notice_Talent = Cover(Ui<Image>("obj_Popup_Update_Notice_Talent", canvas, false)).gameObject;
         Btn("button_Close", ui.obj_Popup_Update_Notice_Talent.transform, () => ui.obj_Popup_Update_Notice_Talent.SetActive(false));
         Lang(ui.obj_Popup_Update_Notice_Talent.transform, "UPDATE_NOTICE_TALENT");
 
@@ -287,11 +287,11 @@ public static partial class MainScene
         ui.sprite_Skull = Asset<Sprite>("Skull"); ui.sprite_GoldSkull = Asset<Sprite>("GoldSkull");
         ui.sprite_Soul = Asset<Sprite>("Soul"); ui.sprite_RedSoul = Asset<Sprite>("RedSoul");
 
-        ui.obj_InApp_Loading = Ui<RectTransform>("obj_InApp_Loading", canvas, false).gameObject;
-        ui.obj_PvP_Loading = Ui<RectTransform>("obj_PvP_Loading", canvas, false).gameObject;
+        ui.obj_InApp_Loading = Cover(Ui<Image>("obj_InApp_Loading", canvas, false)).gameObject;
+        ui.obj_PvP_Loading = Cover(Ui<Image>("obj_PvP_Loading", canvas, false)).gameObject;
 
         ui.ts_Tutorial = Ui<RectTransform>("ts_Tutorial", canvas, false);
-        Ui<Image>("Blind", ui.ts_Tutorial);                                        // child 0
+        Cover(Ui<Image>("Blind", ui.ts_Tutorial));                                 // child 0: the highlighted button is moved above it
         ui.rtts_TutorialFinger = Ui<RectTransform>("rtts_TutorialFinger", ui.ts_Tutorial);
         ui.text_Tutorial = Tmp("text_Tutorial", ui.ts_Tutorial);
     }
@@ -310,6 +310,7 @@ public static partial class MainScene
     {
         UI_Option option = Ui<UI_Option>("panel_Option", canvas, false);
         option.gameObject.AddComponent<Animator>();
+        Cover(option.gameObject.AddComponent<Image>());
         ui.panel_Option = option.gameObject;
         ui.ui_Option = option;
         option.obj_Credits = Ui<RectTransform>("obj_Credits", option.transform, false).gameObject;
@@ -319,6 +320,8 @@ public static partial class MainScene
         Lang(option.transform.Find("button_Credits"), "CREDITS");
         Lang(option.transform.Find("button_Resume"), "RESUME");
         Lang(option.transform.Find("button_ExitTower"), "EXIT");
+        Btn("button_Restore", option.transform, () => IapManager.Instance.RestorePurchases());   // the store gives owned packs back
+        Lang(option.transform.Find("button_Restore"), "RESTORE");
         // cloud backup (J29): SaveLoadManager's requests, the answer's time shown in the game's popup
         System.Func<string, System.Action<System.Collections.Generic.Dictionary<string, object>>> showTime = key => data => ui.ShowPopupMessage(data[key].ToString());
         Btn("button_CloudSave", option.transform, () => SaveLoadManager.instance.RequestSave(showTime("saved_at")));

@@ -37,6 +37,7 @@ public static partial class MainScene
     public static void Build()
     {
         prefabs = Go("Prefabs", null, false).transform;   // prefab assets: never active themselves
+        Pointer.covers.Clear();
 
         BuildManagers();
         BuildServices();
@@ -276,6 +277,14 @@ public static partial class MainScene
             if (wire != null) wire(b, i);
             return b;
         }).ToArray();
+    }
+
+    // a graphic that covers the screen while it is active (a blind, blocker, popup or overlay): a tap on anything drawn
+    // below it lands on it
+    static T Cover<T>(T graphic) where T : Graphic
+    {
+        Pointer.covers.Add(graphic);
+        return graphic;
     }
 
     // a persistent UnityEvent with its listener

@@ -1,7 +1,8 @@
 // The host: plays Unity's part for Tower Breaker. Builds the Main scene, runs the frame loop and reads commands from
-// standard input, one a line:
-//   call Component.Method [args...]   invoke a public method on the active component of that type
+// standard input, one a line, each what a player can do (the finger lands as Unity's raycast would: see Pointer):
 //   tap <objectName>                  a finger tap on the active object of that name
+//   hold <objectName> <seconds>       the finger down on it, the game running that long, the finger up
+//   type <inputFieldName> <text>      a tap on that input field, then the text typed into it
 //   key <KeyCode>                     press a key for the next frame (key Escape)
 //   wait <seconds>                    run the game for that long
 //   show                              print the active panels and every visible text
@@ -13,10 +14,8 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using TMPro;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
@@ -42,12 +41,14 @@ public static class Program
             Console.WriteLine("> " + line.Trim());
             try
             {
+                GameObject target = words.Length > 1 ? FindActive(words[1]) : null;
                 switch (words[0])
                 {
-                    case "call": Call(words[1], words.Skip(2).ToArray()); Engine.Step(); break;
-                    case "tap":
-                        if (!UnityEngine.EventSystems.Pointer.Tap(FindActive(words[1]))) Console.WriteLine("  no active object " + words[1]);
-                        else Input.ReleaseMouse(0);
+                    case "tap": Landed(words[1], target, Pointer.Tap(target)); Engine.Step(); break;
+                    case "hold": Landed(words[1], target, Pointer.Hold(target, float.Parse(words[2], CultureInfo.InvariantCulture))); Engine.Step(); break;
+                    case "type":
+                        if (target != null && target.GetComponent<InputField>() == null) Console.WriteLine("  " + words[1] + " is no input field");
+                        else if (Landed(words[1], target, Pointer.Tap(target))) target.GetComponent<InputField>().text = string.Join(" ", words.Skip(2));
                         Engine.Step();
                         break;
                     case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1])); Engine.Step(); break;
@@ -59,7 +60,6 @@ public static class Program
             }
             catch (Exception e)
             {
-                if (e is TargetInvocationException && e.InnerException != null) e = e.InnerException;
                 Console.WriteLine("  error: " + e.GetType().Name + ": " + e.Message + " " + (e.StackTrace ?? "").Split('\n')[0].Trim());
             }
             if (Engine.quitRequested) { Console.WriteLine("  the game quit (Application.Quit)"); return 0; }
@@ -74,38 +74,12 @@ public static class Program
             .Select(t => t.gameObject).FirstOrDefault(g => g.name == name && g.activeInHierarchy);
     }
 
-    // call Type.Method args: the first active, enabled component of that type; arguments converted to the parameters.
-    static void Call(string target, string[] args)
+    // Says where the finger landed when it was not on the named object; true if it was.
+    static bool Landed(string name, GameObject target, GameObject landed)
     {
-        int dot = target.LastIndexOf('.');
-        string typeName = target.Substring(0, dot), methodName = target.Substring(dot + 1);
-        MonoBehaviour component = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>()
-            .FirstOrDefault(c => c.GetType().Name == typeName && c.isActiveAndEnabled);
-        if (component == null) { Console.WriteLine("  no active " + typeName); return; }
-
-        MethodInfo method = component.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
-            .Where(m => m.Name == methodName)
-            .Where(m => args.Length <= m.GetParameters().Length
-                        && m.GetParameters().Skip(args.Length).All(p => p.IsOptional))
-            .OrderBy(m => m.GetParameters().Length).FirstOrDefault();
-        if (method == null) { Console.WriteLine("  no method " + target + " for " + args.Length + " argument(s)"); return; }
-
-        ParameterInfo[] ps = method.GetParameters();
-        object[] values = new object[ps.Length];
-        for (int i = 0; i < ps.Length; i++)
-            values[i] = i < args.Length ? Convert(args[i], ps[i].ParameterType) : ps[i].DefaultValue;
-
-        object result = method.Invoke(component, values);
-        if (result is IEnumerator) component.StartCoroutine((IEnumerator)result);
-        else if (method.ReturnType != typeof(void)) Console.WriteLine("  = " + result);
-    }
-
-    static object Convert(string text, Type type)
-    {
-        if (type == typeof(string)) return text;
-        if (type.IsEnum) return Enum.Parse(type, text, true);
-        if (type == typeof(bool)) return bool.Parse(text);
-        return System.Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
+        if ((object)landed == null) Console.WriteLine("  no active object " + name);   // (a landed object may be gone since)
+        else if ((object)landed != target) Console.WriteLine("  " + name + " is covered by " + landed.name);
+        return (object)landed == target;
     }
 
     // The active panels (children of the Canvas root) and every visible text, grouped under its top-level panel

@@ -1,8 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
@@ -20,6 +20,15 @@ static class Game
         Engine.Reset(dataPath);
         if (save != null) save();
         Boot();
+    }
+
+    // What a player past both tutorials who has reached lastFloor has saved (the milestone keys granted before).
+    public static void Veteran(int lastFloor = 0)
+    {
+        ObscuredPrefs.SetBool("Tutorial1", true);
+        ObscuredPrefs.SetBool("Tutorial2", true);
+        ObscuredPrefs.SetInt("LastFloorCount", lastFloor);
+        ObscuredPrefs.SetInt("RewardKeyByFloor", 99);
     }
 
     // The same save again, as after quitting and starting the game.
@@ -43,10 +52,13 @@ static class Game
             .FirstOrDefault(g => g.name == name && g.activeInHierarchy);
     }
 
-    public static void Tap(string name)
+    // A finger tap, landing as Unity's raycast would: returns the object it landed on (the named one, or a cover over it).
+    public static GameObject Tap(string name)
     {
-        if (!Pointer.Tap(Find(name))) throw new InvalidOperationException("no active object " + name);
+        GameObject landed = Pointer.Tap(Find(name));
+        if ((object)landed == null) throw new InvalidOperationException("no active object " + name);
         Engine.Step();
+        return landed;
     }
 
     // Runs frames until the condition holds (at most `seconds` of game time); false if it never did.

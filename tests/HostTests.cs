@@ -1,23 +1,26 @@
 using System;
 using System.IO;
+using UnityEngine;
 using Xunit;
 
-// The host (issue 7): boots Main, reads commands and prints the screen.
+// The host: boots Main, takes a player's commands (taps, typing, the back key, time) and prints the screen.
 public class HostTests
 {
     [Fact]
-    public void TheHostBootsToTheMenuAndStartsARun()
+    public void TheHostTypesTapsAndSaysWhatACoverTakes()
     {
         string data = Path.Combine(Path.GetTempPath(), "towerbreaker-tests", Guid.NewGuid().ToString("N"));
+        Engine.Reset(data);
+        Game.Veteran();                                              // the save the host boots from
         Environment.SetEnvironmentVariable("TOWERBREAKER_DATA", data);
         TextReader stdin = Console.In;
         TextWriter stdout = Console.Out;
         StringWriter screen = new StringWriter();
         try
         {
-            Console.SetIn(new StringReader("show\ncall GameManager.Continue\nwait 2\nshow\n"));
+            Console.SetIn(new StringReader("show\ntype input_Floor 111\ntap button_Debug_GameStart\nwait 2\nshow\ntap button_pause\ntap button_Attack\n"));
             Console.SetOut(screen);
-            Assert.Equal(0, Program.Main(new[] { "--fresh" }));
+            Assert.Equal(0, Program.Main(new string[0]));
         }
         finally
         {
@@ -27,10 +30,9 @@ public class HostTests
         }
 
         string text = screen.ToString();
-        int run = text.IndexOf("> call GameManager.Continue");
-        Assert.Contains("text_SkullCount: 0", text.Substring(0, run));
+        int run = text.IndexOf("> type input_Floor 111");
         Assert.Contains("button_Main_World: World", text.Substring(0, run));
-        Assert.Contains("text_InGameTitle: Tower of Bones", text.Substring(run));
-        Assert.Contains("text_InGameFloorCount: 1F / 111F", text.Substring(run));
+        Assert.Contains("text_InGameFloorCount: 111F / 111F", text.Substring(run));
+        Assert.Contains("> tap button_Attack\n  button_Attack is covered by panel_Option", text);
     }
 }

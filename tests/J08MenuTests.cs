@@ -17,15 +17,21 @@ public class J08MenuTests
         ObscuredPrefs.SetBool("Tutorial1", true);
         ObscuredPrefs.SetBool("Tutorial2", true);
         ObscuredPrefs.SetInt("LastFloorCount", lastFloor);
+        ObscuredPrefs.SetInt("RewardKeyByFloor", 99);   // the milestone keys were granted before
+    }
+
+    // a save from before the milestone keys
+    static void OldVeteran(int lastFloor)
+    {
+        Veteran(lastFloor);
+        ObscuredPrefs.SetInt("RewardKeyByFloor", 0);
     }
 
     static string Text(string name) { return Game.Find(name).GetComponent<Text>().text; }
     static bool Active(string name) { return Game.Find(name) != null; }
 
-    // a finger tap: the UI events, then the finger's release seen by Input during the next frame
     static void Tap(string name)
     {
-        Input.ReleaseMouse(0);
         Game.Tap(name);
     }
 
@@ -77,7 +83,7 @@ public class J08MenuTests
     [Fact]
     public void KeysForReachedMilestonesAreGrantedOnceWithTheTalentNotice()
     {
-        Game.Load(() => Veteran(60));
+        Game.Load(() => OldVeteran(60));
 
         Assert.Equal(3, GameManager.instance.key);
         Assert.Equal(3, ObscuredPrefs.GetInt("RewardKeyByFloor", 0));
@@ -91,7 +97,7 @@ public class J08MenuTests
     [Fact]
     public void KeyBackGrantCountsTowerClearsAndTheNextTowersMilestones()
     {
-        Game.Load(() => Veteran(111 + 40));   // 5 milestones + the tower clear + 2 milestones of tower 2
+        Game.Load(() => OldVeteran(111 + 40));   // 5 milestones + the tower clear + 2 milestones of tower 2
 
         Assert.Equal(8, GameManager.instance.key);
     }

@@ -24,7 +24,7 @@ public class J11InventoryTests
             ObscuredPrefs.SetBool("Tutorial1", true);
             ObscuredPrefs.SetBool("Tutorial2", true);
             ObscuredPrefs.SetInt("LastFloorCount", lastFloor);
-            ObscuredPrefs.SetInt("RewardKeyByFloor", 1);
+            ObscuredPrefs.SetInt("RewardKeyByFloor", 99);   // the milestone keys were granted before
             ObscuredPrefs.SetString("Chest", chests);
             if (weapons != null) ObscuredPrefs.SetString("WeaponSaveData", weapons);
             ObscuredPrefs.SetInt("Soul", soul);

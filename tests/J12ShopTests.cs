@@ -239,11 +239,13 @@ public class J12AdsTests
         Assert.True(GameManager.instance.isAuto);
         Assert.StartsWith("09:5", Ads(AD_REWARD.AUTO_ATTACK).text.text);
         Assert.False(Ads(AD_REWARD.AUTO_ATTACK).button.interactable);
+        Game.Tap("button_PopupOk");
 
         Game.Tap("button_Ads_WEAPON_BOX");
         Assert.Equal("1000000|", ObscuredPrefs.GetString("Chest"));
         Assert.Equal(1, QuestManager.instance.arrCurrentCount[30]);
         Assert.StartsWith("59:5", Ads(AD_REWARD.WEAPON_BOX).text.text);
+        Game.Tap("button_PopupOk");
 
         UI_AdsButton gold = Ads(AD_REWARD.GOLD_SKULL);
         int[] ladder = { 5, 15, 35 };

@@ -38,7 +38,7 @@ public class J13TalentTests
     [Fact]
     public void TheFirstDrawSpendsAKeyAndRaisesARareAttackTalentShownOnThePanel()
     {
-        Game.Load(() => ObscuredPrefs.SetInt("Key", 2));
+        Game.Load(() => { Game.Veteran(); ObscuredPrefs.SetInt("Key", 2); });
         OpenAndDraw();
 
         int drawn = Enumerable.Range(0, 18).Single(i => TalentManager.instance.GetLevel((TALENT)i) > 0);
@@ -55,7 +55,7 @@ public class J13TalentTests
     [Fact]
     public void AMaxedTalentIsNeverDrawnAndWithoutKeysGetIsDisabled()
     {
-        Game.Load(() => ObscuredPrefs.SetInt("Key", 1));
+        Game.Load(() => { Game.Veteran(); ObscuredPrefs.SetInt("Key", 1); });
         TalentManager tm = TalentManager.instance;
         for (int i = 0; i < 18; i++)
             if (i != (int)TALENT.SKILL_DAMAGE_UP) ObscuredPrefs.SetInt("Talent" + i, tm.arrMaxLevel[i]);
@@ -79,7 +79,7 @@ public class J13QuestTests
     public void CompletedQuestsPayTheirRewardsAndThenTheAllCompleteReward()
     {
         // the skull quest is one short; the skulls an ad result left for the next boot bring it to 1000
-        Game.Load(() => { J13.Quests("999,300,10"); ObscuredPrefs.SetInt("AD_Result_SkullCount", 1); });
+        Game.Load(() => { Game.Veteran(); J13.Quests("999,300,10"); ObscuredPrefs.SetInt("AD_Result_SkullCount", 1); });
         Game.Tap("button_Main_Quest");
         Assert.EndsWith("<color=green>(Clear)</color>", J13.Text("text_Quest1"));
         Assert.False(J13.Interactable("button_AllCompleteReward"));
@@ -100,7 +100,7 @@ public class J13QuestTests
     [Fact]
     public void ChangeAfterTheAdGivesANewQuestFromZeroOnceAndNeverForADoneQuest()
     {
-        Game.Load(() => J13.Quests(string.Join(",", Enumerable.Range(0, 31).Select(i => i == 1 ? 300 : 1))));
+        Game.Load(() => { Game.Veteran(); J13.Quests(string.Join(",", Enumerable.Range(0, 31).Select(i => i == 1 ? 300 : 1))); });
         Game.Tap("button_Main_Quest");
         Assert.False(J13.Interactable("button_Change0"));        // the kill quest is done
 
@@ -120,6 +120,7 @@ public class J13QuestTests
     {
         Game.Load(() =>
         {
+            Game.Veteran();
             ObscuredPrefs.SetString("QuestData", "20000101|0,1,2|5,5,5");
             for (int i = 0; i < 4; i++) ObscuredPrefs.SetBool("GettedQuestReward" + i, true);
             ObscuredPrefs.SetBool("QuestReseted0", true);
@@ -146,7 +147,7 @@ public class J13CollectionTests
     [Fact]
     public void FiveEpicWeaponsLetThePlayerForgeTheGodWeaponOfTheChosenType()
     {
-        Game.Load();
+        Game.Load(() => Game.Veteran());
         for (int i = 0; i < 4; i++) UIManager.instance.AddEpicWeapon(i);
         ShowCollection();
         Assert.Equal("4/5", J13.Text("text_Count"));
@@ -170,7 +171,7 @@ public class J13CollectionTests
     [Fact]
     public void OnceForgedTheCollectionShowsThatGodWeaponAndOffersNoOther()
     {
-        Game.Load(() => ObscuredPrefs.SetInt("GettedGodWeapon", (int)WEAPON_TYPE.SPEAR + 1));
+        Game.Load(() => { Game.Veteran(); ObscuredPrefs.SetInt("GettedGodWeapon", (int)WEAPON_TYPE.SPEAR + 1); });
         ShowCollection();
 
         Assert.NotNull(Game.Find("GodWeapon1"));

@@ -50,6 +50,7 @@ public class J15ServicesTests : IDisposable
         ObscuredPrefs.SetBool("Tutorial1", true);
         ObscuredPrefs.SetBool("Tutorial2", true);
         ObscuredPrefs.SetInt("LastFloorCount", lastFloor);
+        ObscuredPrefs.SetInt("RewardKeyByFloor", 99);   // the milestone keys were granted before
     }
 
     static string Popup()
@@ -95,7 +96,7 @@ public class J15ServicesTests : IDisposable
         Game.Tap("button_CloudSaveTime");
         Assert.Equal(savedAt, Popup());
 
-        Game.Load();
+        Game.Load(() => Veteran(0));
         Assert.Equal(0, ObscuredPrefs.GetInt("Skull", 0));
         Game.Tap("button_Main_Option");
         Game.Tap("button_CloudLoad");
@@ -122,6 +123,7 @@ public class J15ServicesTests : IDisposable
         Assert.Equal("Please sign in to Google Play Games first.", Popup());
         Assert.DoesNotContain("/backup/", log.ToString());
 
+        Game.Tap("button_PopupOk");
         Game.Tap("button_Resume");
         Game.Tap("button_Main_PvP");
         Engine.Run(1f);

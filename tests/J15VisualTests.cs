@@ -23,6 +23,7 @@ public class J15VisualTests
             ObscuredPrefs.SetBool("Tutorial1", true);
             ObscuredPrefs.SetBool("Tutorial2", true);
             ObscuredPrefs.SetInt("LastFloorCount", lastFloor);
+            ObscuredPrefs.SetInt("RewardKeyByFloor", 99);   // the milestone keys were granted before
             if (more != null) more();
         });
     }

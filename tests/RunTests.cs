@@ -11,6 +11,7 @@ public class RunTests
         ObscuredPrefs.SetBool("Tutorial1", true);
         ObscuredPrefs.SetBool("Tutorial2", true);
         ObscuredPrefs.SetInt("LastFloorCount", lastFloor);
+        ObscuredPrefs.SetInt("RewardKeyByFloor", 99);   // the milestone keys were granted before
     }
 
     // Attacks whenever the front enemy is in reach, as a player tapping Attack would.

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.EventSystems pointer handler interfaces (Unity engine): what a tap calls (see Pointer.Tap).
+// Stand-in for UnityEngine.EventSystems pointer handler interfaces (Unity engine): what the host's finger calls (example/Pointer.cs).
 namespace UnityEngine.EventSystems
 {
     public interface IEventSystemHandler

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.EventSystems.EventSystem (Unity engine): current, pixelDragThreshold, and "pointer over UI" while Pointer.Tap delivers a tap.
+// Stand-in for UnityEngine.EventSystems.EventSystem (Unity engine): current, pixelDragThreshold, and "pointer over UI" while the host's finger is on a UI object.
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
@@ -7,8 +7,8 @@ namespace UnityEngine.EventSystems
     {
         private static readonly List<EventSystem> m_EventSystems = new List<EventSystem>();
 
-        // > 0 while Pointer.Tap is delivering a tap to a UI object.
-        internal static int s_TapsBeingDelivered;
+        // Host API: true while the host's finger is down on a UI object (the only pointer there is).
+        public static bool pointerOverUI;
 
         [SerializeField]
         private int m_DragThreshold = 10;
@@ -29,10 +29,9 @@ namespace UnityEngine.EventSystems
             }
         }
 
-        // True only while the host's tap is being delivered to a UI object (the only pointer there is).
         public bool IsPointerOverGameObject()
         {
-            return s_TapsBeingDelivered > 0;
+            return pointerOverUI;
         }
 
         private void OnEnable()

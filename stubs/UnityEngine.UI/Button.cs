@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI.Button (Unity engine): onClick, invoked by a click (Pointer.Tap) when the button is active, enabled and interactable.
+// Stand-in for UnityEngine.UI.Button (Unity engine): onClick, invoked by a click of the host's finger when the button is active, enabled and interactable.
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
