@@ -319,11 +319,14 @@ public static partial class MainScene
         Lang(option.transform.Find("button_Credits"), "CREDITS");
         Lang(option.transform.Find("button_Resume"), "RESUME");
         Lang(option.transform.Find("button_ExitTower"), "EXIT");
-        // cloud backup (J29): SaveLoadManager's requests, the answer's time shown in the game's popup
-        System.Func<string, System.Action<System.Collections.Generic.Dictionary<string, object>>> showTime = key => data => ui.ShowPopupMessage(data[key].ToString());
-        Btn("button_CloudSave", option.transform, () => SaveLoadManager.instance.RequestSave(showTime("saved_at")));
-        Btn("button_CloudSaveTime", option.transform, () => SaveLoadManager.instance.RequestGetSaveTime(showTime("saved_at")));
-        Btn("button_CloudLoad", option.transform, () => SaveLoadManager.instance.RequestLoad(data => SaveLoadManager.instance.RequestSetLoadTime(null)));
-        Btn("button_CloudLoadTime", option.transform, () => SaveLoadManager.instance.RequestGetLoadTime(showTime("loaded_at")));
+        // cloud backup (J29), and the damage-number and vibration toggles with their checkmarks
+        Btn("button_CloudSave", option.transform, option.Click_CloudSave);
+        Btn("button_CloudSaveTime", option.transform, option.Click_CloudSaveTime);
+        Btn("button_CloudLoad", option.transform, option.Click_CloudLoad);
+        Btn("button_CloudLoadTime", option.transform, option.Click_CloudLoadTime);
+        option.obj_ShowDamageOn = Ui<Image>("obj_ShowDamageOn", Btn("toggle_ShowDamage", option.transform, option.Click_ShowDamage).transform).gameObject;
+        option.obj_VibeOn = Ui<Image>("obj_VibeOn", Btn("toggle_Vibe", option.transform, option.Click_Vibe).transform).gameObject;
+        Lang(option.transform.Find("toggle_ShowDamage"), "SHOW_DAMAGE");
+        Lang(option.transform.Find("toggle_Vibe"), "VIBRATION");
     }
 }

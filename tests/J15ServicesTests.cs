@@ -77,7 +77,7 @@ public class J15ServicesTests : IDisposable
     }
 
     [Fact]
-    public void J29_CloudSaveThenLoadOnAFreshSaveBringsEveryKeyBack()
+    public void J29_CloudSaveThenLoadOnAFreshSaveBringsEveryKeyBackAndAStoppedServerShowsNotConnected()
     {
         SignInAs("j29-" + Guid.NewGuid().ToString("N"));
         Game.Load(() =>
@@ -107,6 +107,11 @@ public class J15ServicesTests : IDisposable
         Game.Tap("button_Main_Option");
         Game.Tap("button_CloudLoadTime");
         Assert.Matches(@"^\d{4}-\d\d-\d\d \d\d:\d\d:\d\d$", Popup());
+
+        Game.Tap("button_PopupOk");
+        Environment.SetEnvironmentVariable("TOWERBREAKER_HOSTS", "backup-server.example=127.0.0.1:1");   // nothing listens there
+        Game.Tap("button_CloudSave");
+        Assert.Equal("No internet connection.", Popup());
     }
 
     [Fact]

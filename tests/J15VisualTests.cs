@@ -154,6 +154,26 @@ public class J15VisualTests
         }
     }
 
+    // the option panel's toggles, turned off on the menu, hold in the next run
+    [Fact]
+    public void V01_V10_TheOptionTogglesTurnCameraShakeAndDamageNumbersOff()
+    {
+        Load(0, () => ObscuredPrefs.SetString("WeaponSaveData", Sword(1234, 0, 1f)));
+        Game.Tap("button_Main_Option");
+        Game.Tap("toggle_ShowDamage");
+        Game.Tap("toggle_Vibe");
+        Game.Tap("button_Resume");
+        Game.Tap("button_Main_Continue");
+        Engine.Run(2f);
+
+        Transform cam = GameManager.instance.cameraController.transform;
+        Vector3 home = cam.position;
+        Player.animator.SendMessage("CameraShake");
+        Assert.False(Game.RunUntil(() => cam.position != home, 0.5f));
+        Assert.True(AttackUntil(() => QuestManager.instance.arrCurrentCount[1] >= 1, 10f));   // critical hits
+        Assert.Empty(Active("DamageEffect"));
+    }
+
     [Fact]
     public void V11_TheAdsGoldSkullRewardFliesSkullsToTheGoldSkullCounter()
     {
