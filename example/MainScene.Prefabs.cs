@@ -15,6 +15,7 @@ public static partial class MainScene
         high.skullCount = 2;
         GameObject damage = Go("DamageEffect", prefabs);
         Add<TextMeshPro>("Text", damage.transform);
+        damage.AddComponent<Animator>().AddActiveKey(Animator.EntryState, 1f, false);   // the number's clip ends by turning it off: back in its pool
         GameObject skull = Go("Skull", prefabs);
         skull.AddComponent<SpriteRenderer>();
         skull.AddComponent<Rigidbody2D>().gravityScale = 0f;

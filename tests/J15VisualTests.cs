@@ -152,6 +152,8 @@ public class J15VisualTests
             Assert.Matches(@"^\d{1,3}(,\d{3})+$", text.text);   // twice the sword's 1234 or more, in thousands
             Assert.InRange(t.position.y - Player.transform.position.y, 0.9f, 2f);
         }
+        Engine.Run(1.1f);   // a number's clip ends after a second and gives it back to its pool
+        Assert.Empty(Active("DamageEffect"));
     }
 
     [Fact]

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Animator (Unity engine): trigger/bool/int parameters, speed, Update(float), and the clips' animation events declared by the host (AddEvent).
+// Stand-in for UnityEngine.Animator (Unity engine): trigger/bool/int parameters, speed, Update(float), and the clips' animation events and active-property keys declared by the host (AddEvent, AddActiveKey).
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 
@@ -19,6 +19,7 @@ namespace UnityEngine
             public float delay;
             public string function;
             public object parameter;
+            public bool? active;        // a key of the clip's curve on its GameObject's active property, not a function
         }
 
         sealed class Pending
@@ -41,9 +42,21 @@ namespace UnityEngine
         /// scaled time (times speed) later: gameObject.SendMessage(function[, parameter], DontRequireReceiver).</summary>
         public void AddEvent(string key, float delay, string function, object parameter = null)
         {
+            Declare(key, new EventDecl { delay = delay, function = function, parameter = parameter });
+        }
+
+        /// <summary>Host API: a key of the clip's curve on its GameObject's active property (Unity's "Is Active"): time
+        /// seconds after key (as in AddEvent) the object is set active or inactive, e.g. an effect whose clip ends it.</summary>
+        public void AddActiveKey(string key, float time, bool active)
+        {
+            Declare(key, new EventDecl { delay = time, active = active });
+        }
+
+        void Declare(string key, EventDecl decl)
+        {
             List<EventDecl> list;
             if (!m_Events.TryGetValue(key, out list)) m_Events[key] = list = new List<EventDecl>();
-            list.Add(new EventDecl { delay = delay, function = function, parameter = parameter });
+            list.Add(decl);
         }
 
         // ---- parameters
@@ -140,7 +153,9 @@ namespace UnityEngine
             {
                 State now;
                 if (!enabled || !gameObject.activeInHierarchy || !s_States.TryGetValue(this, out now) || now != state) return;   // stopped by an earlier event
-                if (p.decl.parameter == null)
+                if (p.decl.active.HasValue)
+                    gameObject.SetActive(p.decl.active.Value);
+                else if (p.decl.parameter == null)
                     gameObject.SendMessage(p.decl.function, SendMessageOptions.DontRequireReceiver);
                 else
                     gameObject.SendMessage(p.decl.function, p.decl.parameter, SendMessageOptions.DontRequireReceiver);
