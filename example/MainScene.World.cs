@@ -146,8 +146,9 @@ public static partial class MainScene
         }
     }
 
-    // The player / PvP bot: controller, animation-event relay, animator, body, collider, layer Player, and its pets.
-    static T BuildCharacter<T>(string name, Vector3 position) where T : CharacterController
+    // The player / PvP bot: controller, animation-event relay, animator on the body, collider, layer Player, the attack
+    // effects.
+    static T BuildCharacter<T>(string name, Vector3 position) where T : HeroController
     {
         GameObject go = Go(name, null);
         go.transform.position = position;
@@ -162,11 +163,47 @@ public static partial class MainScene
         controller.rb = rb;
         controller.animator = animator;
         controller.hp = 3f;                                  // hearts
-        animator.AddEvent("Attack", 0.1f, "Attack");         // the hit frame of every attack clip
+        HeroClips(animator);
         PlayerAnimationController relay = animator.gameObject.AddComponent<PlayerAnimationController>();
         relay.controller = controller;
         relay.camController = cameraController;
+
+        // the attack effects: scene objects the relay puts in front of the hero at each strike
+        Transform effects = Go(name + "_AttackEffects", null).transform;
+        controller.ani_StabEffect = AttackEffect("ani_StabEffect", effects, position, 0.8f);
+        controller.ani_AttackEffectUp = AttackEffect("ani_AttackEffectUp", effects, position, 0.8f);
+        controller.ani_AttackEffectDown = AttackEffect("ani_AttackEffectDown", effects, position, 0.8f);
+        controller.ani_SpearAttack1 = AttackEffect("ani_SpearAttack1", effects, position, 1.2f);
+        controller.ani_SpearAttack2 = AttackEffect("ani_SpearAttack2", effects, position, 1.2f);
+        controller.ani_ClawAttack = AttackEffect("ani_ClawAttack", effects, position, 0.6f);
         return controller;
+    }
+
+    // an attack effect (HeroController.ani_*): reach ahead of the hero's start, at half its height
+    static Animator AttackEffect(string name, Transform parent, Vector3 hero, float reach)
+    {
+        Animator effect = Add<Animator>(name, parent);
+        effect.transform.position = hero + new Vector3(reach, 0.5f, 0f);
+        return effect;
+    }
+
+    // The hero's clips and their events (PlayerAnimationController): the hit frame of every attack; each weapon's
+    // attack clips in turn (WeaponType 0 sword, 1 spear, 2 claw), each placing its effect; a hit shakes the camera;
+    // the claw's wild beating plays its sounds.
+    static void HeroClips(Animator animator)
+    {
+        animator.AddEvent("Attack", 0.1f, "Attack");
+        animator.AddChain("Attack&WeaponType=0", "Sword_Stab", "Sword_Up", "Sword_Down");
+        animator.AddEvent("Sword_Stab", 0.1f, "StabEffect");
+        animator.AddEvent("Sword_Up", 0.1f, "AttackEffect_Up");
+        animator.AddEvent("Sword_Down", 0.1f, "AttackEffect_Down");
+        animator.AddChain("Attack&WeaponType=1", "Spear_1", "Spear_2");
+        animator.AddEvent("Spear_1", 0.1f, "SpearAttack1");
+        animator.AddEvent("Spear_2", 0.1f, "SpearAttack2");
+        animator.AddEvent("Attack&WeaponType=2", 0.1f, "ClawAttack");
+        animator.AddEvent("Hit", 0f, "CameraShake2");
+        animator.AddEvent("ClawSkill2", 0.1f, "PlaySoundClawSkill2_Normal");
+        animator.AddEvent("ClawSkill2", 0.3f, "PlaySoundClawSkill2_Scratch");
     }
 
     // J17: six pets following their master (Pet0 auto attack, 1 mimic, 2 +hp, 3 single shot, 4 area lightning, 5 key finder)

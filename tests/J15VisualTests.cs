@@ -12,8 +12,14 @@ public class J15VisualTests
     // A sword of that damage and enchant, as WeaponSaveData holds it.
     static string Sword(int damage, int enchant = 0, float critical = 0.01f)
     {
+        return Weapon(0, damage, enchant, critical);
+    }
+
+    // A weapon of that WEAPON_TYPE (0 sword, 1 spear, 2 claw).
+    static string Weapon(int type, int damage, int enchant = 0, float critical = 0.01f)
+    {
         return string.Format(System.Globalization.CultureInfo.InvariantCulture,
-            "0/0/0/0/0/0/W/1/{0}/{0}/{0}/{2}/{2}/{2}/{1}/0/0/-1|", damage, enchant, critical);
+            "0/0/{3}/0/0/0/W/1/{0}/{0}/{0}/{2}/{2}/{2}/{1}/0/0/-1|", damage, enchant, critical, type);
     }
 
     static void Load(int lastFloor = 0, System.Action more = null)
@@ -186,6 +192,29 @@ public class J15VisualTests
         if (!on) return;
         Assert.Equal(UIManager.instance.arrWeaponAuraColor[color], UIManager.instance.ps_WeaponAura.startColor);
         Assert.Equal(rate, aura.EmissionRate, 3);
+    }
+
+    [Theory]
+    [InlineData(0, "ani_StabEffect")]
+    [InlineData(1, "ani_SpearAttack1")]
+    [InlineData(2, "ani_ClawAttack")]
+    public void V13_AnAttackPlacesItsWeaponsEffectAheadOfTheHeroWhereverHeStands(int weaponType, string effect)
+    {
+        Load(0, () => ObscuredPrefs.SetString("WeaponSaveData", Weapon(weaponType, 1)));
+        GameManager.instance.Continue();
+        Assert.True(Game.RunUntil(() => UIManager.instance.button_Dash.interactable, 5f));
+        Transform[] all = typeof(HeroController).GetFields().Where(f => f.Name.StartsWith("ani_"))
+            .Select(f => ((Animator)f.GetValue(Player)).transform).ToArray();
+        Transform ts = all.Single(t => t.name == effect);
+        Vector3 home = ts.position, ahead = home - Player.transform.position;
+        Vector3[] before = all.Select(t => t.position).ToArray();
+
+        Game.Tap("button_Dash");
+        Engine.Run(0.3f);
+        Game.Tap("button_Attack");
+        Assert.True(Game.RunUntil(() => ts.position != home, 0.5f));
+        Assert.True((ts.position - Player.transform.position - ahead).magnitude < 1e-4f);
+        Assert.Equal(1, all.Where((t, i) => t.position != before[i]).Count());   // the other weapons' effects stay put
     }
 
     [Fact]

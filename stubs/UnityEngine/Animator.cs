@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Animator (Unity engine): trigger/bool/int parameters, speed, Update(float), and the clips' animation events and active-property keys declared by the host (AddEvent, AddActiveKey).
+// Stand-in for UnityEngine.Animator (Unity engine): trigger/bool/int parameters, speed, Update(float), and the clips' animation events, active-property keys and combo chains declared by the host (AddEvent, AddActiveKey, AddChain).
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 
@@ -8,8 +8,9 @@ namespace UnityEngine
     {
         public float speed = 1f;
 
-        // Animation events as the host declares them: clip data, copied to clones by Instantiate.
+        // Animation events and chains as the host declares them: clip data, copied to clones by Instantiate.
         Dictionary<string, List<EventDecl>> m_Events = new Dictionary<string, List<EventDecl>>();
+        Dictionary<string, string[]> m_Chains = new Dictionary<string, string[]>();
 
         // Runtime state (parameters, scheduled events): this instance's only; Instantiate does not copy it, as in Unity.
         static readonly ConditionalWeakTable<Animator, State> s_States = new ConditionalWeakTable<Animator, State>();
@@ -33,12 +34,14 @@ namespace UnityEngine
             public readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
             public readonly Dictionary<string, int> ints = new Dictionary<string, int>();
             public List<Pending> pending = new List<Pending>();
+            public readonly Dictionary<string, int> turns = new Dictionary<string, int>();
         }
 
         State S { get { return s_States.GetValue(this, a => new State()); } }
 
         /// <summary>Host API: an animation event of this animator's clips. key = a trigger name (fires on SetTrigger),
-        /// a bool name (fires when it turns true), or "Name=3" (fires when the int Name becomes 3). delay seconds of
+        /// a bool name (fires when it turns true), or "Name=3" (fires when the int Name becomes 3), optionally with the
+        /// int conditions of its transition: "Attack&amp;WeaponType=1" fires on Attack while WeaponType is 1. delay seconds of
         /// scaled time (times speed) later: gameObject.SendMessage(function[, parameter], DontRequireReceiver).</summary>
         public void AddEvent(string key, float delay, string function, object parameter = null)
         {
@@ -50,6 +53,14 @@ namespace UnityEngine
         public void AddActiveKey(string key, float time, bool active)
         {
             Declare(key, new EventDecl { delay = time, active = active });
+        }
+
+        /// <summary>Host API: states that key (as in AddEvent) plays in turn, as a combo in an animator graph: each time
+        /// it fires, the next of states (after the last, the first again) plays and fires the events declared under its
+        /// name. The turn starts over when the animator is reset.</summary>
+        public void AddChain(string key, params string[] states)
+        {
+            m_Chains[key] = states;
         }
 
         void Declare(string key, EventDecl decl)
@@ -129,11 +140,32 @@ namespace UnityEngine
 
         void Fire(string key)
         {
-            List<EventDecl> list;
-            if (!m_Events.TryGetValue(key, out list)) return;
             if (!enabled || !gameObject.activeInHierarchy) return;   // an animator that does not run plays no clip
-            foreach (EventDecl d in list)
-                S.pending.Add(new Pending { remaining = d.delay, decl = d });
+            foreach (KeyValuePair<string, List<EventDecl>> e in m_Events)
+                if (Matches(e.Key, key))
+                    foreach (EventDecl d in e.Value)
+                        S.pending.Add(new Pending { remaining = d.delay, decl = d });
+            foreach (KeyValuePair<string, string[]> c in m_Chains)
+                if (Matches(c.Key, key))
+                {
+                    int turn;
+                    S.turns.TryGetValue(c.Key, out turn);
+                    S.turns[c.Key] = turn + 1;
+                    Fire(c.Value[turn % c.Value.Length]);
+                }
+        }
+
+        // "Attack" or "Attack&WeaponType=1": the key that fired, and each int condition holds
+        bool Matches(string declared, string key)
+        {
+            string[] parts = declared.Split('&');
+            if (parts[0] != key) return false;
+            for (int i = 1; i < parts.Length; i++)
+            {
+                string[] condition = parts[i].Split('=');
+                if (GetInteger(condition[0]) != int.Parse(condition[1])) return false;
+            }
+            return true;
         }
 
         void Advance(float dt)
