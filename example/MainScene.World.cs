@@ -146,8 +146,8 @@ public static partial class MainScene
         }
     }
 
-    // The player / PvP bot: controller, animation-event relay, animator on the body, collider, layer Player, the attack
-    // effects.
+    // The player / PvP bot: controller, animation-event relay, animator and sprite on the body, collider, layer Player,
+    // the attack effects, the shadow.
     static T BuildCharacter<T>(string name, Vector3 position) where T : HeroController
     {
         GameObject go = Go(name, null);
@@ -162,6 +162,8 @@ public static partial class MainScene
         T controller = go.AddComponent<T>();
         controller.rb = rb;
         controller.animator = animator;
+        controller.srBody = animator.gameObject.AddComponent<SpriteRenderer>();
+        controller.srBody.sprite = Asset<Sprite>("HeroBody");
         controller.hp = 3f;                                  // hearts
         HeroClips(animator);
         PlayerAnimationController relay = animator.gameObject.AddComponent<PlayerAnimationController>();
@@ -176,6 +178,7 @@ public static partial class MainScene
         controller.ani_SpearAttack1 = AttackEffect("ani_SpearAttack1", effects, position, 1.2f);
         controller.ani_SpearAttack2 = AttackEffect("ani_SpearAttack2", effects, position, 1.2f);
         controller.ani_ClawAttack = AttackEffect("ani_ClawAttack", effects, position, 0.6f);
+        Shadow(controller);
         return controller;
     }
 
@@ -185,6 +188,18 @@ public static partial class MainScene
         Animator effect = Add<Animator>(name, parent);
         effect.transform.position = hero + new Vector3(reach, 0.5f, 0f);
         return effect;
+    }
+
+    // the shadow under the feet: a flipped, dark copy of the body that mirrors its pose (ShadowParts)
+    static void Shadow(HeroController hero)
+    {
+        Transform shadow = Go("Shadow", hero.transform).transform;
+        shadow.localScale = new Vector3(1f, -0.4f, 1f);
+        ShadowParts part = Add<ShadowParts>("Shadow_Body", shadow);
+        part.spriteRenderer = part.gameObject.AddComponent<SpriteRenderer>();
+        part.spriteRenderer.color = new Color(0f, 0f, 0f, 0.5f);
+        part.target = hero.srBody;
+        part.ts_Target = hero.srBody.transform;
     }
 
     // The hero's clips and their events (PlayerAnimationController): the hit frame of every attack; each weapon's

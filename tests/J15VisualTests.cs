@@ -130,6 +130,24 @@ public class J15VisualTests
     }
 
     [Fact]
+    public void V03_TheHerosShadowCopiesTheBodyAndFollowsTheHero()
+    {
+        Load();
+        GameManager.instance.Continue();
+        Assert.True(Game.RunUntil(() => UIManager.instance.button_Dash.interactable, 5f));
+        ShadowParts shadow = Player.GetComponentInChildren<ShadowParts>();
+        Assert.Same(Player.srBody.sprite, shadow.spriteRenderer.sprite);
+        Vector3 under = shadow.transform.position - Player.transform.position;
+        float x = Player.transform.position.x;
+
+        Game.Tap("button_Dash");
+        Engine.Run(0.1f);
+        Assert.True(Player.transform.position.x > x + 0.5f);
+        Assert.Equal(Player.srBody.transform.localPosition, shadow.transform.localPosition);
+        Assert.True((shadow.transform.position - Player.transform.position - under).magnitude < 1e-4f);
+    }
+
+    [Fact]
     public void V05_TheFpsCounterShowsTheFrameRateInGreen()
     {
         Load();
