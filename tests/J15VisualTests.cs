@@ -12,8 +12,14 @@ public class J15VisualTests
     // A sword of that damage and enchant, as WeaponSaveData holds it.
     static string Sword(int damage, int enchant = 0, float critical = 0.01f)
     {
+        return Weapon(0, damage, enchant, critical);
+    }
+
+    // A weapon of that WEAPON_TYPE (0 sword, 1 spear, 2 claw).
+    static string Weapon(int type, int damage, int enchant = 0, float critical = 0.01f)
+    {
         return string.Format(System.Globalization.CultureInfo.InvariantCulture,
-            "0/0/0/0/0/0/W/1/{0}/{0}/{0}/{2}/{2}/{2}/{1}/0/0/-1|", damage, enchant, critical);
+            "0/0/{3}/0/0/0/W/1/{0}/{0}/{0}/{2}/{2}/{2}/{1}/0/0/-1|", damage, enchant, critical, type);
     }
 
     static void Load(int lastFloor = 0, System.Action more = null)
@@ -125,6 +131,24 @@ public class J15VisualTests
     }
 
     [Fact]
+    public void V03_TheHerosShadowCopiesTheBodyAndFollowsTheHero()
+    {
+        Load();
+        GameManager.instance.Continue();
+        Assert.True(Game.RunUntil(() => UIManager.instance.button_Dash.interactable, 5f));
+        ShadowParts shadow = Player.GetComponentInChildren<ShadowParts>();
+        Assert.Same(Player.srBody.sprite, shadow.spriteRenderer.sprite);
+        Vector3 under = shadow.transform.position - Player.transform.position;
+        float x = Player.transform.position.x;
+
+        Game.Tap("button_Dash");
+        Engine.Run(0.1f);
+        Assert.True(Player.transform.position.x > x + 0.5f);
+        Assert.Equal(Player.srBody.transform.localPosition, shadow.transform.localPosition);
+        Assert.True((shadow.transform.position - Player.transform.position - under).magnitude < 1e-4f);
+    }
+
+    [Fact]
     public void V05_TheFpsCounterShowsTheFrameRateInGreen()
     {
         Load();
@@ -153,6 +177,8 @@ public class J15VisualTests
             Assert.Matches(@"^\d{1,3}(,\d{3})+$", text.text);   // twice the sword's 1234 or more, in thousands
             Assert.InRange(t.position.y - Player.transform.position.y, 0.9f, 2f);
         }
+        Engine.Run(1.1f);   // a number's clip ends after a second and gives it back to its pool
+        Assert.Empty(Active("DamageEffect"));
     }
 
     // the option panel's toggles, turned off on the menu, hold in the next run
@@ -205,6 +231,29 @@ public class J15VisualTests
         if (!on) return;
         Assert.Equal(UIManager.instance.arrWeaponAuraColor[color], UIManager.instance.ps_WeaponAura.startColor);
         Assert.Equal(rate, aura.EmissionRate, 3);
+    }
+
+    [Theory]
+    [InlineData(0, "ani_StabEffect")]
+    [InlineData(1, "ani_SpearAttack1")]
+    [InlineData(2, "ani_ClawAttack")]
+    public void V13_AnAttackPlacesItsWeaponsEffectAheadOfTheHeroWhereverHeStands(int weaponType, string effect)
+    {
+        Load(0, () => ObscuredPrefs.SetString("WeaponSaveData", Weapon(weaponType, 1)));
+        GameManager.instance.Continue();
+        Assert.True(Game.RunUntil(() => UIManager.instance.button_Dash.interactable, 5f));
+        Transform[] all = typeof(HeroController).GetFields().Where(f => f.Name.StartsWith("ani_"))
+            .Select(f => ((Animator)f.GetValue(Player)).transform).ToArray();
+        Transform ts = all.Single(t => t.name == effect);
+        Vector3 home = ts.position, ahead = home - Player.transform.position;
+        Vector3[] before = all.Select(t => t.position).ToArray();
+
+        Game.Tap("button_Dash");
+        Engine.Run(0.3f);
+        Game.Tap("button_Attack");
+        Assert.True(Game.RunUntil(() => ts.position != home, 0.5f));
+        Assert.True((ts.position - Player.transform.position - ahead).magnitude < 1e-4f);
+        Assert.Equal(1, all.Where((t, i) => t.position != before[i]).Count());   // the other weapons' effects stay put
     }
 
     [Fact]
