@@ -115,6 +115,7 @@ public class J08MenuTests
             Assert.True(Game.RunUntil(() => b.interactable && b.transform.parent == ui.ts_Tutorial && ui.ts_Tutorial.gameObject.activeSelf, 10f));
             Assert.Equal(JsonManager.instance.GetLanguageText("TUTORIAL1_" + i), ui.text_Tutorial.text);
             Assert.False(ObscuredPrefs.GetBool("Tutorial1"));
+            if (i == 3) Assert.Equal("Blind", Game.Tap("button_Deffense").name);   // the blind covers what the finger does not point at
             Game.Tap(b.name);
         }
 

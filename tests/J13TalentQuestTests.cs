@@ -32,6 +32,7 @@ public class J13TalentTests
         Game.Tap("button_Main_Talent");
         Engine.Run(1f);
         Game.Tap("button_Get");
+        Assert.Equal("obj_BlockInput", Game.Tap("button_Get").name);   // mid-spin the blocker takes the tap: no second draw
         Assert.True(Game.RunUntil(() => UIManager.instance.ui_Talent.obj_Popup.activeSelf, 10f));
     }
 
