@@ -81,7 +81,7 @@ public static partial class MainScene
         poolManager = Add<PoolManager>("PoolManager", null);
     }
 
-    // The sound bank: every clip the code plays by name (GAPS.md §E).
+    // The sound bank: every clip the code plays by name.
     static readonly string[] ClipNames =
     {
         "GodWeapon_Opening", "boss_T1_rattling_1", "boss_T1_rattling_2", "boss_T1_rattling_3", "boss_T2_rattling_1",
@@ -169,7 +169,7 @@ public static partial class MainScene
         return items.ToArray();
     }
 
-    // The cloud save's key list (ObscuredPrefs keys, JOBS.md §5); {0} runs over loopCount.
+    // The cloud save's key list: the ObscuredPrefs keys of a player's progress; {0} runs over loopCount.
     static SaveLoadManager.SaveData[] SaveDataKeys()
     {
         var list = new List<SaveLoadManager.SaveData>();

@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using Xunit;
 
 // J01-J04, J33-J35: boot and main menu, key back-grant, tutorials, navigation and back key, language, rate prompt,
-// options (issue 8).
+// options.
 public class J08MenuTests
 {
     static UIManager ui { get { return UIManager.instance; } }

@@ -6,7 +6,7 @@ using UnityEngine.EventSystems;
 using Xunit;
 using static J09;
 
-// J05-J14: a tower run (issue 9). RunTests covers the world-map start, an attack kill, death by hits, a floor clear.
+// J05-J14: a tower run. RunTests covers the world-map start from a checkpoint.
 static class J09
 {
     public static GameManager Gm { get { return GameManager.instance; } }

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// J18 opening chests, J19 the inventory, J30 the local save (issue 11).
+// J18 opening chests, J19 the inventory, J30 the local save.
 public class J11InventoryTests
 {
     // a sword of that grade and item level, as WeaponSaveData holds it

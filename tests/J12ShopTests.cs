@@ -8,7 +8,7 @@ using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Xunit;
 
-// J20 shop, J21 in-app purchases, J22 restore and deferred grants, J23 boss package, J28 ad rewards (issue 12).
+// J20 shop, J21 in-app purchases, J22 restore and deferred grants, J23 boss package, J28 ad rewards.
 static class J12
 {
     // A player past the tutorials with these currencies. IapManager keeps the store's controller in statics until the

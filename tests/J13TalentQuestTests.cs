@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// J24-J26: talents, quests, the collection and its god weapon (issue 13).
+// J24-J26: talents, quests, the collection and its god weapon.
 static class J13
 {
     public static string Text(string name)

@@ -8,7 +8,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-// J27: PvP against the AI opponent (issue 14).
+// J27: PvP against the AI opponent.
 public class J14PvPTests
 {
     // A player past floor 40 who has played `tries` matches today.
@@ -127,7 +127,7 @@ public class J14PvPTests
         int killsAtNamed = -1;
         Assert.True(Game.RunUntil(() =>
         {
-            if (Engine.frameCount % 15 == 0) Game.Tap("button_Attack");
+            if (Engine.frameCount % 6 == 0) Game.Tap("button_Attack");   // quick enough to reach ten before the bot can fall (about 5 s to 8 s)
             if (aiFloor.listNamed.Count > 0 && killsAtNamed < 0) killsAtNamed = kills();
             return killsAtNamed >= 0 || kills() > 10;
         }, 60f));

@@ -8,7 +8,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// J29 cloud save and load, J31 sign-in, leaderboard and Facebook, J32 analytics (issue 15).
+// J29 cloud save and load, J31 sign-in, leaderboard and Facebook, J32 analytics.
 // The services' stand-ins write what they are told to the log: each test reads the console.
 public class J15ServicesTests : IDisposable
 {

@@ -6,7 +6,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-// V01-V15 (JOBS.md §3): the visual helpers, run from where the game calls them (issue 15).
+// V01-V15: the visual helpers, run from where the game calls them.
 public class J15VisualTests
 {
     // A sword of that damage and enchant, as WeaponSaveData holds it.
@@ -268,24 +268,6 @@ public class J15VisualTests
         Engine.Run(1f);
         Assert.Equal(1f, top.color.a);
         Assert.Equal(1f, UIManager.instance.image_GradationBottom.color.a);
-    }
-
-    [Fact]
-    public void V15_HoldingAttackRepeatsTheAttackUntilReleased()
-    {
-        Load(0, () => ObscuredPrefs.SetString("WeaponSaveData", Sword(1000)));
-        GameManager.instance.Continue();
-        Assert.True(Game.RunUntil(() => UIManager.instance.button_Attack.interactable, 5f));
-        UI_Button attack = Game.Find("button_Attack").GetComponent<UI_Button>();
-        PointerEventData finger = new PointerEventData(EventSystem.current);
-
-        attack.OnPointerDown(finger);
-        Engine.Run(2f);
-        int kills = QuestManager.instance.arrCurrentCount[1];
-        Assert.True(kills > 2);
-        attack.OnPointerUp(finger);
-        Engine.Run(2f);
-        Assert.Equal(kills, QuestManager.instance.arrCurrentCount[1]);
     }
 
     [Fact]

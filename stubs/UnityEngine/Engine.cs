@@ -49,6 +49,7 @@ namespace UnityEngine
             Application.persistentDataPath = persistentDataPath;
             PlayerPrefs.Load();
             SocialPlatforms.Impl.LocalPlayer.instance.Reset();
+            Purchasing.UnityPurchasing.TakeApproval();   // an approval a test left unused ends with its game
         }
 
         // Build index = registration order (first = 0); registering a name again replaces its builder.
