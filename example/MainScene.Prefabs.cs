@@ -268,12 +268,14 @@ public static partial class MainScene
         c.pref_Chest = Enumerable.Range(0, Towers).Select(i => ChestReward("Chest_Normal" + i, new[] { W, SK, G, K }, 0f, 0.7f, 1f)).ToArray();
         c.pref_Chest_High = Enumerable.Range(0, Towers).Select(i => ChestReward("Chest_High" + i, new[] { W, S, A, SK, G, K }, 0f, 0.5f, 0.9f, 1f)).ToArray();
         c.pref_Chest_Boss = Enumerable.Range(0, Towers).Select(i => ChestReward("Chest_Boss" + i, new[] { E, W, S, A, G, K }, 0.3f, 0.3f, 0.7f, 1f)).ToArray();
+        // the weapon boxes: gold (500 skulls, the ad's and the quests' free box), diamond (100 gold skulls, tutorial 2's gift):
+        // one weapon each, the diamond one unique or better (ChestReward.arrPercent_Weapon_Grade_Unique, as thresholds)
         c.pref_Chest_Shop = new[]
         {
             ChestReward("Chest_Shop_Gold", new[] { W, SK }, 0f, 1f),
-            ChestReward("Chest_Shop_Diamond", new[] { W, S, A, G }, 0f, 0.6f, 1f),
+            ChestReward("Chest_Shop_Diamond", new[] { W }, 0f, 1f),
         };
-        c.pref_Chest_Shop[1].GetComponent<ChestReward>().arrPercent_WeaponGrade = new[] { 0f, 0.3f, 0.8f, 1f };
+        c.pref_Chest_Shop[1].GetComponent<ChestReward>().arrPercent_WeaponGrade = new[] { 0.03f, 0.33f, 1f, 1f };
         c.pref_Shield = ChestReward("Chest_Shield", new[] { S }, 0f, 1f);
         c.pref_Armor = ChestReward("Chest_Armor", new[] { A }, 0f, 1f);
     }

@@ -125,15 +125,16 @@ public class J08MenuTests
         Tap("button_Gift");
         Tap("button_Main_Chest");
         Assert.True(Game.RunUntil(() => ui.text_Tutorial.text == "Tap to open the chest." && ui.ts_Tutorial.gameObject.activeSelf, 2f));
-        Tap("Blind");                                           // "tap anywhere": the box opens
-        // open until the finger points at Back and Back works (the box's rewards are random: more taps may be needed)
-        Assert.True(Game.RunUntil(() =>
-        {
-            if (chest.button_Back.interactable && chest.button_Back.transform.parent == ui.ts_Tutorial) return true;
-            if (chest.button_Open.interactable) Tap("button_Open");
-            return false;
-        }, 30f));
+        Tap("Blind");                                           // "tap anywhere": the weapon box shows its weapon
+        Engine.Run(1.5f);
+        for (int i = 0; i < 3; i++)                             // the tutorial counts three Open taps: the weapon box goes,
+        {                                                       // the armour box shows its armour, then goes
+            Assert.True(Game.RunUntil(() => chest.button_Open.interactable, 5f));
+            Tap("button_Open");
+        }
+        Assert.Equal("", ObscuredPrefs.GetString("Chest"));
         int items = InventoryManager.instance.listItem.Count;
+        Assert.Equal(2, items);
         foreach (string step in new[] { "button_Back", "button_Main_Inventory", "WeaponSlot1", "WeaponSlot1", "WeaponSlot0",
                                         "button_Disassemble", "button_Destroy_Popup", "button_Reinforcement", "button_Enchant_Popup", "button_Tab2" })
         {
