@@ -345,18 +345,30 @@ public static partial class MainScene
         });
         Effect<GodSkill>(im.godSkillData, e => e.arrPref = Objs(3, "GodStrike", prefabs));
 
-        // shield / armour passives, by item num (0: the starting item, none)
-        var sh = new[] { ShieldPassiveSkillData.SHIELD_PASSIVE_SKILL.POWER_UP_PER_ATTACK, ShieldPassiveSkillData.SHIELD_PASSIVE_SKILL.SKULL_COLLECTOR,
-                         ShieldPassiveSkillData.SHIELD_PASSIVE_SKILL.SHIELD_PUSH, ShieldPassiveSkillData.SHIELD_PASSIVE_SKILL.CRITICAL };
+        // shield / armour passives, by item num (0: the starting item, none), each with the figure the inventory shows for it
+        // (UI_Inventory.arrShieldPassivePercent / arrArmorPassivePercent, in %) in the asset's value of that passive
+        var PA = ShieldPassiveSkillData.SHIELD_PASSIVE_SKILL.POWER_UP_PER_ATTACK; var SC = ShieldPassiveSkillData.SHIELD_PASSIVE_SKILL.SKULL_COLLECTOR;
+        var PU = ShieldPassiveSkillData.SHIELD_PASSIVE_SKILL.SHIELD_PUSH; var CR = ShieldPassiveSkillData.SHIELD_PASSIVE_SKILL.CRITICAL;
+        (ShieldPassiveSkillData.SHIELD_PASSIVE_SKILL passive, float percent)[][] shieldRows =
+        {
+            new (ShieldPassiveSkillData.SHIELD_PASSIVE_SKILL, float)[0], new[] { (PA, 50f) }, new[] { (SC, 10f) }, new[] { (PU, 3f) }, new[] { (CR, 10f) },
+            new[] { (PA, 100f) }, new[] { (SC, 20f) }, new[] { (PU, 6f) }, new[] { (PA, 200f), (CR, 10f) }, new[] { (SC, 30f), (CR, 10f) },
+            new[] { (PU, 10f), (CR, 10f) }, new[] { (SC, 40f), (PA, 300f), (CR, 15f) },
+        };
         GameObject[] shieldEffects = { Add<ShieldSkill_AddDamagePerAttack>("ShieldSkill_AddDamagePerAttack", prefabs).gameObject,
             Add<ShieldSkill_SkullCollector>("ShieldSkill_SkullCollector", prefabs).gameObject, Add<ShieldSkill_Push>("ShieldSkill_Push", prefabs).gameObject,
             Add<ShieldSkill_Critical>("ShieldSkill_Critical", prefabs).gameObject };
         im.arrShieldPassiveSkillData = Enumerable.Range(0, 12).Select(i =>
         {
             ShieldPassiveSkillData d = Asset<ShieldPassiveSkillData>("ShieldPassive" + i);
-            d.listPassive = i == 0 ? new List<ShieldPassiveSkillData.SHIELD_PASSIVE_SKILL>()
-                : i < 8 ? new List<ShieldPassiveSkillData.SHIELD_PASSIVE_SKILL> { sh[(i - 1) % 4] }
-                : new List<ShieldPassiveSkillData.SHIELD_PASSIVE_SKILL> { sh[(i - 1) % 4], sh[i % 4] };
+            d.listPassive = shieldRows[i].Select(p => p.passive).ToList();
+            foreach (var (passive, percent) in shieldRows[i])
+            {
+                if (passive == PA) d.maxPowerUp = percent / 100f;
+                else if (passive == SC) d.skullBonus = percent / 100f;
+                else if (passive == PU) d.shieldPush = percent / 100f;
+                else d.critical = percent / 100f;
+            }
             d.arrPrefSkillEffect = shieldEffects;
             d.shieldLevel = i;
             return d;
@@ -364,6 +376,7 @@ public static partial class MainScene
         var ar = new[] { ArmorPassiveSkillData.ARMOR_PASSIVE_SKILL.SWORD_POWER_UP, ArmorPassiveSkillData.ARMOR_PASSIVE_SKILL.CLAW_POWER_UP,
                          ArmorPassiveSkillData.ARMOR_PASSIVE_SKILL.SPEAR_POWER_UP, ArmorPassiveSkillData.ARMOR_PASSIVE_SKILL.ALL_POWER_UP,
                          ArmorPassiveSkillData.ARMOR_PASSIVE_SKILL.HEALTH_UP, ArmorPassiveSkillData.ARMOR_PASSIVE_SKILL.CRITICAL };
+        int[] armorPowerUp = { 0, 10, 10, 10, 15, 25, 25, 25, 50, 50, 50, 100 };   // 8-11 also +10 % critical
         GameObject[] powerUp = new[] { ArmorSkill_PowerUp.NEED_TYPE.SWORD, ArmorSkill_PowerUp.NEED_TYPE.CLAW, ArmorSkill_PowerUp.NEED_TYPE.SPEAR, ArmorSkill_PowerUp.NEED_TYPE.ALL }
             .Select(t => { ArmorSkill_PowerUp e = Add<ArmorSkill_PowerUp>("ArmorSkill_PowerUp_" + t, prefabs); e.needType = t; return e.gameObject; }).ToArray();
         GameObject[] armorEffects = { powerUp[0], powerUp[1], powerUp[2], powerUp[3], Add<ArmorSkill_HealthUp>("ArmorSkill_HealthUp", prefabs).gameObject, shieldEffects[3] };
@@ -372,7 +385,9 @@ public static partial class MainScene
             ArmorPassiveSkillData d = Asset<ArmorPassiveSkillData>("ArmorPassive" + i);
             d.listPassive = i == 0 ? new List<ArmorPassiveSkillData.ARMOR_PASSIVE_SKILL>()
                 : i < 8 ? new List<ArmorPassiveSkillData.ARMOR_PASSIVE_SKILL> { ar[(i - 1) % 4] }
-                : new List<ArmorPassiveSkillData.ARMOR_PASSIVE_SKILL> { ar[(i - 1) % 4], ar[4 + i % 2] };
+                : new List<ArmorPassiveSkillData.ARMOR_PASSIVE_SKILL> { ar[(i - 1) % 4], ar[5] };
+            d.damageUp = armorPowerUp[i] / 100f;
+            d.criticalUp = 0.1f;
             d.arrPrefSkillEffect = armorEffects;
             return d;
         }).ToArray();

@@ -179,14 +179,14 @@ public class J10PassiveTests
     [Fact]
     public void EquippedShieldAndArmourPassivesRaiseTheHeroAtRunStart()
     {
-        // shield 4: CRITICAL; armour 10: CLAW_POWER_UP and HEALTH_UP
+        // the figures the inventory shows: shield 4 CRITICAL +10 %; armour 10 CLAW_POWER_UP +50 % and CRITICAL +10 %
         J10.Load(J10.Weapon(ITEM_GRADE.NORMAL, WEAPON_TYPE.CLAW), 4, 10);
         J10.StartRun();
         PlayerController p = J10.Player;
 
-        Assert.Equal(0.01f + 0.05f, p.critical, 4);
-        Assert.Equal(4f, p.currentHP);             // 3 hearts + 1
-        Assert.Equal(10f * 1.1f, p.finalDamage, 3);
+        Assert.Equal(0.01f + 0.1f + 0.1f, p.critical, 4);
+        Assert.Equal(3f, p.currentHP);
+        Assert.Equal(10f * 1.5f, p.finalDamage, 3);
     }
 
     // ArmorSkill_PowerUp: only with the weapon type it names (ALL: any)
@@ -194,7 +194,7 @@ public class J10PassiveTests
     [InlineData(1, WEAPON_TYPE.SWORD, 1.1f)]
     [InlineData(1, WEAPON_TYPE.CLAW, 1f)]
     [InlineData(3, WEAPON_TYPE.SWORD, 1f)]
-    [InlineData(4, WEAPON_TYPE.CLAW, 1.1f)]
+    [InlineData(4, WEAPON_TYPE.CLAW, 1.15f)]
     public void ArmourPowerUpNeedsItsWeaponType(int armor, WEAPON_TYPE type, float factor)
     {
         J10.Load(J10.Weapon(ITEM_GRADE.NORMAL, type), 0, armor);
@@ -202,16 +202,15 @@ public class J10PassiveTests
         Assert.Equal(10f * factor, J10.Player.finalDamage, 3);
     }
 
-    // shield 10: SKULL_COLLECTOR and SHIELD_PUSH; a guard hits the front minion for half the damage
+    // shield 10: SHIELD_PUSH 10 % and CRITICAL; a guard hits the front minion for a tenth of the damage
     [Fact]
     public void PushShieldHitsTheFrontMinionOnEachGuard()
     {
         J10.Load(J10.Weapon(ITEM_GRADE.NORMAL, WEAPON_TYPE.SWORD), 10);
         J10.StartRun();
-        Assert.Equal(0.05f, J10.Player.boxBonus);
 
         List<float> losses = J10.Losses(4f, J10.HoldGuard);
-        J10.AllEqual(J10.Player.finalDamage * 0.5f, losses);
+        J10.AllEqual(J10.Player.finalDamage * 0.1f, losses);
     }
 
     // shield 1: POWER_UP_PER_ATTACK, +0.2 % a swing
