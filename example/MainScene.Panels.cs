@@ -40,11 +40,12 @@ public static partial class MainScene
             return b;
         }).ToArray();
         inv.arrSprite_WeaponSlotIconBG = Sprites("SlotBG", 6);
-        // shields and armours: 12 cards, 4 tier frames
-        inv.arrButtonShieldSlot = Btns(12, "ShieldSlot", inv.arrObj_Tab[1].transform, (b, i) => b.onClick.AddListener(() => inv.Click_SheildSlot(i)));
+        // shields and armours: 12 cards (child 0 the select frame, child 1 the equip mark), 4 tier frames
+        System.Action<Button> marks = b => { Ui<Image>("obj_Select", b.transform, false); Ui<Image>("obj_Equip", b.transform, false); };
+        inv.arrButtonShieldSlot = Btns(12, "ShieldSlot", inv.arrObj_Tab[1].transform, (b, i) => { marks(b); b.onClick.AddListener(() => inv.Click_SheildSlot(i)); });
         inv.arrImage_ShieldTierFrame = Arr<Image>(4, "ShieldTierFrame", inv.arrObj_Tab[1].transform);
         inv.arrObj_ShieldTierFillIcon = Objs(4, "ShieldTierFillIcon", inv.arrObj_Tab[1].transform, false);
-        inv.arrButtonArmorSlot = Btns(12, "ArmorSlot", inv.arrObj_Tab[2].transform);
+        inv.arrButtonArmorSlot = Btns(12, "ArmorSlot", inv.arrObj_Tab[2].transform, (b, i) => { marks(b); b.onClick.AddListener(() => inv.Click_ArmorSlot(i)); });
         inv.arrImage_ArmorTierFrame = Arr<Image>(4, "ArmorTierFrame", inv.arrObj_Tab[2].transform);
         inv.arrObj_ArmorTierFillIcon = Objs(4, "ArmorTierFillIcon", inv.arrObj_Tab[2].transform, false);
         // pets and trophies

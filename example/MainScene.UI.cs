@@ -180,8 +180,9 @@ public static partial class MainScene
         ui.button_Demonization.interactable = false;
         ui.stp_Demonization = ui.button_Demonization.gameObject.AddComponent<SpriteToParticlesAsset.SpriteToParticles>();
 
-        // skill buttons (J15): dash (armour), defend (shield), attack (weapon)
-        Transform skills = Ui<RectTransform>("panel_SkillButtons", canvas, false);
+        // skill buttons (J15): dash (armour), defend (shield), attack (weapon); active in the scene, so each button's Awake
+        // subscribes to GameStart (its bubbles by the item's grade) before UIManager.Start hides the panel
+        Transform skills = Ui<RectTransform>("panel_SkillButtons", canvas);
         ui.panel_SkillButtons = skills.gameObject;
         ui.arrSkillButton = new[] { UI_SkillButton.SKILLBUTTON.DASH, UI_SkillButton.SKILLBUTTON.DEFFENSE, UI_SkillButton.SKILLBUTTON.ATTACK }
             .Select(type =>

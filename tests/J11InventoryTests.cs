@@ -263,7 +263,8 @@ public class J11InventoryTests
         Game.Load(() =>
         {
             Player(goldSkull: 600)();
-            ObscuredPrefs.SetString("ShieldSaveData", "1/0|0/0|0/0|2/1|" + string.Concat(Enumerable.Repeat("0/0|", 8)));
+            ObscuredPrefs.SetString("ShieldSaveData", "1/0|0/0|0/0|2/1|0/0|0/0|0/0|0/0|0/0|1/0|0/0|0/0|");
+            ObscuredPrefs.SetString("ArmorSaveData", "1/0|0/0|0/0|0/0|0/0|0/0|0/0|0/0|1/0|0/0|0/0|0/0|");
             ObscuredPrefs.SetBool("PvP_Reward_1200", true);
         });
         OpenPanel("button_Main_Inventory");
@@ -273,8 +274,18 @@ public class J11InventoryTests
         Game.Tap("ShieldSlot3");
         Assert.Equal(JsonManager.instance.GetLanguageText("SHIELD_NAME_3"), inv.text_InfoName.text);
         Assert.StartsWith("Lv.2 ", inv.text_InfoItemLevel.text);
+        Game.Tap("ShieldSlot9");                                 // a legendary shield: a second tap equips it
+        Game.Tap("ShieldSlot9");
+        Assert.Equal(9, ObscuredPrefs.GetInt("EquipedShieldNum", 0));
+        Assert.True(inv.arrButtonShieldSlot[9].transform.GetChild(1).gameObject.activeSelf);
+        Assert.False(inv.arrButtonShieldSlot[0].transform.GetChild(1).gameObject.activeSelf);
         Game.Tap("obj_ShieldAndArmorButtons");
-        Game.Tap("button_Tab2");                                 // armours: the same box button buys an armour box
+        Game.Tap("button_Tab2");                                 // armours: a card's info and passives; the box button buys an armour box
+        Game.Tap("ArmorSlot8");
+        Assert.Equal(JsonManager.instance.GetLanguageText("ARMOR_NAME_8"), inv.text_InfoName.text);
+        Assert.StartsWith("Lv.1 ", inv.text_InfoItemLevel.text);
+        Assert.Equal(new[] { "All damage +50%", "Critical +10%", "" }, inv.arrText_InfoShieldAndArmorPassiveSkill
+            .Select(t => t.gameObject.activeSelf ? t.text : "").ToArray());
         Game.Tap("obj_ShieldAndArmorButtons");
         Assert.Equal("-1|-2|", ObscuredPrefs.GetString("Chest", ""));
         Assert.Equal(0, GameManager.instance.goldSkullCount);
@@ -294,6 +305,15 @@ public class J11InventoryTests
         Game.Tap("button_Tab0");                                 // back on the weapons, the weapon buttons work again
         Game.Tap("button_Reinforcement");
         Assert.Equal(JsonManager.instance.GetLanguageText("ENCHANT"), inv.text_Title.text);
+
+        Game.Tap("obj_Blind");                                   // the next run: two defend bubbles, +30 % chest floors
+        OpenPanel("button_Inventory_Back");
+        Game.Tap("button_Main_Continue");
+        Assert.True(Game.RunUntil(() => GameManager.instance.playerController.currentHP > 0f, 5f));
+        UI_SkillButton defend = UIManager.instance.arrSkillButton[(int)UI_SkillButton.SKILLBUTTON.DEFFENSE];
+        Assert.Equal(2, defend.arrImage_Bubble.Count(b => b.enabled));
+        Assert.False(defend.obj_Lock.activeSelf);
+        Assert.Equal(0.3f, GameManager.instance.playerController.boxBonus);
     }
 
     // ---------------------------------------------------------------- J30

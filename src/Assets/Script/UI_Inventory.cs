@@ -209,6 +209,8 @@ public class UI_Inventory : MonoBehaviour
         selectedWeaponNum = equipedWeaponNum;
         equipedShieldNum = ObscuredPrefs.GetInt("EquipedShieldNum", 0);
         selectedShieldNum = equipedShieldNum;
+        equipedArmorNum = ObscuredPrefs.GetInt("EquipedArmorNum", 0);
+        selectedArmorNum = equipedArmorNum;
         currentSelectPetNum = 0;
 
         Click_Tab(0);
@@ -228,6 +230,9 @@ public class UI_Inventory : MonoBehaviour
 
         SelectSlot(ITEM_TYPE.SHIELD, selectedShieldNum);
         EquipedSlot(ITEM_TYPE.SHIELD, equipedShieldNum);
+
+        SelectSlot(ITEM_TYPE.ARMOR, selectedArmorNum);
+        EquipedSlot(ITEM_TYPE.ARMOR, equipedArmorNum);
 
         SetInfo(selectedItem);
 
@@ -480,6 +485,30 @@ public class UI_Inventory : MonoBehaviour
         }
     }
 
+    public void Click_ArmorSlot(int num)
+    {
+        if (selectedArmorNum == num)
+        {
+            if (equipedArmorNum != num)
+            {
+                SoundManager.instance.Play("ui_inventory_equip");
+                Click_EquipButton();
+            }
+        }
+
+        else
+        {
+            // non selected slot click
+
+            SoundManager.instance.Play("ui_looting_laning");
+
+            selectedArmorNum = num;
+            selectedItem = InventoryManager.instance.listArmor[selectedArmorNum];
+            SelectSlot(ITEM_TYPE.ARMOR, selectedArmorNum);
+            SetInfo(selectedItem);
+        }
+    }
+
     public void SetEnchantNeedSoul()
     {
         Weapon weapon = selectedItem as Weapon;
@@ -566,12 +595,16 @@ public class UI_Inventory : MonoBehaviour
 
             case INVENTORY_STATE.ARMOR:
                 {
+                    equipedArmorNum = selectedArmorNum;
+                    EquipedSlot(ITEM_TYPE.ARMOR, equipedArmorNum);
 
                     break;
                 }
 
             case INVENTORY_STATE.SHIELD:
                 {
+                    equipedShieldNum = selectedShieldNum;
+                    EquipedSlot(ITEM_TYPE.SHIELD, equipedShieldNum);
 
                     break;
                 }
@@ -1398,13 +1431,19 @@ public class UI_Inventory : MonoBehaviour
 
             case ITEM_TYPE.ARMOR:
                 {
-
+                    for (int i = 0; i < arrButtonArmorSlot.Length; i++)
+                    {
+                        arrButtonArmorSlot[i].transform.GetChild(0).gameObject.SetActive(i == num);
+                    }
                     break;
                 }
 
             case ITEM_TYPE.SHIELD:
                 {
-
+                    for (int i = 0; i < arrButtonShieldSlot.Length; i++)
+                    {
+                        arrButtonShieldSlot[i].transform.GetChild(0).gameObject.SetActive(i == num);
+                    }
                     break;
                 }
         }
@@ -1431,12 +1470,24 @@ public class UI_Inventory : MonoBehaviour
 
             case ITEM_TYPE.ARMOR:
                 {
+                    ObscuredPrefs.SetInt("EquipedArmorNum", num);
+                    for (int i = 0; i < arrButtonArmorSlot.Length; i++)
+                    {
+                        arrButtonArmorSlot[i].transform.GetChild(1).gameObject.SetActive(i == num);
+                    }
+                    SetInfo(InventoryManager.instance.equipedArmor);
 
                     break;
                 }
 
             case ITEM_TYPE.SHIELD:
                 {
+                    ObscuredPrefs.SetInt("EquipedShieldNum", num);
+                    for (int i = 0; i < arrButtonShieldSlot.Length; i++)
+                    {
+                        arrButtonShieldSlot[i].transform.GetChild(1).gameObject.SetActive(i == num);
+                    }
+                    SetInfo(InventoryManager.instance.equipedShield);
 
                     break;
                 }
