@@ -132,7 +132,7 @@ public class J08MenuTests
         Tap("button_Gift");
         Tap("button_Main_Chest");
         Assert.True(Game.RunUntil(() => ui.text_Tutorial.text == "Tap to open the chest." && ui.ts_Tutorial.gameObject.activeSelf, 2f));
-        Tap("Blind");                                           // "tap anywhere": the weapon box shows its weapon
+        Assert.Equal("Blind", Game.Tap("button_Open").name);    // "tap anywhere": the blind over Open takes the tap, the box opens once
         Engine.Run(1.5f);
         for (int i = 0; i < 3; i++)                             // the tutorial counts three Open taps: the weapon box goes,
         {                                                       // the armour box shows its armour, then goes

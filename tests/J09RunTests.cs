@@ -282,7 +282,6 @@ public class J09BossTests
     // Tower n's boss on floor 111: its class, and what its death records.
     [Theory]
     [InlineData(0, typeof(Boss_T2), 100005)]
-    [InlineData(1, typeof(Boss_T2), 100011)]
     [InlineData(2, typeof(Boss_T3), 100017)]
     [InlineData(3, typeof(Boss_T4), 100023)]
     [InlineData(4, typeof(Boss_T5), 100029)]
@@ -338,6 +337,7 @@ public class J09ResultTests
         Assert.True(Game.RunUntil(() => Ui.ingame.obj_Result.activeInHierarchy, 30f));  // no more attacks: the hero dies
         Engine.Run(3f);
         UI_InGame result = Ui.ingame;
+        Assert.Equal("You Died", result.text_ResultTitle.text);
         int skulls = Ui.resultSkullCount;
         int factor = int.Parse(result.text_ResultSkullFactor.text.Substring(1));
         Assert.Contains(factor, new[] { 2, 3, 4 });

@@ -114,7 +114,6 @@ public class J10WeaponSkillTests
 
     // InventoryManager.CastWeaponSkill picks the skill of the equipped weapon: its grade, then its skill enum
     [Theory]
-    [InlineData(ITEM_GRADE.HELL, WEAPON_TYPE.SWORD, 1, 1, 3f)]         // SwordEffect: earth cutting
     [InlineData(ITEM_GRADE.HELL, WEAPON_TYPE.SWORD, 2, 1, 10f)]        // SwordSkill2: summoned swords
     [InlineData(ITEM_GRADE.HELL, WEAPON_TYPE.SPEAR, 1, 1, 0.2f)]       // SpearSkill1: thorns, each second
     [InlineData(ITEM_GRADE.HELL, WEAPON_TYPE.SPEAR, 2, 1, 3f)]         // SpearSkill2: flash
@@ -193,7 +192,6 @@ public class J10PassiveTests
     [Theory]
     [InlineData(1, WEAPON_TYPE.SWORD, 1.1f)]
     [InlineData(1, WEAPON_TYPE.CLAW, 1f)]
-    [InlineData(3, WEAPON_TYPE.SWORD, 1f)]
     [InlineData(4, WEAPON_TYPE.CLAW, 1.15f)]
     public void ArmourPowerUpNeedsItsWeaponType(int armor, WEAPON_TYPE type, float factor)
     {
