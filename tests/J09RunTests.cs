@@ -196,6 +196,9 @@ public class J09NamedTests
         Assert.True(Fight(() => named.currentHP <= 0f, 20f));
         Assert.Equal(1, Counts[2]);
         Assert.Equal(1, Counts[golem ? 16 : 15]);
+        int dropped = Cur.arrMonster.Where(m => m.currentHP <= 0f).Sum(m => ((Monster)m).skullCount) + named.skullCount;
+        Engine.Run(1.5f);  // the skulls fly to the HUD, the named's too
+        Assert.Equal(dropped.ToString(), Ui.text_InGameSkullCount.text);
     }
 
     // Each named type's own attack; the hero kills the minions (a blow each) and leaves the named alone.

@@ -375,7 +375,6 @@ public class Monster : CharacterController
 			}
 		}
 		StartCoroutine(DeathCoroutine());
-		if (!GameManager.instance.isPvPMode) BroadcastMessage("SetSkull", SendMessageOptions.DontRequireReceiver);
 		if (base.gameObject.activeSelf)
 		{
 			currentFloor.RemoveMonsterCount();
@@ -406,6 +405,7 @@ public class Monster : CharacterController
 			arrRg2D[i].AddForce(new Vector2(Random.Range(-0.5f, 1f), 1.5f) * Random.Range(150f, 450f) * deathEffectPowerFactor);
 			arrRg2D[i].AddTorque(Random.Range(10f, 50f) * deathEffectPowerFactor);
 		}
+		if (!GameManager.instance.isPvPMode) BroadcastMessage("SetSkull", SendMessageOptions.DontRequireReceiver);
 		yield return new WaitForSeconds(1f);
 		float t = 0f;
 		Color color = Color.white;
