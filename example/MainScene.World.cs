@@ -58,9 +58,9 @@ public static partial class MainScene
         floor.monsterInterval = 0.4f;
         floor.barrierMoveTime = 3f;                  // the barrier's sweep from the right edge to the left wall
 
-        floor.col_Wall = Add<BoxCollider2D>("col_Wall", floor.transform);          // behind the player
-        floor.col_Wall.transform.localPosition = new Vector3(-3.3f, 0.75f, 0f);
-        floor.col_Wall.size = new Vector2(0.2f, 1.5f);
+        floor.col_Wall = Add<BoxCollider2D>("col_Wall", floor.transform);          // behind the player, its face at -3.2;
+        floor.col_Wall.transform.localPosition = new Vector3(-3.7f, 0.75f, 0f);    // thick: the barrier cannot squeeze him through
+        floor.col_Wall.size = new Vector2(1f, 1.5f);
         floor.col_RightWall = Add<BoxCollider2D>("col_RightWall", floor.transform);
         floor.col_RightWall.transform.localPosition = new Vector3(3.3f, 0.75f, 0f);
         floor.col_RightWall.size = new Vector2(0.2f, 1.5f);
@@ -70,10 +70,10 @@ public static partial class MainScene
         bottom.size = new Vector2(8f, 0.2f); bottom.offset = new Vector2(0f, -0.1f);
         bottom.gameObject.layer = LayerFloor;
         bottom.gameObject.tag = "Floor";
-        floor.sr_Barrier = Add<SpriteRenderer>("ts_Barrier", floor.transform);       // the sweeping barrier
+        floor.sr_Barrier = Add<SpriteRenderer>("ts_Barrier", floor.transform);       // the sweeping barrier: solid, pushes the hero's body
         floor.ts_Barrier = floor.sr_Barrier.transform;
         BoxCollider2D barrier = floor.ts_Barrier.gameObject.AddComponent<BoxCollider2D>();
-        barrier.size = new Vector2(0.3f, 1.5f); barrier.offset = new Vector2(0f, 0.75f); barrier.isTrigger = true;
+        barrier.size = new Vector2(0.3f, 1.5f); barrier.offset = new Vector2(0f, 0.75f);
         floor.pref_BarrierBreak = Go("BarrierBreak", prefabs);
 
         floor.arrSR_Bottom = Arr<SpriteRenderer>(1, "sr_Bottom", floor.transform);

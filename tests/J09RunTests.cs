@@ -143,14 +143,21 @@ public class J09CombatTests
     }
 
     [Fact]
-    public void TheBarrierSweepsInAndAnAttackInReachBreaksIt()
+    public void TheBarrierCarriesTheGuardingHeroToTheWallAndAnAttackInReachBreaksIt()
     {
         Load(0);
         Continue();
-        Ui.sc_Button_Deffense.OnPointerDown(Finger());
+        Ui.sc_Button_Deffense.OnPointerDown(Finger());  // the shield holds the line off: only the barrier reaches him
 
         Transform barrier = Cur.ts_Barrier;
         Assert.True(Game.RunUntil(() => barrier.gameObject.activeSelf, 16f));
+        Assert.True(Game.RunUntil(() => Hero.isWallCollision, 2f));
+        Assert.True(Hero.transform.position.x < -2.9f);  // carried to the wall's face
+        Engine.Run(0.6f);
+        Assert.False(Ui.button_Attack.interactable);
+        Assert.True(Ui.button_Deffense.interactable);
+
+        Game.Tap("button_Dash");  // off the wall: Attack again
         Func<bool> broken = () => UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name == "BarrierBreak(Clone)");
         Assert.True(Game.RunUntil(() =>
         {

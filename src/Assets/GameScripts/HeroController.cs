@@ -217,10 +217,17 @@ public abstract class HeroController : CharacterController {
 		transform.position = targetPos;
 		iEnumeratorPush = null;
 
-		if (targetPos.x <= wallPositionX) {
-			isWallCollision = true;
-			if (this is PlayerController) UIManager.instance.SetSkillButtonsEnable(false, 0.5f, false, true);
-		}
+		if (targetPos.x <= wallPositionX) HitWall();
+	}
+
+	// The floor's wall stops the body when something solid (the barrier) carries it there
+	private void OnCollisionEnter2D(Collision2D other) {
+		if (!isWallCollision && currentFloor != null && other.collider == currentFloor.col_Wall) HitWall();
+	}
+
+	private void HitWall() {
+		isWallCollision = true;
+		if (this is PlayerController) UIManager.instance.SetSkillButtonsEnable(false, 0.5f, false, true);
 	}
 
 	// Skill gauges: armour (DASH), shield (DEFFENSE) and weapon (ATTACK), up to one bubble per grade
