@@ -425,14 +425,17 @@ public class J09DevilTests
         Assert.Equal(1f, Ui.image_DemonizationGuage.fillAmount);
 
         float damage = Hero.finalDamage;
+        int floor = Gm.floorCount;
         Game.Tap("button_Demonization");
         Engine.Run(0.5f);
         Assert.Single(UnityEngine.Object.FindObjectsOfType<Summon_Demon>());
         Assert.False(Ui.button_Demonization.interactable);
         Fight(() => false, 1f);
         Assert.True(Hero.finalDamage > damage);  // the devil power of shield and armour
-        Fight(() => false, 11f);
-        Assert.Equal(damage, Hero.finalDamage);
-        Assert.True(Ui.image_DemonizationGuage.fillAmount < 0.5f);  // drains while the hero fights
+        Assert.True(Fight(() => Ui.image_DemonizationGuage.fillAmount < 0.05f, 20f));  // the gauge holds while the hero climbs
+        Assert.True(Gm.floorCount > floor);  // the demon cleared the floor
+        Assert.True(Hero.finalDamage > damage);  // devil mode holds with it
+        Assert.True(Fight(() => Ui.image_DemonizationGuage.fillAmount == 0f, 1f));
+        Assert.True(Fight(() => Hero.finalDamage == damage, 4f));  // and ends with it
     }
 }

@@ -136,7 +136,7 @@ public class PlayerController : HeroController {
 		GameManager.instance.cameraController.SetDevilBG(true);
 		Instantiate(pref_SummonDemon);
 
-		yield return new WaitForSeconds(1f + 10f * (1f + TalentManager.instance.GetValue(TALENT.DEVIL_TIME_UP)));
+		while (UIManager.instance.image_DemonizationGuage.fillAmount > 0f) yield return null;	// until the gauge has drained, on its clock
 
 		isDemonization = false;
 		GameManager.instance.cameraController.SetDevilBG(false);
