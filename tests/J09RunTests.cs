@@ -144,14 +144,21 @@ public class J09CombatTests
     }
 
     [Fact]
-    public void TheBarrierSweepsInAndAnAttackInReachBreaksIt()
+    public void TheBarrierCarriesTheGuardingHeroToTheWallAndAnAttackInReachBreaksIt()
     {
         Load(0);
         Continue();
-        Ui.sc_Button_Deffense.OnPointerDown(Finger());
+        Ui.sc_Button_Deffense.OnPointerDown(Finger());  // the shield holds the line off: only the barrier reaches him
 
         Transform barrier = Cur.ts_Barrier;
         Assert.True(Game.RunUntil(() => barrier.gameObject.activeSelf, 16f));
+        Assert.True(Game.RunUntil(() => Hero.isWallCollision, 2f));
+        Assert.True(Hero.transform.position.x < -2.9f);  // carried to the wall's face
+        Engine.Run(0.6f);
+        Assert.False(Ui.button_Attack.interactable);
+        Assert.True(Ui.button_Deffense.interactable);
+
+        Game.Tap("button_Dash");  // off the wall: Attack again
         Func<bool> broken = () => UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name == "BarrierBreak(Clone)");
         Assert.True(Game.RunUntil(() =>
         {
@@ -197,6 +204,9 @@ public class J09NamedTests
         Assert.True(Fight(() => named.currentHP <= 0f, 20f));
         Assert.Equal(1, Counts[2]);
         Assert.Equal(1, Counts[golem ? 16 : 15]);
+        int dropped = Cur.arrMonster.Where(m => m.currentHP <= 0f).Sum(m => ((Monster)m).skullCount) + named.skullCount;
+        Engine.Run(1.5f);  // the skulls fly to the HUD, the named's too
+        Assert.Equal(dropped.ToString(), Ui.text_InGameSkullCount.text);
     }
 
     // Each named type's own attack; the hero kills the minions (a blow each) and leaves the named alone.
@@ -416,14 +426,17 @@ public class J09DevilTests
         Assert.Equal(1f, Ui.image_DemonizationGuage.fillAmount);
 
         float damage = Hero.finalDamage;
+        int floor = Gm.floorCount;
         Game.Tap("button_Demonization");
         Engine.Run(0.5f);
         Assert.Single(UnityEngine.Object.FindObjectsOfType<Summon_Demon>());
         Assert.False(Ui.button_Demonization.interactable);
         Fight(() => false, 1f);
         Assert.True(Hero.finalDamage > damage);  // the devil power of shield and armour
-        Fight(() => false, 11f);
-        Assert.Equal(damage, Hero.finalDamage);
-        Assert.True(Ui.image_DemonizationGuage.fillAmount < 0.5f);  // drains while the hero fights
+        Assert.True(Fight(() => Ui.image_DemonizationGuage.fillAmount < 0.05f, 20f));  // the gauge holds while the hero climbs
+        Assert.True(Gm.floorCount > floor);  // the demon cleared the floor
+        Assert.True(Hero.finalDamage > damage);  // devil mode holds with it
+        Assert.True(Fight(() => Ui.image_DemonizationGuage.fillAmount == 0f, 1f));
+        Assert.True(Fight(() => Hero.finalDamage == damage, 4f));  // and ends with it
     }
 }
