@@ -405,8 +405,7 @@ public class J09AutoTests
         Assert.InRange(minutes, 9.9, 10.0);
         int attacks = 0;  // the held button repeats the attack
         Hero.event_Attack.AddListener(() => attacks++);
-        Ui.button_Attack.GetComponent<UI_Button>().OnPointerDown(Finger());
-        Engine.Run(0.5f);
+        Pointer.Hold(Game.Find("button_Attack"), 0.5f);
         Assert.True(attacks >= 20);
     }
 }

@@ -208,7 +208,9 @@ public class J10PassiveTests
         J10.StartRun();
 
         List<float> losses = J10.Losses(4f, J10.HoldGuard);
-        J10.AllEqual(J10.Player.finalDamage * 0.1f, losses);
+        float hit = J10.Player.finalDamage * 0.1f;     // a minion pushed back may come again and take a second hit
+        Assert.Equal(hit, losses.Min(), 3);
+        Assert.All(losses, d => Assert.Equal(Mathf.Round(d / hit), d / hit, 3));
     }
 
     // shield 1: POWER_UP_PER_ATTACK, +0.2 % a swing
