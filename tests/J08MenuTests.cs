@@ -12,18 +12,10 @@ public class J08MenuTests
 {
     static UIManager ui { get { return UIManager.instance; } }
 
-    static void Veteran(int lastFloor)
-    {
-        ObscuredPrefs.SetBool("Tutorial1", true);
-        ObscuredPrefs.SetBool("Tutorial2", true);
-        ObscuredPrefs.SetInt("LastFloorCount", lastFloor);
-        ObscuredPrefs.SetInt("RewardKeyByFloor", 99);   // the milestone keys were granted before
-    }
-
     // a save from before the milestone keys
     static void OldVeteran(int lastFloor)
     {
-        Veteran(lastFloor);
+        Game.Veteran(lastFloor);
         ObscuredPrefs.SetInt("RewardKeyByFloor", 0);
     }
 
@@ -47,7 +39,7 @@ public class J08MenuTests
     {
         Game.Load(() =>
         {
-            Veteran(39);
+            Game.Veteran(39);
             ObscuredPrefs.SetInt("Skull", 1234);
             ObscuredPrefs.SetInt("GoldSkull", 56);
             ObscuredPrefs.SetInt("Soul", 78);
@@ -71,7 +63,7 @@ public class J08MenuTests
     [Fact]
     public void PvPOpensAt40FloorsAndTheChestButtonNeedsAChest()
     {
-        Game.Load(() => Veteran(40));
+        Game.Load(() => Game.Veteran(40));
 
         Assert.True(ui.button_Main_PvP.interactable);
         Assert.False(ui.button_Main_PvP.transform.GetChild(1).gameObject.activeSelf);
@@ -178,7 +170,7 @@ public class J08MenuTests
     [Fact]
     public void EachMenuPanelOpensAndClosesThroughItsButtons()
     {
-        Game.Load(() => { Veteran(40); ObscuredPrefs.SetString("Chest", "5|"); });
+        Game.Load(() => { Game.Veteran(40); ObscuredPrefs.SetString("Chest", "5|"); });
         var panels = new[]
         {
             new[] { "button_Main_World", "panel_Worldmap", "button_WorldMap_Back" },
@@ -203,7 +195,7 @@ public class J08MenuTests
     [Fact]
     public void EscapeClosesTheTopmostPanelThenAsksToQuit()
     {
-        Game.Load(() => Veteran(0));
+        Game.Load(() => Game.Veteran(0));
         Game.Tap("button_Main_Quest");
         Game.Tap("button_Main_Option");
         Game.Tap("button_Credits");
@@ -233,7 +225,7 @@ public class J08MenuTests
     [Fact]
     public void MenuAndPopupTextsComeFromTheLanguageTableWithItsFont()
     {
-        Game.Load(() => Veteran(0));
+        Game.Load(() => Game.Veteran(0));
         Escape();
         Engine.Step();                                          // the popup's labels start
 
@@ -254,7 +246,7 @@ public class J08MenuTests
         AutoSelectFont.font = null;                             // the fonts are picked once a run of the program
         try
         {
-            Game.Load(() => Veteran(0));
+            Game.Load(() => Game.Veteran(0));
             Text world = ui.button_Main_World.GetComponentInChildren<Text>();
             Assert.Equal("BMHANNA_11yrs_otf", world.font.name);
             Assert.Equal(14, world.fontSize);
@@ -271,7 +263,7 @@ public class J08MenuTests
     [Fact]
     public void TheRatePromptShowsOnceWhenTheRecordReaches40()
     {
-        Game.Load(() => Veteran(39));
+        Game.Load(() => Game.Veteran(39));
         Assert.False(ui.obj_Rate.activeSelf);
 
         ObscuredPrefs.SetInt("LastFloorCount", 40);
@@ -288,7 +280,7 @@ public class J08MenuTests
     [Fact]
     public void EscapeInARunPausesUnderTheOptionsAndClosingResumes()
     {
-        Game.Load(() => Veteran(0));
+        Game.Load(() => Game.Veteran(0));
         GameManager.instance.Continue();
         Engine.Run(2f);
 

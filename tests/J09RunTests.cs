@@ -19,10 +19,7 @@ static class J09
     {
         Game.Load(() =>
         {
-            ObscuredPrefs.SetBool("Tutorial1", true);
-            ObscuredPrefs.SetBool("Tutorial2", true);
-            ObscuredPrefs.SetInt("LastFloorCount", lastFloor);
-            ObscuredPrefs.SetInt("RewardKeyByFloor", 99);   // the milestone keys were granted before
+            Game.Veteran(lastFloor);
             ObscuredPrefs.SetString("WeaponSaveData", "0/0/0/0/0/0/SWORD_NAME_NORMAL_T0/1/3/4.5/" + damage + "/0.0015/0.023/0.0015/0/0/0/-1|");
             if (more != null) more();
         });

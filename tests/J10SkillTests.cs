@@ -26,8 +26,7 @@ static class J10
     {
         Game.Load(() =>
         {
-            ObscuredPrefs.SetBool("Tutorial1", true);
-            ObscuredPrefs.SetBool("Tutorial2", true);
+            Game.Veteran();
             ObscuredPrefs.SetString("WeaponSaveData", weapon);
             ObscuredPrefs.SetString("ShieldSaveData", Owned(shield));
             ObscuredPrefs.SetInt("EquipedShieldNum", shield);

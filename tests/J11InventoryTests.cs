@@ -21,10 +21,7 @@ public class J11InventoryTests
     {
         return () =>
         {
-            ObscuredPrefs.SetBool("Tutorial1", true);
-            ObscuredPrefs.SetBool("Tutorial2", true);
-            ObscuredPrefs.SetInt("LastFloorCount", lastFloor);
-            ObscuredPrefs.SetInt("RewardKeyByFloor", 99);   // the milestone keys were granted before
+            Game.Veteran(lastFloor);
             ObscuredPrefs.SetString("Chest", chests);
             if (weapons != null) ObscuredPrefs.SetString("WeaponSaveData", weapons);
             ObscuredPrefs.SetInt("Soul", soul);
@@ -326,8 +323,7 @@ public class J11InventoryTests
         Assert.Equal(1, Item(0).itemLevel);
         Assert.Same(Item(0), Inv.equipedWeapon);
 
-        ObscuredPrefs.SetBool("Tutorial1", true);
-        ObscuredPrefs.SetBool("Tutorial2", true);
+        Game.Veteran();
         ObscuredPrefs.SetString("Chest", "-1|5|");
         ObscuredPrefs.SetInt("Soul", 100);
         Game.Restart();

@@ -18,8 +18,7 @@ static class J12
         Application.Quit();
         Game.Load(() =>
         {
-            ObscuredPrefs.SetBool("Tutorial1", true);
-            ObscuredPrefs.SetBool("Tutorial2", true);
+            Game.Veteran();
             ObscuredPrefs.SetInt("GoldSkull", goldSkull);
             ObscuredPrefs.SetInt("Skull", skull);
             if (more != null) more();

@@ -16,10 +16,7 @@ public class J14PvPTests
     {
         return () =>
         {
-            ObscuredPrefs.SetBool("Tutorial1", true);
-            ObscuredPrefs.SetBool("Tutorial2", true);
-            ObscuredPrefs.SetInt("LastFloorCount", 45);
-            ObscuredPrefs.SetInt("RewardKeyByFloor", 99);   // the milestone keys were granted before
+            Game.Veteran(45);
             ObscuredPrefs.SetInt("Skull", skull);
             ObscuredPrefs.SetInt("PvPScore", score);
             ObscuredPrefs.SetInt("PvPWinning", winning);

@@ -45,14 +45,6 @@ public class J15ServicesTests : IDisposable
         Environment.SetEnvironmentVariable("TOWERBREAKER_PLAYER_ID", playerId);
     }
 
-    static void Veteran(int lastFloor)
-    {
-        ObscuredPrefs.SetBool("Tutorial1", true);
-        ObscuredPrefs.SetBool("Tutorial2", true);
-        ObscuredPrefs.SetInt("LastFloorCount", lastFloor);
-        ObscuredPrefs.SetInt("RewardKeyByFloor", 99);   // the milestone keys were granted before
-    }
-
     static string Popup()
     {
         Assert.NotNull(Game.Find("panel_Popup"));
@@ -62,7 +54,7 @@ public class J15ServicesTests : IDisposable
     // A checkpoint at floor 20 with a sword strong enough to clear it.
     static void StrongAt20()
     {
-        Veteran(20);
+        Game.Veteran(20);
         ObscuredPrefs.SetString("WeaponSaveData", "0/0/0/0/0/0/W/1/1000/1000/1000/0.01/0.01/0.01/0/0/0/-1|");
     }
 
@@ -83,7 +75,7 @@ public class J15ServicesTests : IDisposable
         SignInAs("j29-" + Guid.NewGuid().ToString("N"));
         Game.Load(() =>
         {
-            Veteran(45);
+            Game.Veteran(45);
             ObscuredPrefs.SetInt("Skull", 1234);
             ObscuredPrefs.SetInt("Talent3", 2);
             ObscuredPrefs.SetBool("PvP_Reward_300", true);
@@ -96,7 +88,7 @@ public class J15ServicesTests : IDisposable
         Game.Tap("button_CloudSaveTime");
         Assert.Equal(savedAt, Popup());
 
-        Game.Load(() => Veteran(0));
+        Game.Load(() => Game.Veteran(0));
         Assert.Equal(0, ObscuredPrefs.GetInt("Skull", 0));
         Game.Tap("button_Main_Option");
         Game.Tap("button_CloudLoad");
@@ -119,7 +111,7 @@ public class J15ServicesTests : IDisposable
     public void J29_J31_WithoutSignInCloudSaveAsksToSignInAndTheLeaderboardShowsNothing()
     {
         SignInAs("none");
-        Game.Load(() => { Veteran(45); ObscuredPrefs.SetInt("PvPScore", 700); });
+        Game.Load(() => { Game.Veteran(45); ObscuredPrefs.SetInt("PvPScore", 700); });
         Game.Tap("button_Main_Option");
         Game.Tap("button_CloudSave");
         Assert.Equal("Please sign in to Google Play Games first.", Popup());
@@ -141,7 +133,7 @@ public class J15ServicesTests : IDisposable
     public void J31_BootSignsInReportsThePvPScoreAndTheLeaderboardButtonShowsIt()
     {
         SignInAs("j31-player");
-        Game.Load(() => { Veteran(45); ObscuredPrefs.SetInt("PvPScore", 1234); });
+        Game.Load(() => { Game.Veteran(45); ObscuredPrefs.SetInt("PvPScore", 1234); });
         Assert.Contains("FB.ActivateApp()\n", log.ToString());
         Assert.Contains("Signed in as j31-player", log.ToString());
 

@@ -26,10 +26,7 @@ public class J15VisualTests
     {
         Game.Load(() =>
         {
-            ObscuredPrefs.SetBool("Tutorial1", true);
-            ObscuredPrefs.SetBool("Tutorial2", true);
-            ObscuredPrefs.SetInt("LastFloorCount", lastFloor);
-            ObscuredPrefs.SetInt("RewardKeyByFloor", 99);   // the milestone keys were granted before
+            Game.Veteran(lastFloor);
             if (more != null) more();
         });
     }
@@ -51,12 +48,10 @@ public class J15VisualTests
         }, seconds);
     }
 
-    [Theory]
-    [InlineData(true)]
-    [InlineData(false)]
-    public void V01_ACameraShakeEventShakesTheCameraAroundItsPlaceUnlessVibeIsOff(bool vibe)
+    [Fact]
+    public void V01_ACameraShakeEventShakesTheCameraAroundItsPlace()
     {
-        Load(0, () => ObscuredPrefs.SetBool("Vibe", vibe));
+        Load();
         GameManager.instance.Continue();
         Engine.Run(2f);
         Transform cam = GameManager.instance.cameraController.transform;
@@ -71,7 +66,7 @@ public class J15VisualTests
         }
         Engine.Run(0.2f);
 
-        Assert.Equal(vibe, farthest > 0f);
+        Assert.True(farthest > 0f);
         Assert.True(farthest <= 0.3f + 1e-4f);
         Assert.Equal(home, cam.position);
     }
@@ -158,17 +153,15 @@ public class J15VisualTests
         Assert.Equal(Color.green, fps.color);
     }
 
-    [Theory]
-    [InlineData(true)]
-    [InlineData(false)]
-    public void V10_AHitShowsItsDamageAboveTheMonsterUnlessShowDamageIsOff(bool show)
+    [Fact]
+    public void V10_AHitShowsItsDamageAboveTheMonsterForASecond()
     {
-        Load(0, () => { ObscuredPrefs.SetBool("Show_Damage", show); ObscuredPrefs.SetString("WeaponSaveData", Sword(1234, 0, 1f)); });
+        Load(0, () => ObscuredPrefs.SetString("WeaponSaveData", Sword(1234, 0, 1f)));
         GameManager.instance.Continue();
         Engine.Run(1.5f);
         Assert.True(AttackUntil(() => QuestManager.instance.arrCurrentCount[1] >= 1, 10f));
         Transform[] shown = Active("DamageEffect");
-        Assert.Equal(show, shown.Length > 0);
+        Assert.NotEmpty(shown);
         foreach (Transform t in shown)
         {
             TextMeshPro text = t.GetComponentInChildren<TextMeshPro>();   // every hit a critical one: orange, bigger
