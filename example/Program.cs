@@ -9,7 +9,6 @@
 //   quit
 // Usage: dotnet run --project example [-- --fresh]   (save folder: $TOWERBREAKER_DATA or ./save; --fresh clears it)
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
