@@ -409,11 +409,13 @@ public class J09AutoTests
 
 public class J09DevilTests
 {
-    [Fact]
-    public void KillsFillTheDevilGaugeAndDevilModeSummonsTheDemonForItsTime()
+    [Theory]
+    [InlineData(0, 10f)]
+    [InlineData(5, 15f)]  // DEVIL_TIME_UP at its top, +50 %: the gauge and devil mode last longer
+    public void KillsFillTheDevilGaugeAndDevilModeSummonsTheDemonForItsTime(int timeUp, float drain)
     {
         // DEVIL learnt, DEVIL_GAGE_UP at its top (+25 % a kill: 80 kills), from the 54 minions of floor 20
-        Load(20, 1e7f, () => { ObscuredPrefs.SetInt("Talent7", 1); ObscuredPrefs.SetInt("Talent16", 5); });
+        Load(20, 1e7f, () => { ObscuredPrefs.SetInt("Talent7", 1); ObscuredPrefs.SetInt("Talent16", 5); ObscuredPrefs.SetInt("Talent17", timeUp); });
         DebugStart(20);
         Assert.True(Ui.image_DemonizationFrame.gameObject.activeSelf);
         Assert.False(Ui.button_Demonization.interactable);
@@ -423,16 +425,23 @@ public class J09DevilTests
 
         float damage = Hero.finalDamage;
         int floor = Gm.floorCount;
+        float clock = 0f;  // the gauge's own time, after its first second: it holds while the hero climbs
+        Func<Func<bool>, Func<bool>> timed = until => () =>
+        {
+            if (Ui.image_DemonizationGuage.fillAmount < 1f && !Gm.isFloorClimbing) clock += Time.deltaTime;
+            return until();
+        };
         Game.Tap("button_Demonization");
         Engine.Run(0.5f);
         Assert.Single(UnityEngine.Object.FindObjectsOfType<Summon_Demon>());
         Assert.False(Ui.button_Demonization.interactable);
-        Fight(() => false, 1f);
+        Fight(timed(() => false), 1f);
         Assert.True(Hero.finalDamage > damage);  // the devil power of shield and armour
-        Assert.True(Fight(() => Ui.image_DemonizationGuage.fillAmount < 0.05f, 20f));  // the gauge holds while the hero climbs
+        Assert.True(Fight(timed(() => Ui.image_DemonizationGuage.fillAmount < 0.05f), 30f));
         Assert.True(Gm.floorCount > floor);  // the demon cleared the floor
         Assert.True(Hero.finalDamage > damage);  // devil mode holds with it
-        Assert.True(Fight(() => Ui.image_DemonizationGuage.fillAmount == 0f, 1f));
+        Assert.True(Fight(timed(() => Ui.image_DemonizationGuage.fillAmount == 0f), 1f));
+        Assert.InRange(clock, drain - 0.2f, drain + 0.2f);
         Assert.True(Fight(() => Hero.finalDamage == damage, 4f));  // and ends with it
     }
 }

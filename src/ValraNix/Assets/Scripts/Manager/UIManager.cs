@@ -2443,12 +2443,13 @@ public class UIManager : MonoBehaviour
     {
         yield return new WaitForSeconds(1);
         float t = 0;
+        float duration = 10f * (1f + TalentManager.instance.GetValue(TALENT.DEVIL_TIME_UP));
         
-        while ( t < 10f )
+        while ( t < duration )
         {
             if ( !GameManager.instance.playerController.isPause && !GameManager.instance.isFloorClimbing )
             {
-                image_DemonizationGuage.fillAmount = Mathf.Lerp(1, 0, t / 10);
+                image_DemonizationGuage.fillAmount = Mathf.Lerp(1, 0, t / duration);
                 t += Time.deltaTime;
             }
 
