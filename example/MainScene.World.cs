@@ -173,7 +173,7 @@ public static partial class MainScene
         // the attack effects: scene objects the relay puts in front of the hero at each strike
         Transform effects = Go(name + "_AttackEffects", null).transform;
         controller.ani_StabEffect = AttackEffect("ani_StabEffect", effects, position, 0.8f);
-        controller.ani_AttackEffectUp = AttackEffect("ani_AttackEffectUp", effects, position, 0.8f);
+        controller.ani_AttackEffectUp = AttackEffect("ani_AttackEffectUp", effects, position + Vector3.up * 0.3f, 0.8f);   // the upswing's arc above
         controller.ani_AttackEffectDown = AttackEffect("ani_AttackEffectDown", effects, position, 0.8f);
         controller.ani_SpearAttack1 = AttackEffect("ani_SpearAttack1", effects, position, 1.2f);
         controller.ani_SpearAttack2 = AttackEffect("ani_SpearAttack2", effects, position, 1.2f);

@@ -140,13 +140,13 @@ public class PlayerAnimationController : MonoBehaviour
             if (controller is PlayerController)
             {
                 ((PlayerController)controller).ani_AttackEffectDown.SetTrigger("Attack");
-                ((PlayerController)controller).ani_AttackEffectDown.transform.position = GameManager.instance.playerController.transform.position + swordAttack2Pos;
+                ((PlayerController)controller).ani_AttackEffectDown.transform.position = GameManager.instance.playerController.transform.position + swordAttack3Pos;
             }
 
             else if (controller is AIController)
             {
                 ((AIController)controller).ani_AttackEffectDown.SetTrigger("Attack");
-                ((AIController)controller).ani_AttackEffectDown.transform.position = GameManager.instance.aiController.transform.position + swordAttack2Pos;
+                ((AIController)controller).ani_AttackEffectDown.transform.position = GameManager.instance.aiController.transform.position + swordAttack3Pos;
             }
         }
     }
@@ -159,13 +159,13 @@ public class PlayerAnimationController : MonoBehaviour
             if (controller is PlayerController)
             {
                 ((PlayerController)controller).ani_AttackEffectUp.SetTrigger("Attack");
-                ((PlayerController)controller).ani_AttackEffectUp.transform.position = GameManager.instance.playerController.transform.position + swordAttack3Pos;
+                ((PlayerController)controller).ani_AttackEffectUp.transform.position = GameManager.instance.playerController.transform.position + swordAttack2Pos;
             }
 
             else if (controller is AIController)
             {
                 ((AIController)controller).ani_AttackEffectUp.SetTrigger("Attack");
-                ((AIController)controller).ani_AttackEffectUp.transform.position = GameManager.instance.aiController.transform.position + swordAttack3Pos;
+                ((AIController)controller).ani_AttackEffectUp.transform.position = GameManager.instance.aiController.transform.position + swordAttack2Pos;
             }
         }
     }

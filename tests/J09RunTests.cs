@@ -238,6 +238,28 @@ public class J09NamedTests
             else Assert.Equal(0.5f, minion.pushDistance, 2);
         }
     }
+
+    // The upgraded named of a save floor above the record buffs 1.5 times harder; its death takes the buff back whole
+    [Fact]
+    public void AnUpgradedPriestsSpeedBuffEndsWithItsDeath()
+    {
+        Named priest = null;
+        for (int i = 0; i < 60 && priest == null; i++)
+        {
+            Load(19);
+            DebugStart(20, 0f);  // tower 1, floor 20: its first named upgraded
+            Named first = Cur.listNamed[0] as Named;
+            if (first != null && first.namedType == NAMED.PRIEST && first.passive[0] == NAMED_PASSIVE_SKILL.MONSTER_SPEED_UP) priest = first;
+        }
+        Assert.NotNull(priest);
+        Monster minion = (Monster)Cur.arrMonster.Last();
+        float speed = minion.targetMoveSpeed;
+        Assert.True(Game.RunUntil(() => priest.obj_SkillBuffIcon[0].activeSelf, 20f));
+        Assert.Equal(speed * 2.25f, minion.targetMoveSpeed, 2);
+
+        priest.HitDamage(HIT.NORMAL, priest.currentHP);  // the killing blow
+        Assert.Equal(speed, minion.targetMoveSpeed, 2);
+    }
 }
 
 public class J09LootTests

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using CodeStage.AntiCheat.ObscuredTypes;
@@ -129,6 +130,54 @@ public class J14PvPTests
             return killsAtNamed >= 0 || kills() > 10;
         }, 60f));
         Assert.Equal(10, killsAtNamed);
+    }
+
+    // A named monster that dies on the bot's floor fills the bot's gauge, not the player's
+    [Fact]
+    public void ANamedKilledOnTheAIFloorCountsForTheAI()
+    {
+        Game.Load(Save(skull: 5000, tries: 0, weapon: "0/0/0/0/0/0/SWORD_NAME_0/40/100/100/100/0/0/0/0/0/0/0|"));
+        StartMatch();
+        Floor aiFloor = GameManager.instance.pvpAIFloor;
+        HoldGuard();
+        Assert.True(Game.RunUntil(() =>
+        {
+            if (Engine.frameCount % 6 == 0) Game.Tap("button_Attack");
+            return aiFloor.listNamed.Count > 0;
+        }, 60f));
+
+        UI_InGame_PvP gauges = UIManager.instance.ingame_PvP;
+        float player = gauges.image_Player_Guage.fillAmount, ai = gauges.image_AI_Guage.fillAmount;
+        CharacterController named = aiFloor.listNamed[0];
+        named.HitDamage(HIT.NORMAL, named.currentHP);  // the bot's killing blow
+        Assert.Equal(player, gauges.image_Player_Guage.fillAmount);
+        Assert.NotEqual(ai, gauges.image_AI_Guage.fillAmount);
+    }
+
+    // The bot's summoned swords (three bubbles: two more swords) all hit with the bot's damage
+    [Fact]
+    public void TheBotsSummonedSwordsAllHitWithTheBotsDamage()
+    {
+        Game.Load(Save(skull: 5000, tries: 0, weapon: J10.Weapon(ITEM_GRADE.HELL, WEAPON_TYPE.SWORD, 2, 1, 1)));
+        StartMatch();
+        HoldGuard();
+        AIController ai = GameManager.instance.aiController;
+        CharacterController[] line = GameManager.instance.pvpAIFloor.arrMonster;
+        Assert.True(Game.RunUntil(() => line[0].transform.position.x - ai.transform.position.x < 1.5f, 10f));
+
+        List<float> hits = new List<float>();
+        float[] hp = line.Select(m => m.currentHP).ToArray();
+        InventoryManager.instance.CastWeaponSkill(ai.weapon, 3);
+        for (int f = 0; f < 150; f++)
+        {
+            Engine.Step();
+            hits.AddRange(line.Select((m, i) => hp[i] - m.currentHP).Where(d => d > 0f));
+            hp = line.Select(m => m.currentHP).ToArray();
+        }
+        float[] factor = DataManager.instance.WEAPON_SKILL_ACTIVE2_SWORD_DAMAGE;
+        Assert.NotEqual(ai.finalDamage, GameManager.instance.playerController.skillDamage);  // the bot plays weaker (level 0 or 1)
+        Assert.Contains(hits, d => Math.Abs(d - ai.finalDamage * factor[2] * 2f) < 1e-3f);
+        Assert.DoesNotContain(hits, d => Math.Abs(d - GameManager.instance.playerController.skillDamage * factor[1]) < 1e-3f);
     }
 
     // Leaving through the pause menu counts as a loss and ends the streak.

@@ -249,6 +249,36 @@ public class J15VisualTests
         Assert.Equal(1, all.Where((t, i) => t.position != before[i]).Count());   // the other weapons' effects stay put
     }
 
+    // The sword's chain: stab, up, down; the up and down swings each put their own effect at its own place
+    [Fact]
+    public void V13_TheSwordsUpAndDownSwingsEachPlaceTheirOwnEffect()
+    {
+        Load(0, () => ObscuredPrefs.SetString("WeaponSaveData", Weapon(0, 1)));
+        GameManager.instance.Continue();
+        Assert.True(Game.RunUntil(() => UIManager.instance.button_Dash.interactable, 5f));
+        Transform[] swings = { Player.ani_AttackEffectUp.transform, Player.ani_AttackEffectDown.transform };
+        Vector3[] ahead = swings.Select(t => t.position - Player.transform.position).ToArray();
+        Vector3[] last = swings.Select(t => t.position).ToArray(), placed = new Vector3[2];
+        bool[] moved = new bool[2];
+
+        Game.Tap("button_Dash");
+        Engine.Run(0.3f);
+        Assert.True(Game.RunUntil(() =>
+        {
+            if (Engine.frameCount % 20 == 0) Game.Tap("button_Attack");
+            for (int i = 0; i < 2; i++)
+            {
+                if (swings[i].position == last[i]) continue;
+                moved[i] = true;
+                last[i] = swings[i].position;
+                placed[i] = swings[i].position - Player.transform.position;
+            }
+            return moved[0] && moved[1];
+        }, 3f));
+        Assert.True((placed[0] - ahead[0]).magnitude < 1e-4f);
+        Assert.True((placed[1] - ahead[1]).magnitude < 1e-4f);
+    }
+
     [Fact]
     public void V14_ARunFadesTheTopGradationIn()
     {

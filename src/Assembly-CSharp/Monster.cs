@@ -199,6 +199,10 @@ public class Monster : CharacterController
 
 	public override void Push(bool isAttackAgain = true, bool isHitPvP = false, float distanceFactor = 1f)
 	{
+		if (iEnumeratorPushCoroutine == null)
+		{
+			beforeMoveSpeed = moveSpeed;
+		}
 		Stop(base.transform.position);
 		if (iEnumeratorPushCoroutine != null)
 		{
@@ -217,7 +221,6 @@ public class Monster : CharacterController
 		}
 		Vector3 targetPos = base.transform.position + Vector3.right * pushDistance * num * distanceFactor;
 		float t2 = 0f;
-		beforeMoveSpeed = moveSpeed;
 		moveSpeed = 0f;
 		currentFloor.monsterMoveSpeed = 0f;
 		while (t2 < 0.7f)
@@ -242,6 +245,7 @@ public class Monster : CharacterController
 		{
 			moveSpeed = beforeMoveSpeed;
 		}
+		iEnumeratorPushCoroutine = null;
 	}
 
 	public virtual IEnumerator AttackCoroutine(bool isMove, Vector3 targetPos, float time = 0.5f)

@@ -85,7 +85,7 @@ public class Named : Monster
 				{
 					StartCoroutine(CastPassiveSkillCoroutine());
 				}
-				break;
+				return;
 			}
 		}
 	}
@@ -150,21 +150,21 @@ public class Named : Monster
 			switch (passive[k])
 			{
 			case NAMED_PASSIVE_SKILL.MONSTER_SPEED_UP:
-				for (int m = 0; m < GameManager.instance.currentFloor.arrMonster.Length; m++)
+				for (int m = 0; m < currentFloor.arrMonster.Length; m++)
 				{
-					((Monster)(object)currentFloor.arrMonster[m]).SetMultiflyMoveSpeed(((!isEnable) ? 0.6666f : 1.5f) * num);
+					((Monster)(object)currentFloor.arrMonster[m]).SetMultiflyMoveSpeed((!isEnable) ? (0.6666f / num) : (1.5f * num));
 				}
 				obj_SkillBuffIcon[k].GetComponentInChildren<SpriteRenderer>().sprite = arrSprite_BuffIcon[0];
 				break;
 			case NAMED_PASSIVE_SKILL.MONSTER_HP_UP:
-				for (int n = 0; n < GameManager.instance.currentFloor.arrMonster.Length; n++)
+				for (int n = 0; n < currentFloor.arrMonster.Length; n++)
 				{
 					((Monster)(object)currentFloor.arrMonster[n]).SetMultiflyHP(((!isEnable) ? (-0.5f) : 0.5f) * num);
 				}
 				obj_SkillBuffIcon[k].GetComponentInChildren<SpriteRenderer>().sprite = arrSprite_BuffIcon[1];
 				break;
 			case NAMED_PASSIVE_SKILL.MONSTER_LOW_PUSH_DISTANCE:
-				for (int l = 0; l < GameManager.instance.currentFloor.arrMonster.Length; l++)
+				for (int l = 0; l < currentFloor.arrMonster.Length; l++)
 				{
 					((Monster)(object)currentFloor.arrMonster[l]).pushDistance -= ((!isEnable) ? (-0.5f) : 0.5f) * num;
 				}
@@ -196,7 +196,7 @@ public class Named : Monster
 		{
 			GameManager.instance.currentFloor.SetMonsterAttack();
 		}
-		GameManager.instance.currentFloor.RemoveMonsterCount(isNamed: true);
+		currentFloor.RemoveMonsterCount(isNamed: true);
 		StartCoroutine(DeathCoroutine());
 		if (obj_SkillBuffIcon != null)
 		{

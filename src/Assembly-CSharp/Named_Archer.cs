@@ -57,7 +57,7 @@ public class Named_Archer : Monster
 				GameManager.instance.currentFloor.SetMonsterAttack();
 			}
 		}
-		GameManager.instance.currentFloor.RemoveMonsterCount(isNamed: true);
+		currentFloor.RemoveMonsterCount(isNamed: true);
 		StartCoroutine(DeathCoroutine());
 		QuestManager.instance.arrCurrentCount[2]++;
 		QuestManager.instance.arrCurrentCount[18]++;

@@ -403,7 +403,7 @@ public class Boss_T2 : CharacterController
 
 						count++;
 
-						if (count == 0)
+						if (count == 1)
 						{
 							yield return new WaitForSeconds(2.5f);
 						}

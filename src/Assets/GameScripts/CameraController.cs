@@ -26,8 +26,8 @@ public class CameraController : MonoBehaviour {
 		transform.position = originPos;
 
 		if(GameManager.instance.isPvPMode) {	// Pvp Mode면 위치를 아래로...
-			originPos.y = -1.3f;
 			originPosInFloor = originPos;
+			originPosInFloor.y = -1.3f;
 		}
 		else {
 			originPosInFloor = originPos;
@@ -61,6 +61,7 @@ public class CameraController : MonoBehaviour {
 
 	public void SetSize(float size, int followerLevel) {
 		StopAllCoroutines();
+		cam.transform.position = originPosInFloor;
 		StartCoroutine(OrthoSizeCoroutine(size, followerLevel));
 	}
 

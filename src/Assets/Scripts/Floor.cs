@@ -172,6 +172,7 @@ public class Floor : MonoBehaviour
             if (isSaveFloor)
             {
                 monsterCount = 54;
+                monsterHP *= isMiddleFloor || isSaveFloor ? 1.5f : 1f;
                 if (GameManager.instance.towerCount * 111 + floorNum >= ObscuredPrefs.GetInt("LastFloorCount", 0))
                 {
                     isUpgradeNamed = true;
@@ -319,15 +320,15 @@ public class Floor : MonoBehaviour
 
         if (isTop)
         {
-            if (!GameManager.instance.isBossEnable)
-            {
-                AddChest();
-            }
             for (int i = 0; i < listNamed.Count; i++)
             {
                 listNamed[i].hp = monsterHP;
 
                 listNamed[i].Initialize();
+            }
+            if (!GameManager.instance.isBossEnable)
+            {
+                AddChest();
             }
         }
         else
@@ -783,7 +784,7 @@ public class Floor : MonoBehaviour
 
         Vector3 firstStopPos = Vector3.zero;
 
-        if (GameManager.instance.isPvPMode)
+        if (GameManager.instance.isPvPMode && GameManager.instance.pvpAIFloor == this)
         {
             firstStopPos = GameManager.instance.aiController.transform.position + Vector3.right * 0.5f;
         }
@@ -797,8 +798,7 @@ public class Floor : MonoBehaviour
             if (arrMonster[i].currentHP > 0)
             {
                 float dx = 0.5f * count;
-                firstStopPos.x += dx;
-                arrMonster[i].Stop(firstStopPos);
+                arrMonster[i].Stop(firstStopPos + Vector3.right * dx);
                 count++;
             }
         }
@@ -808,9 +808,9 @@ public class Floor : MonoBehaviour
             if (listNamed[i].currentHP > 0)
             {
                 Vector3 stopPos = listNamed[i].transform.position;
-                if (stopPos.x < GameManager.instance.playerController.transform.position.x + 0.5f)
+                if (stopPos.x < firstStopPos.x)
                 {
-                    stopPos.x = GameManager.instance.playerController.transform.position.x + 0.5f;
+                    stopPos.x = firstStopPos.x;
                 }
                 listNamed[i].Stop(stopPos);
             }
@@ -851,11 +851,12 @@ public class Floor : MonoBehaviour
     public CharacterController GetSecondTarget()
     {
         CharacterController controller = null;
+        CharacterController first = GetTarget();
         float dist = float.MaxValue;
 
         for (int i = 0; i < listNamed.Count; i++)
         {
-            if (listNamed[i].gameObject.activeSelf && listNamed[i].currentHP > 0)
+            if (listNamed[i] != first && listNamed[i].gameObject.activeSelf && listNamed[i].currentHP > 0)
             {
                 if (listNamed[i].transform.position.x < dist)
                 {
@@ -867,7 +868,7 @@ public class Floor : MonoBehaviour
 
         for (int i = 0; i < arrMonster.Length; i++)
         {
-            if (arrMonster[i].gameObject.activeSelf && arrMonster[i].currentHP > 0)
+            if (arrMonster[i] != first && arrMonster[i].gameObject.activeSelf && arrMonster[i].currentHP > 0)
             {
                 if (arrMonster[i].transform.position.x < dist)
                 {

@@ -346,7 +346,10 @@ public class Boss_T5 : CharacterController
                 {
                     animator.SetTrigger("Steb");
                     yield return new WaitForSeconds(1.6f);
-                    GameManager.instance.playerController.HitDamage(HIT.NORMAL, attackPower);
+                    if (GameManager.instance.playerController.currentHP > 0 && !GameManager.instance.playerController.ts_Shield.gameObject.activeSelf)
+                    {
+                        GameManager.instance.playerController.HitDamage(HIT.NORMAL, attackPower);
+                    }
                     yield return new WaitForSeconds(1.4f);
                 }
 

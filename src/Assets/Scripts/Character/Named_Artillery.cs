@@ -70,7 +70,7 @@ public class Named_Artillery : Monster {
                 }
             }
         }
-        GameManager.instance.currentFloor.RemoveMonsterCount(true);
+        currentFloor.RemoveMonsterCount(true);
 
         StartCoroutine(DeathCoroutine());
 

@@ -63,7 +63,7 @@ public class Named_Charger : Monster {
                 }
             }
         }
-        GameManager.instance.currentFloor.RemoveMonsterCount(true);
+        currentFloor.RemoveMonsterCount(true);
 
         StartCoroutine(DeathCoroutine());
 
@@ -187,6 +187,7 @@ public class Named_Charger : Monster {
             yield return null;
         }
         isMoving = true;
+        coroutineBack = null;
     }
 
     protected IEnumerator AlwaysMoveCoroutine() {

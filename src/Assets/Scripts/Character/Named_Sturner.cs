@@ -65,7 +65,7 @@ public class Named_Sturner : Monster {
                 }
             }
         }
-        GameManager.instance.currentFloor.RemoveMonsterCount(true);
+        currentFloor.RemoveMonsterCount(true);
 
         StartCoroutine(DeathCoroutine());
 

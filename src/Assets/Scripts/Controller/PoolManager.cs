@@ -10,6 +10,7 @@ public class PoolManager : MonoBehaviour
 
     private Dictionary<string, GameObject> dicPrefab;
     private Dictionary<string, List<Transform>> dicPool;
+    private int createdCount;
 
     void Awake()
     {
@@ -96,7 +97,7 @@ public class PoolManager : MonoBehaviour
         if (obj == null)
         {
             GameObject go = Instantiate(dicPrefab[poolName], transform);
-            go.name = string.Format("{0}[{1}]", poolName, listPool.Count);
+            go.name = string.Format("{0}[{1}]", poolName, createdCount++);
 
             obj = go.transform;
             listPool.Add(obj);

@@ -20,12 +20,14 @@ public class SwordSkill2 : SkillEffectPrefab
     yield return wait;
     GameObject gameObject = Object.Instantiate<GameObject>(this.gameObject, this.transform.position + Vector3.right * 0.5f, Quaternion.identity);
     gameObject.GetComponent<SkillEffectPrefab>().damageFactor = DataManager.instance.WEAPON_SKILL_ACTIVE2_SWORD_DAMAGE[1];
+    gameObject.GetComponent<SwordSkill2>().isCastedAI = this.isCastedAI;
     SoundManager.instance.Play("skill_sword_summonsword");
     if (this.bubbleCount > 2)
     {
       yield return wait;
       gameObject = Object.Instantiate<GameObject>(this.gameObject, this.transform.position + Vector3.right, Quaternion.identity);
       gameObject.GetComponent<SkillEffectPrefab>().damageFactor = DataManager.instance.WEAPON_SKILL_ACTIVE2_SWORD_DAMAGE[2] * 2f;
+      gameObject.GetComponent<SwordSkill2>().isCastedAI = this.isCastedAI;
       SoundManager.instance.Play("skill_sword_summonsword");
     }
   }
