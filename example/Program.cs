@@ -78,7 +78,7 @@ public static class Program
     {
         if ((object)landed == null) Console.WriteLine("  no active object " + name);   // (a landed object may be gone since)
         else if ((object)landed != target) Console.WriteLine("  " + name + " is covered by " + landed.name);
-        return (object)landed == target;
+        return (object)landed != null && (object)landed == target;
     }
 
     // The active panels (children of the Canvas root) and every visible text, grouped under its top-level panel

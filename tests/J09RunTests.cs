@@ -113,6 +113,21 @@ public class J09StartTests
         Assert.IsType<Boss_T2>(boss);
         Assert.Equal((1f + 110 * 2f * 1.5f) * 225f, boss.hp, 2);
     }
+
+    [Fact]
+    public void TheLinesMonstersWearEachPartOfTheirTowerAndFloorBand()
+    {
+        Load(156);
+        DebugStart(157);  // tower 2, floor 46: tower 1 * 3 + band 45 / 40
+
+        Assert.Equal(1, Gm.towerCount);
+        Assert.All(Cur.arrMonster, m =>
+        {
+            Transform body = m.transform.GetChild(0);
+            foreach (string part in new[] { "Body", "Head", "Weapon", "Shield", "Leg0", "Leg1" })
+                Assert.EndsWith(part.TrimEnd('0', '1') + "4", body.Find("sr_" + part).GetComponent<SpriteRenderer>().sprite.name);
+        });
+    }
 }
 
 public class J09CombatTests
