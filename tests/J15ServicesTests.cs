@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net;
+using System.Net.Http;
 using System.Net.Sockets;
 using System.Threading;
 using CodeStage.AntiCheat.ObscuredTypes;
@@ -105,6 +107,29 @@ public class J15ServicesTests : IDisposable
         Environment.SetEnvironmentVariable("TOWERBREAKER_HOSTS", "backup-server.example=127.0.0.1:1");   // nothing listens there
         Game.Tap("button_CloudSave");
         Assert.Equal("No internet connection.", Popup());
+    }
+
+    [Fact]
+    public void J29_ABackupCutShortLoadsWhatItHoldsAndReloadsMain()
+    {
+        string id = "j29-" + Guid.NewGuid().ToString("N");
+        SignInAs(id);
+        Game.Load(() => { Game.Veteran(45); ObscuredPrefs.SetInt("Skull", 1234); });
+        string[] values = SaveLoadManager.instance.GetSaveData().Split('#');
+        string cut = string.Join("#", values, 0, values.Length - 3) + "#";   // the backup lost its last two values
+        using (HttpClient client = new HttpClient())
+        {
+            client.PostAsync("http://127.0.0.1:" + backupPort.Value + "/backup/" + id + "/",
+                new FormUrlEncodedContent(new[] { new KeyValuePair<string, string>("content", cut) })).Result.EnsureSuccessStatusCode();
+        }
+
+        Game.Load(() => Game.Veteran(0));
+        Game.Tap("button_Main_Option");
+        Game.Tap("button_CloudLoad");
+        Engine.Run(2f);
+
+        Assert.Null(Game.Find("panel_Option"));
+        Assert.Equal("1234", Game.Find("text_SkullCount").GetComponent<Text>().text);
     }
 
     [Fact]

@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.Networking.UnityWebRequest (Unity engine): real HTTP through LocalHttp; Send() runs the request to its end.
 namespace UnityEngine.Networking
 {
-    public class UnityWebRequest
+    public class UnityWebRequest : System.IDisposable
     {
         readonly string method;
         readonly string url;
@@ -39,6 +39,13 @@ namespace UnityEngine.Networking
             result = LocalHttp.Send(method, url, body, "application/x-www-form-urlencoded");
             ((DownloadHandlerBuffer)downloadHandler).Receive(result.text);
             return new UnityWebRequestAsyncOperation();
+        }
+
+        // Nothing native to release here: drops the answer and its download handler, as Unity's Dispose does.
+        public void Dispose()
+        {
+            result = null;
+            downloadHandler = null;
         }
     }
 }

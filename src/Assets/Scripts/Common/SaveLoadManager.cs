@@ -128,15 +128,30 @@ public class SaveLoadManager : MonoBehaviour
         for (int i = 0; i < arrSaveData.Length; i++)
         {
             string key = arrSaveData[i].key;
+            int count = key.Contains("Floor{1}Reward") ? arrSaveData[i].loopCount * 5 : arrSaveData[i].loopCount;
 
-            if (listIndex >= arrData.Length || string.IsNullOrEmpty(arrData[listIndex]))
+            if (listIndex >= arrData.Length || string.IsNullOrEmpty(arrData[listIndex]) || listIndex + count > arrData.Length)
             {
                 switch (arrSaveData[i].type)
                 {
                     case SaveData.SAVE_VALUE_TYPE.BOOL:
                         for (int j = 0; j < arrSaveData[i].loopCount; j++)
                         {
-                            ObscuredPrefs.SetBool(string.Format(key, j), false);
+                            if (arrSaveData[i].key.Contains("Floor{1}Reward"))
+                            {
+                                for (int floor = 20; floor < 111; floor += 20)
+                                {
+                                    ObscuredPrefs.SetBool(string.Format(key, j, floor), false);
+                                }
+                            }
+                            else if (arrSaveData[i].key.Contains("PvP_Reward"))
+                            {
+                                ObscuredPrefs.SetBool(string.Format(key, (j + 1) * 100), false);
+                            }
+                            else
+                            {
+                                ObscuredPrefs.SetBool(string.Format(key, j), false);
+                            }
                         }
                         break;
                     case SaveData.SAVE_VALUE_TYPE.INT:
@@ -152,7 +167,7 @@ public class SaveLoadManager : MonoBehaviour
                         }
                         break;
                 }
-                ++listIndex;
+                listIndex += count;
                 continue;
             }
 
@@ -184,7 +199,8 @@ public class SaveLoadManager : MonoBehaviour
                 case SaveData.SAVE_VALUE_TYPE.INT:
                     for (int j = 0; j < arrSaveData[i].loopCount; j++)
                     {
-                        ObscuredPrefs.SetInt(string.Format(key, j), int.Parse(arrData[listIndex++]));
+                        int.TryParse(arrData[listIndex++], out int value);
+                        ObscuredPrefs.SetInt(string.Format(key, j), value);
                     }
                     break;
                 case SaveData.SAVE_VALUE_TYPE.STRING:
@@ -235,12 +251,16 @@ public class SaveLoadManager : MonoBehaviour
                         if (_failedEvent != null) _failedEvent();
                     }
                 }
+                else if (_failedEvent != null) _failedEvent();
             }
+            else if (_failedEvent != null) _failedEvent();
         }
         else
         {
             if (_failedEvent != null) _failedEvent();
         }
+
+        www.Dispose();
     }
 
     public IEnumerator RequestGetProc(string _url, System.Action<Dictionary<string, object>> _completeEvent, System.Action _failedEvent = null)
@@ -272,12 +292,16 @@ public class SaveLoadManager : MonoBehaviour
                         if (_failedEvent != null) _failedEvent();
                     }
                 }
+                else if (_failedEvent != null) _failedEvent();
             }
+            else if (_failedEvent != null) _failedEvent();
         }
         else
         {
             if (_failedEvent != null) _failedEvent();
         }
+
+        www.Dispose();
     }
 
     public Coroutine RequestSave(System.Action<Dictionary<string, object>> _completeEvent, System.Action _failedEvent = null)
