@@ -144,6 +144,7 @@ public class UI_AdsButton : MonoBehaviour {
                     GoogleAnalyticsV3.instance.LogEvent("Purchase", "_ADS", "_GetGoldSkull10", 1);
                     UIManager.instance.ShowGoldSkullEffect(MONEY.GOLDSKULL, 10);
                 } else if (goldSkullGetCount >= 3) {
+                    goldSkullGetCount = 0;
                     ObscuredPrefs.SetInt("AD_Reward_GoldSkull_Count", 0);
                     ObscuredPrefs.SetString("AD_Reward_GoldSkull", System.DateTime.Now.ToString());
                     

@@ -15,6 +15,7 @@ public class UI_Button : MonoBehaviour, IPointerDownHandler, IPointerUpHandler {
 
     private float maxDelay;
     private float minDelay;
+    private float clickDelay;
 
     void Start() {
         button = GetComponent<Button>();
@@ -29,12 +30,12 @@ public class UI_Button : MonoBehaviour, IPointerDownHandler, IPointerUpHandler {
 
     void Update() {
         if (GameManager.instance.isAuto) {
-            autoClickDelay = minDelay;
+            clickDelay = minDelay;
         } else {
-            autoClickDelay = maxDelay;
+            clickDelay = maxDelay;
         }
 
-        if (isAutoEnable && button.interactable && isPressed && autoClickDelay < clickedTime) {
+        if (isAutoEnable && button.interactable && isPressed && clickDelay < clickedTime) {
             OnPressDown.Invoke();
             clickedTime = 0f;
         }

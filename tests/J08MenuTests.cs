@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using CodeStage.AntiCheat.ObscuredTypes;
@@ -92,6 +93,37 @@ public class J08MenuTests
         Game.Load(() => OldVeteran(111 + 40));   // 5 milestones + the tower clear + 2 milestones of tower 2
 
         Assert.Equal(8, GameManager.instance.key);
+    }
+
+    [Fact]
+    public void KeysForMilestonesReachedSinceTheLastGrantAreGranted()
+    {
+        Game.Load(() => { Game.Veteran(60); ObscuredPrefs.SetInt("RewardKeyByFloor", 2); });   // keys for 20 and 40 had
+
+        Assert.Equal(1, GameManager.instance.key);
+        Assert.Equal(3, ObscuredPrefs.GetInt("RewardKeyByFloor", 0));
+        Assert.True(Active("obj_Popup_Update_Notice_Talent"));
+    }
+
+    // J01: the daily PvP reset on a phone whose dates read day first
+    [Fact]
+    public void ADayFirstPhoneReadsThePvPDayAsWrittenAndResetsTheTries()
+    {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("en-GB");
+        try
+        {
+            Game.Load(() =>
+            {
+                Game.Veteran(40);
+                ObscuredPrefs.SetString("PvP_LASTTIME", "11/30/2020 00:00:00");
+                ObscuredPrefs.SetInt("PvP_TRY_COUNT", 3);
+            });
+
+            Assert.Equal(0, ObscuredPrefs.GetInt("PvP_TRY_COUNT", -1));
+            Assert.Equal(System.DateTime.Now.ToString("MM/dd/yyyy 00:00:00", CultureInfo.InvariantCulture), ObscuredPrefs.GetString("PvP_LASTTIME", ""));
+        }
+        finally { CultureInfo.CurrentCulture = culture; }
     }
 
     // J03

@@ -336,6 +336,22 @@ public class J09BossTests
 public class J09ResultTests
 {
     [Fact]
+    public void TheFirstKillsKeyIsKeptWhenOkIsTappedAsSoonAsItShows()
+    {
+        Load(110, 1e7f);
+        DebugStart(111);
+        CharacterController boss = Cur.listNamed.Single();
+        Assert.True(Fight(() => boss.currentHP <= 0f, 20f));
+        Assert.True(Game.RunUntil(() => Game.Find("button_ResultOK") != null, 10f));
+
+        Game.Tap("button_ResultOK");   // the chest icon is still being revealed
+        Engine.Run(2f);
+        Assert.True(Ui.panel_Menu.activeSelf);
+        Assert.Equal(1, Gm.key);
+        Assert.Equal(100, ObscuredPrefs.GetInt("RewardKeyByFloor", 0));
+    }
+
+    [Fact]
     public void TheResultShowsChestsAndSkullsAndTheAdMultipliesTheSkulls()
     {
         Load(0, 1e7f, () => ObscuredPrefs.SetInt("Skull", 100));

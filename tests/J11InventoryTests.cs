@@ -91,6 +91,24 @@ public class J11InventoryTests
     }
 
     [Fact]
+    public void J18_TheBackKeyDuringAFastOpenLeavesTheGameAtNormalSpeed()
+    {
+        Game.Load(Player(chests: "5|5|5|"));
+        OpenPanel("button_Main_Chest");
+
+        Input.PressMouse(0);                                     // the finger held down opens fast
+        Engine.Run(1f);
+        Assert.Equal(2f, Time.timeScale);
+        Input.PressKey(KeyCode.Escape);
+        Engine.Run(1f);
+        Assert.False(UIManager.instance.panel_Chest.activeSelf);
+        Input.ReleaseMouse(0);
+        Engine.Step();
+
+        Assert.Equal(1f, Time.timeScale);
+    }
+
+    [Fact]
     public void J18_OpenIsRefusedWhileTheBagIsFull()
     {
         Game.Load(Player(chests: "5|", weapons: string.Concat(Enumerable.Repeat(Starter, 20))));

@@ -170,6 +170,18 @@ public class J13CollectionTests
     }
 
     [Fact]
+    public void TwoCopiesOfOneEpicWeaponCountOnce()
+    {
+        Game.Load(() => Game.Veteran());
+        for (int i = 0; i < 4; i++) UIManager.instance.AddEpicWeapon(i);
+        UIManager.instance.AddEpicWeapon(0);
+        ShowCollection();
+
+        Assert.Equal("4/5", J13.Text("text_Count"));
+        Assert.Null(Game.Find("button_Get"));
+    }
+
+    [Fact]
     public void OnceForgedTheCollectionShowsThatGodWeaponAndOffersNoOther()
     {
         Game.Load(() => { Game.Veteran(); ObscuredPrefs.SetInt("GettedGodWeapon", (int)WEAPON_TYPE.SPEAR + 1); });

@@ -125,7 +125,7 @@ public class J15ServicesTests : IDisposable
         Game.Tap("button_Main_PvP");
         Engine.Run(1f);
         Game.Tap("button_Leaderboard");
-        Assert.Contains("Leaderboards: not signed in", log.ToString());
+        Assert.Equal(2, J12.Count(log.ToString(), "Sign-in declined"));   // the tap asks to sign in again
         Assert.DoesNotContain("Leaderboard YOUR_PVP_LEADERBOARD_ID", log.ToString());
     }
 

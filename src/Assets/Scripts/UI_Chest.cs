@@ -90,6 +90,8 @@ public class UI_Chest : MonoBehaviour {
 	void OnDisable()
 	{
 		StopAllCoroutines();
+		isPressed = false;
+		Time.timeScale = 1;
 
 		if (ts_Open != null)
 		{
@@ -359,7 +361,7 @@ public class UI_Chest : MonoBehaviour {
 	{		
 		SoundManager.instance.Play("ui_reward_result");
 
-		ParticleSystem[] arrPs = obj_LevelUp.GetComponentsInChildren<ParticleSystem>();
+		ParticleSystem[] arrPs = obj_LevelUp.GetComponentsInChildren<ParticleSystem>(true);
 		ParticleSystem.ColorOverLifetimeModule cm = arrPs[0].colorOverLifetime;
 		ParticleSystem.MinMaxGradient mm = cm.color;	
 
@@ -400,6 +402,7 @@ public class UI_Chest : MonoBehaviour {
 				w = (Weapon)rq.item;
 
 				mm.colorMax = arrColor_Grade[(int)w.grade];
+				cm.color = mm;
 				arrPs[1].startColor = arrColor_Grade[(int)w.grade];
 
 				Color alphaColor = arrColor_Grade[(int)w.grade];
@@ -445,6 +448,7 @@ public class UI_Chest : MonoBehaviour {
 					openButtonDisableTime = 1.5f;
 
 					mm.colorMax = arrColor_Grade[(int)w.grade];
+					cm.color = mm;
 					arrPs[1].startColor = arrColor_Grade[(int)w.grade];
 
 					alphaColor = arrColor_Grade[(int)w.grade];
@@ -580,7 +584,7 @@ public class UI_Chest : MonoBehaviour {
 
 	IEnumerator ShieldAndArmorGageCoroutine(RewardQueue rq)
 	{
-		ParticleSystem[] arrPs = obj_LevelUp.GetComponentsInChildren<ParticleSystem>();
+		ParticleSystem[] arrPs = obj_LevelUp.GetComponentsInChildren<ParticleSystem>(true);
 		ParticleSystem.ColorOverLifetimeModule cm = arrPs[0].colorOverLifetime;
 		ParticleSystem.MinMaxGradient mm = cm.color;
 
@@ -592,6 +596,7 @@ public class UI_Chest : MonoBehaviour {
 				sr_GageStack.material.SetColor("_Color", arrColor_Grade[(int)s.grade]);
 
 				mm.colorMax = arrColor_Grade[(int)s.grade];
+				cm.color = mm;
 				arrPs[1].startColor = arrColor_Grade[(int)s.grade];
 
 				Color alphaColor = arrColor_Grade[(int)s.grade];
@@ -713,6 +718,7 @@ public class UI_Chest : MonoBehaviour {
 				sr_GageStack.material.SetColor("_Color", arrColor_Grade[(int)armor.grade]);
 
 				mm.colorMax = arrColor_Grade[(int)armor.grade];
+				cm.color = mm;
 				arrPs[1].startColor = arrColor_Grade[(int)armor.grade];
 
 				alphaColor = arrColor_Grade[(int)armor.grade];

@@ -66,10 +66,13 @@ public class UI_Collection : MonoBehaviour {
             }
 
 
+            bool[] arrCounted = new bool[5];
             for (int a = 0; a < InventoryManager.instance.listItem.Count; a++) {
                 if (((Weapon)InventoryManager.instance.listItem[a]).grade == ITEM_GRADE.EPIC) {
                     for (int b = 0; b < 5; b++) {
                         if (((Weapon)InventoryManager.instance.listItem[a]).name.Contains(b.ToString())) {
+                            if (arrCounted[b]) break;
+                            arrCounted[b] = true;
                             if (!ObscuredPrefs.GetBool(string.Format("GettedEpicWeapon{0}", b), false)) {
                                 arrObj_EpicWeapons[b].SetActive(true);
                                 ObscuredPrefs.SetBool(string.Format("GettedEpicWeapon{0}", b), true);

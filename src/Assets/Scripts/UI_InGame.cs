@@ -66,6 +66,12 @@ public class UI_InGame : MonoBehaviour {
         }
         SoundManager.instance.Play(isComplete ? "ui_result_conquest" : "ui_result_death");
 
+        if (isComplete && key > 0) {
+            GameManager.instance.key += key;
+            int index = ObscuredPrefs.GetInt("RewardKeyByFloor");
+            ObscuredPrefs.SetInt("RewardKeyByFloor", ++index);
+        }
+
         isContinue = false;
 
         if(!isComplete && !ObscuredPrefs.GetBool("NoAds") && ObscuredPrefs.GetBool("Tutorial2")) {
@@ -133,9 +139,6 @@ public class UI_InGame : MonoBehaviour {
         }
 
         if (isComplete && key > 0) {
-            GameManager.instance.key += key;
-            int index = ObscuredPrefs.GetInt("RewardKeyByFloor");
-            ObscuredPrefs.SetInt("RewardKeyByFloor", ++index);
             obj = Instantiate(pref_ResultChest, Vector3.zero, Quaternion.identity, ts_GridResultChest);
             rts = obj.GetComponent<RectTransform>();
             pos = rts.localPosition;

@@ -143,6 +143,7 @@ public class UI_PvP : MonoBehaviour {
                     return;
                 }
             });
+            return;
         }
 
 		GooglePlayGames.PlayGamesPlatform.Instance.ShowLeaderboardUI();

@@ -245,29 +245,28 @@ public class GameManager : MonoBehaviour
         }
 
         int rewardCount = 0;
+        int rewardedCount = ObscuredPrefs.GetInt("RewardKeyByFloor", 0);
         for (int i = 0; i < 5; ++i)
         {
             for (int j = 0; j < 5; ++j)
             {
-                if (ObscuredPrefs.GetInt("LastFloorCount") >= (111 * i) + 20 * (j + 1)
-                    && ObscuredPrefs.GetInt("RewardKeyByFloor", 0) <= rewardCount)
+                if (ObscuredPrefs.GetInt("LastFloorCount") >= (111 * i) + 20 * (j + 1))
                 {
-                    ObscuredPrefs.SetInt("RewardKeyByFloor", ++rewardCount);
+                    ObscuredPrefs.SetInt("RewardKeyByFloor", Mathf.Max(rewardedCount, ++rewardCount));
                 }
                 else break;
             }
 
-            if (ObscuredPrefs.GetInt("LastFloorCount") >= 111 * (i + 1)
-                && ObscuredPrefs.GetInt("RewardKeyByFloor", 0) <= rewardCount)
+            if (ObscuredPrefs.GetInt("LastFloorCount") >= 111 * (i + 1))
             {
-                ObscuredPrefs.SetInt("RewardKeyByFloor", ++rewardCount);
+                ObscuredPrefs.SetInt("RewardKeyByFloor", Mathf.Max(rewardedCount, ++rewardCount));
             }
             else break;
         }
 
-        if (rewardCount > 0)
+        if (rewardCount > rewardedCount)
         {
-            key += rewardCount;
+            key += rewardCount - rewardedCount;
             UIManager.instance.obj_Popup_Update_Notice_Talent.SetActive(true);
         }
     }

@@ -235,6 +235,12 @@ public class InventoryManager : MonoBehaviour
             case WEAPON_TYPE.SWORD:
                 randomIndex = Random.Range(0, arrSwordSkillData.Length);
                 break;
+            case WEAPON_TYPE.SPEAR:
+                randomIndex = Random.Range(0, arrSpearSkillData.Length);
+                break;
+            case WEAPON_TYPE.CLAW:
+                randomIndex = Random.Range(0, arrClawSkillData.Length);
+                break;
         }
 
         return randomIndex;
@@ -333,9 +339,9 @@ public class InventoryManager : MonoBehaviour
 
             shield.count += count;
 
-            if (shield.count >= shield.needCount)
+            while (shield.count >= shield.needCount)
             {
-                shield.count = 0;
+                shield.count -= shield.needCount;
                 shield.level++;
             }
         }
@@ -354,7 +360,7 @@ public class InventoryManager : MonoBehaviour
             for (float i = 0.1f; i < devilPower; i += 0.1f)
             {
                 int rounded = Mathf.RoundToInt(i * 100);
-                if (rounded >= ObscuredPrefs.GetInt("SendDevilPower", 0))
+                if (rounded > ObscuredPrefs.GetInt("SendDevilPower", 0))
                 {
                     GoogleAnalyticsV3.instance.LogEvent("Game", "_Devil", string.Format("_Power{0}%", rounded), 1);
                     ObscuredPrefs.SetInt("SendDevilPower", rounded);
@@ -397,9 +403,9 @@ public class InventoryManager : MonoBehaviour
 
             armor.count += count;
 
-            if (armor.count >= armor.needCount)
+            while (armor.count >= armor.needCount)
             {
-                armor.count = 0;
+                armor.count -= armor.needCount;
                 armor.level++;
             }
         }

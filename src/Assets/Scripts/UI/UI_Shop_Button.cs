@@ -11,6 +11,7 @@ public class UI_Shop_Button : MonoBehaviour, IPointerDownHandler, IPointerUpHand
     Vector2 touchPos;
     public void OnPointerDown(PointerEventData eventData)
     {
+        isClicked = false;
         if (isPointerEntered && GetComponent<Button>().interactable)
         {
             isClicked = true;

@@ -258,9 +258,11 @@ public class ChestReward : MonoBehaviour
 
                 Shield shield = rq.item as Shield;
                 mm.colorMax = arrColor_Grade[(int)shield.grade];
+                cm.color = mm;
                 arrPs[1].startColor = arrColor_Grade[(int)shield.grade];
-                arrColor_Grade[(int)shield.grade].a = 0.5f;
-                arrPs[2].startColor = arrColor_Grade[(int)shield.grade];
+                Color alphaColor = arrColor_Grade[(int)shield.grade];
+                alphaColor.a = 0.5f;
+                arrPs[2].startColor = alphaColor;
                 if (shield.level == 0)
                 {
                     obj_LevelUp.SetActive(true);
@@ -309,9 +311,11 @@ public class ChestReward : MonoBehaviour
             case REWARD_TYPE.ARMOR:
                 Armor armor = rq.item as Armor;
                 mm.colorMax = arrColor_Grade[(int)armor.grade];
+                cm.color = mm;
                 arrPs[1].startColor = arrColor_Grade[(int)armor.grade];
-                arrColor_Grade[(int)armor.grade].a = 0.5f;
-                arrPs[2].startColor = arrColor_Grade[(int)armor.grade];
+                alphaColor = arrColor_Grade[(int)armor.grade];
+                alphaColor.a = 0.5f;
+                arrPs[2].startColor = alphaColor;
                 if (armor.level == 0)
                 {
                     obj_LevelUp.SetActive(true);

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -296,11 +297,11 @@ public class UIManager : MonoBehaviour
         // 개인정보 제공 동의창 출력.
         Percent.CrossPromotion.showPrivacyWindow(true);
 
-        if( ((TimeSpan)DateTime.Now.Subtract(DateTime.Parse(ObscuredPrefs.GetString("PvP_LASTTIME", DateTime.MinValue.ToString())))).TotalDays > 1 )
+        if( ((TimeSpan)DateTime.Now.Subtract(DateTime.Parse(ObscuredPrefs.GetString("PvP_LASTTIME", DateTime.MinValue.ToString(CultureInfo.InvariantCulture)), CultureInfo.InvariantCulture))).TotalDays > 1 )
         {
             CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetInt("PvP_TRY_COUNT", 0);
 
-            CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetString("PvP_LASTTIME", DateTime.Now.ToString("MM/dd/yyyy 00:00:00"));
+            CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetString("PvP_LASTTIME", DateTime.Now.ToString("MM/dd/yyyy 00:00:00", CultureInfo.InvariantCulture));
         }
     }
 
@@ -1328,7 +1329,6 @@ public class UIManager : MonoBehaviour
         if (iEnumeratorDeffenseCooltime != null)
         {
             StopCoroutine(iEnumeratorDeffenseCooltime);
-            image_CooltimeDashButton.enabled = false;
             image_CooltimeDeffenseButton.enabled = false;
         }
         iEnumeratorDeffenseCooltime = CooltimeDeffenseButtonCoroutine(time);
