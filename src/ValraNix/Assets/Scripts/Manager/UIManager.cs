@@ -1329,6 +1329,7 @@ public class UIManager : MonoBehaviour
         if (iEnumeratorDeffenseCooltime != null)
         {
             StopCoroutine(iEnumeratorDeffenseCooltime);
+            if (iEnumeratorDashCooltime == null) image_CooltimeDashButton.enabled = false;
             image_CooltimeDeffenseButton.enabled = false;
         }
         iEnumeratorDeffenseCooltime = CooltimeDeffenseButtonCoroutine(time);
