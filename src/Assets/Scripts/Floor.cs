@@ -172,7 +172,7 @@ public class Floor : MonoBehaviour
             if (isSaveFloor)
             {
                 monsterCount = 54;
-                monsterHP *= isMiddleFloor || isSaveFloor ? 1.5f : 1f;
+                monsterHP *= 1.5f;
                 if (GameManager.instance.towerCount * 111 + floorNum >= ObscuredPrefs.GetInt("LastFloorCount", 0))
                 {
                     isUpgradeNamed = true;
