@@ -206,10 +206,24 @@ public class J10PassiveTests
         J10.Load(J10.Weapon(ITEM_GRADE.NORMAL, WEAPON_TYPE.SWORD), 10);
         J10.StartRun();
 
-        List<float> losses = J10.Losses(4f, J10.HoldGuard);
-        float hit = J10.Player.finalDamage * 0.1f;     // a minion pushed back may come again and take a second hit
-        Assert.Equal(hit, losses.Min(), 3);
-        Assert.All(losses, d => Assert.Equal(Mathf.Round(d / hit), d / hit, 3));
+        // frame by frame: each loss in a frame is one guard's hit, and it falls on the minion in front at that frame
+        J10.HoldGuard();
+        Floor floor = J10.Player.currentFloor;
+        List<float> hits = new List<float>();
+        for (int frame = 0; frame < 4 * 60; frame++)
+        {
+            CharacterController front = floor.GetTarget();
+            float[] before = floor.arrMonster.Select(m => m.currentHP).ToArray();
+            Engine.Step();
+            for (int i = 0; i < before.Length; i++)
+            {
+                if (floor.arrMonster[i].currentHP >= before[i]) continue;
+                Assert.Same(front, floor.arrMonster[i]);
+                hits.Add(before[i] - floor.arrMonster[i].currentHP);
+            }
+        }
+        Assert.NotEmpty(hits);
+        Assert.All(hits, d => Assert.Equal(J10.Player.finalDamage * 0.1f, d, 3));
     }
 
     // shield 1: POWER_UP_PER_ATTACK, +0.2 % a swing
