@@ -51,7 +51,7 @@ public abstract class CharacterController : MonoBehaviour {
 	public virtual void Stop(Vector3 pos) {
 	}
 
-	public virtual void Push(bool isAttackAgain = true, bool isHitPvP = false, float distacneFactor = 1f) {
+	public virtual void Push(bool isAttackAgain = true, bool isHitPvP = false, float distanceFactor = 1f) {
 	}
 
 	private Vector2 beforeVelocity;	// 물리 되돌릴 때 필요한 값

@@ -193,13 +193,13 @@ public abstract class HeroController : CharacterController {
 	}
 
 	// Knock back toward the wall
-	public override void Push(bool isAttackAgain = true, bool isHitPvP = false, float distacneFactor = 1f) {
+	public override void Push(bool isAttackAgain = true, bool isHitPvP = false, float distanceFactor = 1f) {
 		if (iEnumeratorDash != null) {
 			StopCoroutine(iEnumeratorDash);
 			iEnumeratorDash = null;
 		}
 		if (iEnumeratorPush != null) StopCoroutine(iEnumeratorPush);
-		iEnumeratorPush = PushCoroutine(distacneFactor);
+		iEnumeratorPush = PushCoroutine(distanceFactor);
 		StartCoroutine(iEnumeratorPush);
 	}
 
