@@ -15,9 +15,9 @@ public class PostProcessingController : MonoBehaviour {
 	}
 
 	public void Initialize(){
-		var colorgrading = PBehaviour_Main.profile.chromaticAberration.settings;
-		colorgrading.intensity = 0f;
-		PBehaviour_Main.profile.chromaticAberration.settings = colorgrading;
+		var settings = PBehaviour_Main.profile.chromaticAberration.settings;
+		settings.intensity = 0f;
+		PBehaviour_Main.profile.chromaticAberration.settings = settings;
 	}
 
 	public void PlayChromaticAberration(float time){
@@ -27,16 +27,16 @@ public class PostProcessingController : MonoBehaviour {
 		float t = 0f;
 		PBehaviour_Main.enabled = true;
 
-		var colorgrading = PBehaviour_Main.profile.chromaticAberration.settings;
+		var settings = PBehaviour_Main.profile.chromaticAberration.settings;
 
 		while(t < time){
-			colorgrading.intensity = Mathf.Lerp(1f, 0f, t / time);
-			PBehaviour_Main.profile.chromaticAberration.settings = colorgrading;
+			settings.intensity = Mathf.Lerp(1f, 0f, t / time);
+			PBehaviour_Main.profile.chromaticAberration.settings = settings;
 			t += Time.deltaTime;
 			yield return null;
 		}
-		colorgrading.intensity = 0f;
-		PBehaviour_Main.profile.chromaticAberration.settings = colorgrading;
+		settings.intensity = 0f;
+		PBehaviour_Main.profile.chromaticAberration.settings = settings;
 		PBehaviour_Main.enabled = false;
 	}
 
