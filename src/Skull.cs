@@ -41,24 +41,24 @@ public class Skull : MonoBehaviour {
         skull.position = transform.position;
         skull.localRotation = transform.localRotation;
         
-        Rigidbody2D rb = skull.GetComponent<Rigidbody2D>();
-        rb.bodyType = RigidbodyType2D.Dynamic;
-        rb.gravityScale = 1f;
+        Rigidbody2D rbSkull = skull.GetComponent<Rigidbody2D>();
+        rbSkull.bodyType = RigidbodyType2D.Dynamic;
+        rbSkull.gravityScale = 1f;
         
         sr.enabled = false;
 
         yield return new WaitForSeconds(0.3f);
-        rb.velocity = Vector2.zero;
-        rb.angularVelocity = 0f;
-        rb.bodyType = RigidbodyType2D.Kinematic;
-        rb.gravityScale = 0f;
+        rbSkull.velocity = Vector2.zero;
+        rbSkull.angularVelocity = 0f;
+        rbSkull.bodyType = RigidbodyType2D.Kinematic;
+        rbSkull.gravityScale = 0f;
 
         Vector3 targetPos = Camera.main.ScreenToWorldPoint(UIManager.instance.skullScreenPos);
 
         float t = 0f;
 
         while (t < 0.5f) {
-            rb.position = Vector3.Lerp(rb.position, targetPos, Time.deltaTime * 8f);
+            rbSkull.position = Vector3.Lerp(rbSkull.position, targetPos, Time.deltaTime * 8f);
             skull.localRotation = Quaternion.Lerp(skull.localRotation, Quaternion.identity, t * 4f);
             t += Time.deltaTime;
             yield return null;

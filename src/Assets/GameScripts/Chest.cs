@@ -140,7 +140,7 @@ public class Chest : CharacterController {
 		float t = 0f;
 		Color color = Color.white;
 
-		SpriteRenderer[] arrSR = obj_RegDoll.GetComponentsInChildren<SpriteRenderer>();
+		SpriteRenderer[] arrSR_RegDoll = obj_RegDoll.GetComponentsInChildren<SpriteRenderer>();
 		SoundManager.instance.Play("ui_looting_start");
 
 		ts_Box.gameObject.SetActive(true);
@@ -155,8 +155,8 @@ public class Chest : CharacterController {
 			color.g = Mathf.Lerp(1f, 0.5f, t);
 			color.b = Mathf.Lerp(1f, 0.5f, t);
 
-			for(int i = 0; i < arrSR.Length; i++) {
-				arrSR[i].color = color;
+			for(int i = 0; i < arrSR_RegDoll.Length; i++) {
+				arrSR_RegDoll[i].color = color;
 			}
 
 			ts_Box.position = Vector3.Lerp(ts_Box.position, targetPos, Time.deltaTime * 3f);
