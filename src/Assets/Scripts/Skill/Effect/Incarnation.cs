@@ -116,16 +116,16 @@ public class Incarnation : SkillEffectPrefab
     switch (this.type)
     {
       case WEAPON_TYPE.SWORD:
-        float skillBuffSwordDamage1 = DataManager.instance.WEAPON_SKILL_BUFF_SWORD_DAMAGE[this.bubbleCount - 1];
-        float critical1 = DataManager.instance.WEAPON_SKILL_BUFF_SWORD_CRITICAL[this.bubbleCount - 1];
+        float skillBuffSwordDamage = DataManager.instance.WEAPON_SKILL_BUFF_SWORD_DAMAGE[this.bubbleCount - 1];
+        float skillBuffSwordCritical = DataManager.instance.WEAPON_SKILL_BUFF_SWORD_CRITICAL[this.bubbleCount - 1];
         if (this.isCastedAI)
         {
-          GameManager.instance.aiController.buffDamage = isOn ? GameManager.instance.aiController.finalDamage * skillBuffSwordDamage1 : 0.0f;
-          GameManager.instance.aiController.critical += isOn ? critical1 : -critical1;
+          GameManager.instance.aiController.buffDamage = isOn ? GameManager.instance.aiController.finalDamage * skillBuffSwordDamage : 0.0f;
+          GameManager.instance.aiController.critical += isOn ? skillBuffSwordCritical : -skillBuffSwordCritical;
           break;
         }
-        GameManager.instance.playerController.buffDamage = isOn ? GameManager.instance.playerController.finalDamage * skillBuffSwordDamage1 : 0.0f;
-        GameManager.instance.playerController.critical += isOn ? critical1 : -critical1;
+        GameManager.instance.playerController.buffDamage = isOn ? GameManager.instance.playerController.finalDamage * skillBuffSwordDamage : 0.0f;
+        GameManager.instance.playerController.critical += isOn ? skillBuffSwordCritical : -skillBuffSwordCritical;
         break;
       case WEAPON_TYPE.CLAW:
         float skillBuffClawDamage = DataManager.instance.WEAPON_SKILL_BUFF_CLAW_DAMAGE[this.bubbleCount - 1];
@@ -137,17 +137,17 @@ public class Incarnation : SkillEffectPrefab
         GameManager.instance.playerController.claw2ndAttack = isOn ? skillBuffClawDamage : 0.0f;
         break;
       case WEAPON_TYPE.SPEAR:
-        float skillBuffSpearDamage1 = DataManager.instance.WEAPON_SKILL_BUFF_SPEAR_DAMAGE[this.bubbleCount - 1];
-        float skillBuffSpearDistance1 = DataManager.instance.WEAPON_SKILL_BUFF_SPEAR_DISTANCE[this.bubbleCount - 1];
+        float skillBuffSpearDamage = DataManager.instance.WEAPON_SKILL_BUFF_SPEAR_DAMAGE[this.bubbleCount - 1];
+        float skillBuffSpearDistance = DataManager.instance.WEAPON_SKILL_BUFF_SPEAR_DISTANCE[this.bubbleCount - 1];
         if (this.isCastedAI)
         {
-          GameManager.instance.aiController.attackRange = isOn ? skillBuffSpearDistance1 : GameManager.instance.aiController.originRange;
-          GameManager.instance.aiController.buffDamage = isOn ? GameManager.instance.aiController.finalDamage * skillBuffSpearDamage1 : 0.0f;
+          GameManager.instance.aiController.attackRange = isOn ? skillBuffSpearDistance : GameManager.instance.aiController.originRange;
+          GameManager.instance.aiController.buffDamage = isOn ? GameManager.instance.aiController.finalDamage * skillBuffSpearDamage : 0.0f;
           GameManager.instance.aiController.maxAttackCount = isOn ? (this.bubbleCount > 2 ? 4 : 3) : 2;
           break;
         }
-        GameManager.instance.playerController.attackRange = isOn ? skillBuffSpearDistance1 : GameManager.instance.playerController.originRange;
-        GameManager.instance.playerController.buffDamage = isOn ? GameManager.instance.playerController.finalDamage * skillBuffSpearDamage1 : 0.0f;
+        GameManager.instance.playerController.attackRange = isOn ? skillBuffSpearDistance : GameManager.instance.playerController.originRange;
+        GameManager.instance.playerController.buffDamage = isOn ? GameManager.instance.playerController.finalDamage * skillBuffSpearDamage : 0.0f;
         GameManager.instance.playerController.maxAttackCount = isOn ? (this.bubbleCount > 2 ? 4 : 3) : 2;
         break;
     }

@@ -15,8 +15,8 @@ public class Summon_Demon : MonoBehaviour
   {
     if (!other.CompareTag("Monster") && !other.CompareTag("Named"))
       return;
-    CharacterController component = other.GetComponent<CharacterController>();
-    component.HitDamage(HIT.MISS, component.currentHP);
+    CharacterController enemy = other.GetComponent<CharacterController>();
+    enemy.HitDamage(HIT.MISS, enemy.currentHP);
   }
 
   private IEnumerator MoveCoroutine()

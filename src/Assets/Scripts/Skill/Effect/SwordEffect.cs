@@ -39,14 +39,14 @@ public class SwordEffect : SkillEffectPrefab
     SoundManager.instance.Play("skill_earthcutting_s");
     WaitForSeconds wait = new WaitForSeconds(0.3f);
     yield return wait;
-    GameObject gameObject = Object.Instantiate<GameObject>(this.obj_2nd, this.originPos, Quaternion.identity);
-    gameObject.GetComponent<SkillEffectPrefab>().damageFactor = DataManager.instance.WEAPON_SKILL_ACTIVE1_SWORD_DAMAGE[1];
+    GameObject effect = Object.Instantiate<GameObject>(this.obj_2nd, this.originPos, Quaternion.identity);
+    effect.GetComponent<SkillEffectPrefab>().damageFactor = DataManager.instance.WEAPON_SKILL_ACTIVE1_SWORD_DAMAGE[1];
     SoundManager.instance.Play("skill_earthcutting_s");
     if (this.bubbleCount > 2)
     {
       yield return wait;
-      gameObject = Object.Instantiate<GameObject>(this.obj_3rd, this.originPos, Quaternion.identity);
-      gameObject.GetComponent<SkillEffectPrefab>().damageFactor = DataManager.instance.WEAPON_SKILL_ACTIVE1_SWORD_DAMAGE[2];
+      effect = Object.Instantiate<GameObject>(this.obj_3rd, this.originPos, Quaternion.identity);
+      effect.GetComponent<SkillEffectPrefab>().damageFactor = DataManager.instance.WEAPON_SKILL_ACTIVE1_SWORD_DAMAGE[2];
       SoundManager.instance.Play("skill_earthcutting_l");
     }
   }

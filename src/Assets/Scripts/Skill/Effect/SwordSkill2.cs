@@ -10,38 +10,38 @@ public class SwordSkill2 : SkillEffectPrefab
     this.isCastedAI = isCastedAI;
     if (this.bubbleCount <= 1)
       return;
-    this.StartCoroutine(this.SpawnMoreSowrd());
+    this.StartCoroutine(this.SpawnMoreSword());
   }
 
-  private IEnumerator SpawnMoreSowrd()
+  private IEnumerator SpawnMoreSword()
   {
     SoundManager.instance.Play("skill_sword_summonsword");
     WaitForSeconds wait = new WaitForSeconds(0.3f);
     yield return wait;
-    GameObject gameObject = Object.Instantiate<GameObject>(this.gameObject, this.transform.position + Vector3.right * 0.5f, Quaternion.identity);
-    gameObject.GetComponent<SkillEffectPrefab>().damageFactor = DataManager.instance.WEAPON_SKILL_ACTIVE2_SWORD_DAMAGE[1];
-    gameObject.GetComponent<SwordSkill2>().isCastedAI = this.isCastedAI;
+    GameObject sword = Object.Instantiate<GameObject>(this.gameObject, this.transform.position + Vector3.right * 0.5f, Quaternion.identity);
+    sword.GetComponent<SkillEffectPrefab>().damageFactor = DataManager.instance.WEAPON_SKILL_ACTIVE2_SWORD_DAMAGE[1];
+    sword.GetComponent<SwordSkill2>().isCastedAI = this.isCastedAI;
     SoundManager.instance.Play("skill_sword_summonsword");
     if (this.bubbleCount > 2)
     {
       yield return wait;
-      gameObject = Object.Instantiate<GameObject>(this.gameObject, this.transform.position + Vector3.right, Quaternion.identity);
-      gameObject.GetComponent<SkillEffectPrefab>().damageFactor = DataManager.instance.WEAPON_SKILL_ACTIVE2_SWORD_DAMAGE[2] * 2f;
-      gameObject.GetComponent<SwordSkill2>().isCastedAI = this.isCastedAI;
+      sword = Object.Instantiate<GameObject>(this.gameObject, this.transform.position + Vector3.right, Quaternion.identity);
+      sword.GetComponent<SkillEffectPrefab>().damageFactor = DataManager.instance.WEAPON_SKILL_ACTIVE2_SWORD_DAMAGE[2] * 2f;
+      sword.GetComponent<SwordSkill2>().isCastedAI = this.isCastedAI;
       SoundManager.instance.Play("skill_sword_summonsword");
     }
   }
 
   public void Hit()
   {
-    RaycastHit2D[] array = Physics2D.CircleCastAll((Vector2) this.transform.position, this.range, Vector2.zero, 0.0f, 1 << LayerMask.NameToLayer("Monster") | 1 << LayerMask.NameToLayer("Named"));
-    if (array.Length == 0)
+    RaycastHit2D[] hits = Physics2D.CircleCastAll((Vector2) this.transform.position, this.range, Vector2.zero, 0.0f, 1 << LayerMask.NameToLayer("Monster") | 1 << LayerMask.NameToLayer("Named"));
+    if (hits.Length == 0)
       return;
     float finalDamage = 0.0f;
     finalDamage = this.isCastedAI ? GameManager.instance.aiController.finalDamage * this.damageFactor : GameManager.instance.playerController.skillDamage * this.damageFactor;
-    for (int index = 0; index < array.Length; ++index)
+    for (int index = 0; index < hits.Length; ++index)
     {
-      CharacterController component = array[index].collider.GetComponent<CharacterController>();
+      CharacterController component = hits[index].collider.GetComponent<CharacterController>();
       component.HitDamage(HIT.NORMAL, finalDamage);
     }
     GameManager.instance.cameraController.Shake(0.2f, 0.5f);

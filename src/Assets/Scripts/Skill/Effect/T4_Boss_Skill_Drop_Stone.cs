@@ -20,22 +20,22 @@ public class T4_Boss_Skill_Drop_Stone : MonoBehaviour
       this.arrRB_Regdoll[index].AddForce(new Vector2(Random.Range(-0.5f, 1f), 1.5f) * Random.Range(100f, 250f));
       this.arrRB_Regdoll[index].AddTorque(Random.Range(10f, 50f));
     }
-    RaycastHit2D raycastHit2D = Physics2D.CircleCast((Vector2) this.transform.position, 0.75f, Vector2.zero, 0.0f, 1 << LayerMask.NameToLayer("Player"), 0.0f);
-    if (raycastHit2D.collider != null)
+    RaycastHit2D hit = Physics2D.CircleCast((Vector2) this.transform.position, 0.75f, Vector2.zero, 0.0f, 1 << LayerMask.NameToLayer("Player"), 0.0f);
+    if (hit.collider != null)
     {
-      PlayerController component = raycastHit2D.collider.GetComponent<PlayerController>();
-      if (component != null)
+      PlayerController player = hit.collider.GetComponent<PlayerController>();
+      if (player != null)
       {
-        component.HitDamage(HIT.NORMAL, 1f);
-        component.Push(true, false, 1f);
+        player.HitDamage(HIT.NORMAL, 1f);
+        player.Push(true, false, 1f);
       }
       else
       {
-        AIController component1 = raycastHit2D.collider.GetComponent<AIController>();
-        if (component1 != null)
+        AIController ai = hit.collider.GetComponent<AIController>();
+        if (ai != null)
         {
-          component1.HitDamage(HIT.NORMAL, 1f);
-          component1.Push(true, false, 1f);
+          ai.HitDamage(HIT.NORMAL, 1f);
+          ai.Push(true, false, 1f);
         }
       }
     }
