@@ -29,8 +29,7 @@ public class SpearSkill1 : SkillEffectPrefab
     Floor targetFloor = this.isCastedAI ? GameManager.instance.pvpAIFloor : GameManager.instance.currentFloor;
     targetFloor.SetMonsterMoveSpeedFactor(1f - DataManager.instance.WEAPON_SKILL_ACTIVE1_SPEAR_SLOW[this.bubbleCount - 1]);
     float t = 0.0f;
-    float finalDamage = 0.0f;
-    finalDamage = this.isCastedAI ? GameManager.instance.aiController.finalDamage * this.damageFactor : GameManager.instance.playerController.skillDamage * this.damageFactor;
+    float finalDamage = this.isCastedAI ? GameManager.instance.aiController.finalDamage * this.damageFactor : GameManager.instance.playerController.skillDamage * this.damageFactor;
     while (t < this.enableTime - 0.45f)
     {
       if (!targetFloor.IsClear())
@@ -56,8 +55,7 @@ public class SpearSkill1 : SkillEffectPrefab
     targetFloor.SetMonsterMoveSpeedFactor(-1f);
     for (int i = 0; i < this.arrObjChild.Length; ++i)
     {
-      Animator component = this.arrObjChild[i].GetComponent<Animator>();
-      component.SetTrigger("Reverse");
+      this.arrObjChild[i].GetComponent<Animator>().SetTrigger("Reverse");
       SoundManager.instance.Play("skill_spear_thornshell");
       yield return new WaitForSeconds(0.15f);
     }

@@ -13,14 +13,12 @@ public class SpearSkill2 : SkillEffectPrefab
     SoundManager.instance.Play("skill_spear_flashoflight");
     yield return new WaitForSeconds(this.destroyTime * 0.3f);
     RaycastHit2D[] hits = Physics2D.RaycastAll((Vector2) (this.transform.position + Vector3.up * 0.3f + Vector3.left * this.range), Vector2.right, this.range * 2f, 1 << LayerMask.NameToLayer("Monster") | 1 << LayerMask.NameToLayer("Named"));
-    float finalDamage = 0.0f;
-    finalDamage = this.isCastedAI ? GameManager.instance.aiController.finalDamage * this.damageFactor : GameManager.instance.playerController.skillDamage * this.damageFactor;
+    float finalDamage = this.isCastedAI ? GameManager.instance.aiController.finalDamage * this.damageFactor : GameManager.instance.playerController.skillDamage * this.damageFactor;
     if (hits.Length != 0)
     {
       for (int index = 0; index < hits.Length; ++index)
       {
-        CharacterController component = hits[index].collider.GetComponent<CharacterController>();
-        component.HitDamage(HIT.NORMAL, finalDamage);
+        hits[index].collider.GetComponent<CharacterController>().HitDamage(HIT.NORMAL, finalDamage);
       }
     }
     GameManager.instance.cameraController.Shake(0.15f, 0.5f);

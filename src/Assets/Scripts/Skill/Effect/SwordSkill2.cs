@@ -37,12 +37,10 @@ public class SwordSkill2 : SkillEffectPrefab
     RaycastHit2D[] hits = Physics2D.CircleCastAll((Vector2) this.transform.position, this.range, Vector2.zero, 0.0f, 1 << LayerMask.NameToLayer("Monster") | 1 << LayerMask.NameToLayer("Named"));
     if (hits.Length == 0)
       return;
-    float finalDamage = 0.0f;
-    finalDamage = this.isCastedAI ? GameManager.instance.aiController.finalDamage * this.damageFactor : GameManager.instance.playerController.skillDamage * this.damageFactor;
+    float finalDamage = this.isCastedAI ? GameManager.instance.aiController.finalDamage * this.damageFactor : GameManager.instance.playerController.skillDamage * this.damageFactor;
     for (int index = 0; index < hits.Length; ++index)
     {
-      CharacterController component = hits[index].collider.GetComponent<CharacterController>();
-      component.HitDamage(HIT.NORMAL, finalDamage);
+      hits[index].collider.GetComponent<CharacterController>().HitDamage(HIT.NORMAL, finalDamage);
     }
     GameManager.instance.cameraController.Shake(0.2f, 0.5f);
   }
