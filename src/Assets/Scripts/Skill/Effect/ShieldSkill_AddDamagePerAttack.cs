@@ -13,11 +13,11 @@ public class ShieldSkill_AddDamagePerAttack : ShieldAndArmorSkill
     switch (this.ch)
     {
       case PlayerController _:
-        GameManager.instance.playerController.event_Attack.AddListener(new UnityEngine.Events.UnityAction(this.DamageUpPerAttack));
+        GameManager.instance.playerController.event_Attack.AddListener(this.DamageUpPerAttack);
         break;
       default:
         this.isAI = true;
-        GameManager.instance.aiController.event_Attack.AddListener(new UnityEngine.Events.UnityAction(this.DamageUpPerAttack));
+        GameManager.instance.aiController.event_Attack.AddListener(this.DamageUpPerAttack);
         break;
     }
   }

@@ -10,11 +10,11 @@ public class ShieldSkill_Push : ShieldAndArmorSkill
     switch (this.GetComponentInParent<CharacterController>())
     {
       case PlayerController _:
-        GameManager.instance.playerController.event_Deffense.AddListener(new UnityEngine.Events.UnityAction(this.OnDeffense));
+        GameManager.instance.playerController.event_Deffense.AddListener(this.OnDeffense);
         break;
       default:
         this.isAi = true;
-        GameManager.instance.aiController.event_Deffense.AddListener(new UnityEngine.Events.UnityAction(this.OnDeffense));
+        GameManager.instance.aiController.event_Deffense.AddListener(this.OnDeffense);
         break;
     }
   }

@@ -36,8 +36,8 @@ public class SpearSkill1 : SkillEffectPrefab
       {
         Vector3 rayStartPos = this.transform.position + Vector3.up * 0.3f;
         rayStartPos.x = -3f;
-        RaycastHit2D[] hits = Physics2D.RaycastAll((Vector2) rayStartPos, Vector2.right, 6f, 1 << LayerMask.NameToLayer("Monster") | 1 << LayerMask.NameToLayer("Named"));
-        Debug.DrawLine(rayStartPos, rayStartPos + Vector3.right * 6f, UnityEngine.Color.red, 1f);
+        RaycastHit2D[] hits = Physics2D.RaycastAll(rayStartPos, Vector2.right, 6f, 1 << LayerMask.NameToLayer("Monster") | 1 << LayerMask.NameToLayer("Named"));
+        Debug.DrawLine(rayStartPos, rayStartPos + Vector3.right * 6f, Color.red, 1f);
         if (hits.Length != 0)
         {
           for (int index = 0; index < hits.Length; ++index)

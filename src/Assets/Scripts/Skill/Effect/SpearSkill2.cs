@@ -12,7 +12,7 @@ public class SpearSkill2 : SkillEffectPrefab
     yield return new WaitForSeconds(this.delay);
     SoundManager.instance.Play("skill_spear_flashoflight");
     yield return new WaitForSeconds(this.destroyTime * 0.3f);
-    RaycastHit2D[] hits = Physics2D.RaycastAll((Vector2) (this.transform.position + Vector3.up * 0.3f + Vector3.left * this.range), Vector2.right, this.range * 2f, 1 << LayerMask.NameToLayer("Monster") | 1 << LayerMask.NameToLayer("Named"));
+    RaycastHit2D[] hits = Physics2D.RaycastAll(this.transform.position + Vector3.up * 0.3f + Vector3.left * this.range, Vector2.right, this.range * 2f, 1 << LayerMask.NameToLayer("Monster") | 1 << LayerMask.NameToLayer("Named"));
     float finalDamage = this.isCastedAI ? GameManager.instance.aiController.finalDamage * this.damageFactor : GameManager.instance.playerController.skillDamage * this.damageFactor;
     if (hits.Length != 0)
     {

@@ -34,7 +34,7 @@ public class SwordSkill2 : SkillEffectPrefab
 
   public void Hit()
   {
-    RaycastHit2D[] hits = Physics2D.CircleCastAll((Vector2) this.transform.position, this.range, Vector2.zero, 0.0f, 1 << LayerMask.NameToLayer("Monster") | 1 << LayerMask.NameToLayer("Named"));
+    RaycastHit2D[] hits = Physics2D.CircleCastAll(this.transform.position, this.range, Vector2.zero, 0.0f, 1 << LayerMask.NameToLayer("Monster") | 1 << LayerMask.NameToLayer("Named"));
     if (hits.Length == 0)
       return;
     float finalDamage = this.isCastedAI ? GameManager.instance.aiController.finalDamage * this.damageFactor : GameManager.instance.playerController.skillDamage * this.damageFactor;

@@ -20,7 +20,7 @@ public class T4_Boss_Skill_Drop_Stone : MonoBehaviour
       this.arrRB_Regdoll[index].AddForce(new Vector2(Random.Range(-0.5f, 1f), 1.5f) * Random.Range(100f, 250f));
       this.arrRB_Regdoll[index].AddTorque(Random.Range(10f, 50f));
     }
-    RaycastHit2D hit = Physics2D.CircleCast((Vector2) this.transform.position, 0.75f, Vector2.zero, 0.0f, 1 << LayerMask.NameToLayer("Player"), 0.0f);
+    RaycastHit2D hit = Physics2D.CircleCast(this.transform.position, 0.75f, Vector2.zero, 0.0f, 1 << LayerMask.NameToLayer("Player"), 0.0f);
     if (hit.collider != null)
     {
       PlayerController player = hit.collider.GetComponent<PlayerController>();
@@ -50,11 +50,11 @@ public class T4_Boss_Skill_Drop_Stone : MonoBehaviour
     yield return new WaitForSeconds(2f);
     SpriteRenderer[] arrSR = this.obj_Regdoll.GetComponentsInChildren<SpriteRenderer>();
     float time = 0.0f;
-    UnityEngine.Color alpha = new UnityEngine.Color(1f, 1f, 1f, 0.0f);
+    Color alpha = new Color(1f, 1f, 1f, 0.0f);
     while (time < 1f)
     {
       for (int index = 0; index < arrSR.Length; ++index)
-        arrSR[index].color = UnityEngine.Color.Lerp(UnityEngine.Color.white, alpha, time);
+        arrSR[index].color = Color.Lerp(Color.white, alpha, time);
       time += Time.deltaTime;
       yield return null;
     }
