@@ -114,13 +114,13 @@ public class Monster : CharacterController
 		moveSpeed = 0f;
 		if (base.gameObject.name.Contains("Monster"))
 		{
-			float t = (float)(int)GameManager.instance.towerCount / 3f;
+			float t = GameManager.instance.towerCount / 3f;
 			originalTargetSpeed = Mathf.Lerp(1.75f, 2f, t);
 			originalAddSpeed = Mathf.Lerp(2f, 4f, t);
 		}
 		else if (base.gameObject.name.Contains("Assassin"))
 		{
-			float t2 = (float)(int)GameManager.instance.towerCount / 3f;
+			float t2 = GameManager.instance.towerCount / 3f;
 			originalTargetSpeed = Mathf.Lerp(2.5f, 3f, t2);
 			originalAddSpeed = Mathf.Lerp(3f, 5f, t2);
 		}
@@ -148,7 +148,7 @@ public class Monster : CharacterController
 	{
 		if (sr_Body != null)
 		{
-			int num = (int)GameManager.instance.towerCount * 3 + myFloorNum / 40;
+			int num = GameManager.instance.towerCount * 3 + myFloorNum / 40;
 			sr_Body.sprite = arrSprite_Body[num];
 			sr_Head.sprite = arrSprite_Head[num];
 			sr_Leg[0].sprite = arrSprite_Leg[num];
@@ -214,7 +214,7 @@ public class Monster : CharacterController
 
 	protected virtual IEnumerator PushCoroutine(bool isAttackAgain, bool isHitPvP = false, float distanceFactor = 1f)
 	{
-		float num = ((!isAttackAgain) ? 0.2f : 1f);
+		float num = isAttackAgain ? 1f : 0.2f;
 		if (isHitPvP && isAttackAgain)
 		{
 			num = 3f;
@@ -256,14 +256,14 @@ public class Monster : CharacterController
 		}
 		if (GameManager.instance.isPvPMode)
 		{
-			Vector2 vector = new Vector2(0f - currentFloor.monsterMoveSpeed, 0f);
+			Vector2 vector = new Vector2(-currentFloor.monsterMoveSpeed, 0f);
 			isMoving = true;
 			animator.SetBool("Move", value: true);
 			while (GameManager.instance.playerController.currentHP > 0f)
 			{
 				if (!isPause)
 				{
-					vector.x = 0f - currentFloor.monsterMoveSpeed;
+					vector.x = -currentFloor.monsterMoveSpeed;
 					rb.velocity = vector;
 				}
 				yield return null;
@@ -273,7 +273,7 @@ public class Monster : CharacterController
 		}
 		else
 		{
-			Vector2 vector2 = new Vector2(0f - moveSpeed, 0f);
+			Vector2 vector2 = new Vector2(-moveSpeed, 0f);
 			isMoving = true;
 			animator.SetBool("Move", value: true);
 			while (GameManager.instance.playerController.currentHP > 0f)
@@ -284,7 +284,7 @@ public class Monster : CharacterController
 					{
 						moveSpeed += addMoveSpeed * Time.deltaTime;
 					}
-					vector2.x = 0f - moveSpeed;
+					vector2.x = -moveSpeed;
 					rb.velocity = vector2;
 				}
 				yield return null;
@@ -489,12 +489,12 @@ public class Monster : CharacterController
 	{
 		animator.SetBool("Move", value: true);
 		moveSpeed = originalTargetSpeed;
-		Vector2 velocity = new Vector2(0f - moveSpeed, 0f);
+		Vector2 velocity = new Vector2(-moveSpeed, 0f);
 		isMoving = true;
 		float targetX = base.transform.localPosition.x - distance;
 		while (base.transform.localPosition.x > targetX)
 		{
-			velocity.x = (0f - moveSpeed) * (float)(isPause ? 0 : 1);
+			velocity.x = -moveSpeed * (isPause ? 0f : 1f);
 			rb.velocity = velocity;
 			yield return null;
 		}

@@ -39,7 +39,7 @@ public class Named : Monster
 		if (originMoveSpeed == 1f)
 		{
 			moveSpeed = originMoveSpeed;
-			pushDistance = Mathf.Lerp(0.75f, 0.5f, (float)(int)GameManager.instance.towerCount / 3f);
+			pushDistance = Mathf.Lerp(0.75f, 0.5f, GameManager.instance.towerCount / 3f);
 		}
 		if (obj_SkillEffect != null)
 		{
@@ -144,7 +144,7 @@ public class Named : Monster
 				obj_SkillBuffIcon[j].SetActive(value: false);
 			}
 		}
-		float num = ((!isHighMonster) ? 1f : 1.5f);
+		float num = isHighMonster ? 1.5f : 1f;
 		for (int k = 0; k < passive.Count; k++)
 		{
 			switch (passive[k])
@@ -152,21 +152,21 @@ public class Named : Monster
 			case NAMED_PASSIVE_SKILL.MONSTER_SPEED_UP:
 				for (int m = 0; m < currentFloor.arrMonster.Length; m++)
 				{
-					((Monster)(object)currentFloor.arrMonster[m]).SetMultiflyMoveSpeed((!isEnable) ? (0.6666f / num) : (1.5f * num));
+					((Monster)currentFloor.arrMonster[m]).SetMultiflyMoveSpeed(isEnable ? 1.5f * num : 0.6666f / num);
 				}
 				obj_SkillBuffIcon[k].GetComponentInChildren<SpriteRenderer>().sprite = arrSprite_BuffIcon[0];
 				break;
 			case NAMED_PASSIVE_SKILL.MONSTER_HP_UP:
 				for (int n = 0; n < currentFloor.arrMonster.Length; n++)
 				{
-					((Monster)(object)currentFloor.arrMonster[n]).SetMultiflyHP(((!isEnable) ? (-0.5f) : 0.5f) * num);
+					((Monster)currentFloor.arrMonster[n]).SetMultiflyHP((isEnable ? 0.5f : -0.5f) * num);
 				}
 				obj_SkillBuffIcon[k].GetComponentInChildren<SpriteRenderer>().sprite = arrSprite_BuffIcon[1];
 				break;
 			case NAMED_PASSIVE_SKILL.MONSTER_LOW_PUSH_DISTANCE:
 				for (int l = 0; l < currentFloor.arrMonster.Length; l++)
 				{
-					((Monster)(object)currentFloor.arrMonster[l]).pushDistance -= ((!isEnable) ? (-0.5f) : 0.5f) * num;
+					((Monster)currentFloor.arrMonster[l]).pushDistance -= (isEnable ? 0.5f : -0.5f) * num;
 				}
 				obj_SkillBuffIcon[k].GetComponentInChildren<SpriteRenderer>().sprite = arrSprite_BuffIcon[2];
 				break;
@@ -260,7 +260,7 @@ public class Named : Monster
 					{
 						moveSpeed += addMoveSpeed * Time.deltaTime;
 					}
-					velocity.x = 0f - moveSpeed;
+					velocity.x = -moveSpeed;
 					rb.velocity = velocity;
 				}
 				yield return null;
@@ -285,14 +285,14 @@ public class Named : Monster
 	{
 		animator.SetBool("Move", value: true);
 		moveSpeed = originMoveSpeed;
-		Vector2 velocity = new Vector2(0f - moveSpeed, 0f);
+		Vector2 velocity = new Vector2(-moveSpeed, 0f);
 		isMoving = true;
 		float targetX = base.transform.localPosition.x - distance;
 		while (base.transform.localPosition.x > targetX)
 		{
 			if (moveSpeed > 0f)
 			{
-				velocity.x = (0f - moveSpeed) * (float)(isPause ? 0 : 1);
+				velocity.x = -moveSpeed * (isPause ? 0f : 1f);
 				rb.velocity = velocity;
 			}
 			yield return null;

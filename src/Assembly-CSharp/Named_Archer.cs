@@ -122,7 +122,7 @@ public class Named_Archer : Monster
 				iEnumeratorMove = MoveCoroutine(1f);
 				StartCoroutine(iEnumeratorMove);
 			}
-			yield return new WaitForSeconds(5f * ((!isHighMonster) ? 1f : 0.75f));
+			yield return new WaitForSeconds(5f * (isHighMonster ? 0.75f : 1f));
 		}
 		isMoving = false;
 		animator.SetBool("Move", value: false);
