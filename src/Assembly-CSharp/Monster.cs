@@ -120,24 +120,24 @@ public class Monster : CharacterController
 		}
 		else if (base.gameObject.name.Contains("Assassin"))
 		{
-			float t2 = GameManager.instance.towerCount / 3f;
-			originalTargetSpeed = Mathf.Lerp(2.5f, 3f, t2);
-			originalAddSpeed = Mathf.Lerp(3f, 5f, t2);
+			float t = GameManager.instance.towerCount / 3f;
+			originalTargetSpeed = Mathf.Lerp(2.5f, 3f, t);
+			originalAddSpeed = Mathf.Lerp(3f, 5f, t);
 		}
 		targetMoveSpeed = originalTargetSpeed;
 		addMoveSpeed = originalAddSpeed;
 		animator.SetTrigger("Idle");
 		transform.GetChild(0).gameObject.SetActive(value: true);
 		transform.GetChild(0).localScale = Vector3.one;
-		Transform[] componentsInChildren = transform.GetChild(0).GetComponentsInChildren<Transform>();
-		for (int i = 0; i < componentsInChildren.Length; i++)
+		Transform[] childTransforms = transform.GetChild(0).GetComponentsInChildren<Transform>();
+		for (int i = 0; i < childTransforms.Length; i++)
 		{
-			componentsInChildren[i].localRotation = Quaternion.identity;
+			childTransforms[i].localRotation = Quaternion.identity;
 		}
-		SpriteRenderer[] componentsInChildren2 = GetComponentsInChildren<SpriteRenderer>();
-		for (int i = 0; i < componentsInChildren2.Length; i++)
+		SpriteRenderer[] spriteRenderers = GetComponentsInChildren<SpriteRenderer>();
+		for (int i = 0; i < spriteRenderers.Length; i++)
 		{
-			componentsInChildren2[i].color = Color.white;
+			spriteRenderers[i].color = Color.white;
 		}
 		obj_RegDoll.BroadcastMessage("Initialize", SendMessageOptions.DontRequireReceiver);
 		obj_RegDoll.SetActive(value: false);
@@ -148,15 +148,15 @@ public class Monster : CharacterController
 	{
 		if (sr_Body != null)
 		{
-			int num = GameManager.instance.towerCount * 3 + myFloorNum / 40;
-			sr_Body.sprite = arrSprite_Body[num];
-			sr_Head.sprite = arrSprite_Head[num];
-			sr_Leg[0].sprite = arrSprite_Leg[num];
-			sr_Leg[1].sprite = arrSprite_Leg[num];
-			sr_Weapon.sprite = arrSprite_Weapon[num];
+			int spriteIndex = GameManager.instance.towerCount * 3 + myFloorNum / 40;
+			sr_Body.sprite = arrSprite_Body[spriteIndex];
+			sr_Head.sprite = arrSprite_Head[spriteIndex];
+			sr_Leg[0].sprite = arrSprite_Leg[spriteIndex];
+			sr_Leg[1].sprite = arrSprite_Leg[spriteIndex];
+			sr_Weapon.sprite = arrSprite_Weapon[spriteIndex];
 			if (sr_Shield != null && arrSprite_Shield != null)
 			{
-				sr_Shield.sprite = arrSprite_Shield[num];
+				sr_Shield.sprite = arrSprite_Shield[spriteIndex];
 			}
 		}
 	}
@@ -214,19 +214,19 @@ public class Monster : CharacterController
 
 	protected virtual IEnumerator PushCoroutine(bool isAttackAgain, bool isHitPvP = false, float distanceFactor = 1f)
 	{
-		float num = isAttackAgain ? 1f : 0.2f;
+		float pushFactor = isAttackAgain ? 1f : 0.2f;
 		if (isHitPvP && isAttackAgain)
 		{
-			num = 3f;
+			pushFactor = 3f;
 		}
-		Vector3 targetPos = base.transform.position + Vector3.right * pushDistance * num * distanceFactor;
-		float t2 = 0f;
+		Vector3 targetPos = base.transform.position + Vector3.right * pushDistance * pushFactor * distanceFactor;
+		float t = 0f;
 		moveSpeed = 0f;
 		currentFloor.monsterMoveSpeed = 0f;
-		while (t2 < 0.7f)
+		while (t < 0.7f)
 		{
 			base.transform.position = Vector3.Lerp(base.transform.position, targetPos, Time.deltaTime * 3f);
-			t2 += Time.deltaTime;
+			t += Time.deltaTime;
 			yield return null;
 		}
 		yield return new WaitForSeconds(0.075f);
@@ -256,15 +256,15 @@ public class Monster : CharacterController
 		}
 		if (GameManager.instance.isPvPMode)
 		{
-			Vector2 vector = new Vector2(-currentFloor.monsterMoveSpeed, 0f);
+			Vector2 velocity = new Vector2(-currentFloor.monsterMoveSpeed, 0f);
 			isMoving = true;
 			animator.SetBool("Move", value: true);
 			while (GameManager.instance.playerController.currentHP > 0f)
 			{
 				if (!isPause)
 				{
-					vector.x = -currentFloor.monsterMoveSpeed;
-					rb.velocity = vector;
+					velocity.x = -currentFloor.monsterMoveSpeed;
+					rb.velocity = velocity;
 				}
 				yield return null;
 			}
@@ -273,7 +273,7 @@ public class Monster : CharacterController
 		}
 		else
 		{
-			Vector2 vector2 = new Vector2(-moveSpeed, 0f);
+			Vector2 velocity = new Vector2(-moveSpeed, 0f);
 			isMoving = true;
 			animator.SetBool("Move", value: true);
 			while (GameManager.instance.playerController.currentHP > 0f)
@@ -284,8 +284,8 @@ public class Monster : CharacterController
 					{
 						moveSpeed += addMoveSpeed * Time.deltaTime;
 					}
-					vector2.x = -moveSpeed;
-					rb.velocity = vector2;
+					velocity.x = -moveSpeed;
+					rb.velocity = velocity;
 				}
 				yield return null;
 			}

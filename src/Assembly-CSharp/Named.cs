@@ -107,19 +107,19 @@ public class Named : Monster
 			{
 			case 1:
 			{
-				Vector3 localPosition2 = obj_SkillBuffIcon[0].transform.localPosition;
-				localPosition2.x = 0f;
-				obj_SkillBuffIcon[0].transform.localPosition = localPosition2;
+				Vector3 localPosition = obj_SkillBuffIcon[0].transform.localPosition;
+				localPosition.x = 0f;
+				obj_SkillBuffIcon[0].transform.localPosition = localPosition;
 				break;
 			}
 			case 2:
 			{
-				Vector3 localPosition3 = obj_SkillBuffIcon[0].transform.localPosition;
-				localPosition3.x = -0.1f;
-				obj_SkillBuffIcon[0].transform.localPosition = localPosition3;
-				Vector3 localPosition4 = obj_SkillBuffIcon[1].transform.localPosition;
-				localPosition4.x = 0.1f;
-				obj_SkillBuffIcon[1].transform.localPosition = localPosition4;
+				Vector3 leftPosition = obj_SkillBuffIcon[0].transform.localPosition;
+				leftPosition.x = -0.1f;
+				obj_SkillBuffIcon[0].transform.localPosition = leftPosition;
+				Vector3 rightPosition = obj_SkillBuffIcon[1].transform.localPosition;
+				rightPosition.x = 0.1f;
+				obj_SkillBuffIcon[1].transform.localPosition = rightPosition;
 				break;
 			}
 			case 3:
@@ -139,36 +139,36 @@ public class Named : Monster
 		}
 		else
 		{
-			for (int j = 0; j < obj_SkillBuffIcon.Length; j++)
+			for (int i = 0; i < obj_SkillBuffIcon.Length; i++)
 			{
-				obj_SkillBuffIcon[j].SetActive(value: false);
+				obj_SkillBuffIcon[i].SetActive(value: false);
 			}
 		}
-		float num = isHighMonster ? 1.5f : 1f;
-		for (int k = 0; k < passive.Count; k++)
+		float buffFactor = isHighMonster ? 1.5f : 1f;
+		for (int i = 0; i < passive.Count; i++)
 		{
-			switch (passive[k])
+			switch (passive[i])
 			{
 			case NAMED_PASSIVE_SKILL.MONSTER_SPEED_UP:
-				for (int m = 0; m < currentFloor.arrMonster.Length; m++)
+				for (int j = 0; j < currentFloor.arrMonster.Length; j++)
 				{
-					((Monster)currentFloor.arrMonster[m]).SetMultiflyMoveSpeed(isEnable ? 1.5f * num : 0.6666f / num);
+					((Monster)currentFloor.arrMonster[j]).SetMultiflyMoveSpeed(isEnable ? 1.5f * buffFactor : 0.6666f / buffFactor);
 				}
-				obj_SkillBuffIcon[k].GetComponentInChildren<SpriteRenderer>().sprite = arrSprite_BuffIcon[0];
+				obj_SkillBuffIcon[i].GetComponentInChildren<SpriteRenderer>().sprite = arrSprite_BuffIcon[0];
 				break;
 			case NAMED_PASSIVE_SKILL.MONSTER_HP_UP:
-				for (int n = 0; n < currentFloor.arrMonster.Length; n++)
+				for (int j = 0; j < currentFloor.arrMonster.Length; j++)
 				{
-					((Monster)currentFloor.arrMonster[n]).SetMultiflyHP((isEnable ? 0.5f : -0.5f) * num);
+					((Monster)currentFloor.arrMonster[j]).SetMultiflyHP((isEnable ? 0.5f : -0.5f) * buffFactor);
 				}
-				obj_SkillBuffIcon[k].GetComponentInChildren<SpriteRenderer>().sprite = arrSprite_BuffIcon[1];
+				obj_SkillBuffIcon[i].GetComponentInChildren<SpriteRenderer>().sprite = arrSprite_BuffIcon[1];
 				break;
 			case NAMED_PASSIVE_SKILL.MONSTER_LOW_PUSH_DISTANCE:
-				for (int l = 0; l < currentFloor.arrMonster.Length; l++)
+				for (int j = 0; j < currentFloor.arrMonster.Length; j++)
 				{
-					((Monster)currentFloor.arrMonster[l]).pushDistance -= (isEnable ? 0.5f : -0.5f) * num;
+					((Monster)currentFloor.arrMonster[j]).pushDistance -= (isEnable ? 0.5f : -0.5f) * buffFactor;
 				}
-				obj_SkillBuffIcon[k].GetComponentInChildren<SpriteRenderer>().sprite = arrSprite_BuffIcon[2];
+				obj_SkillBuffIcon[i].GetComponentInChildren<SpriteRenderer>().sprite = arrSprite_BuffIcon[2];
 				break;
 			}
 		}

@@ -92,24 +92,24 @@ public class Named_Archer : Monster
 			{
 				yield return null;
 			}
-			Transform transform = Object.Instantiate(pref_Arrow, new Vector3(0f, 0f, 0f), Quaternion.Euler(0f, 0f, Random.Range(30f, 50f))).transform;
+			Transform arrow = Object.Instantiate(pref_Arrow, new Vector3(0f, 0f, 0f), Quaternion.Euler(0f, 0f, Random.Range(30f, 50f))).transform;
 			if (GameManager.instance.isPvPMode && currentFloor == GameManager.instance.pvpAIFloor)
 			{
 				GameManager.instance.aiController.Push();
-				transform.parent = GameManager.instance.aiController.transform;
-				transform.localPosition = Vector3.up * 0.4f;
-				transform.parent = GameManager.instance.aiController.srBody.transform;
-				transform.localRotation = Quaternion.Euler(0f, 0f, Random.Range(30f, 50f));
+				arrow.parent = GameManager.instance.aiController.transform;
+				arrow.localPosition = Vector3.up * 0.4f;
+				arrow.parent = GameManager.instance.aiController.srBody.transform;
+				arrow.localRotation = Quaternion.Euler(0f, 0f, Random.Range(30f, 50f));
 			}
 			else
 			{
 				GameManager.instance.playerController.Push();
-				transform.parent = GameManager.instance.playerController.transform;
-				transform.localPosition = Vector3.up * 0.4f;
-				transform.parent = GameManager.instance.playerController.srBody.transform;
-				transform.localRotation = Quaternion.Euler(0f, 0f, Random.Range(30f, 50f));
+				arrow.parent = GameManager.instance.playerController.transform;
+				arrow.localPosition = Vector3.up * 0.4f;
+				arrow.parent = GameManager.instance.playerController.srBody.transform;
+				arrow.localRotation = Quaternion.Euler(0f, 0f, Random.Range(30f, 50f));
 			}
-			Object.Destroy(transform.gameObject, 5f);
+			Object.Destroy(arrow.gameObject, 5f);
 			SoundManager.instance.Play("named_archer_fire");
 			SoundManager.instance.Play("named_archer_hit");
 			yield return new WaitForSeconds(1f);

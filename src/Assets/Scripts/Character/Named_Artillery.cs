@@ -165,7 +165,7 @@ public class Named_Artillery : Monster {
         float t = 0;
         float flipTime = 0;
         float flipMaxTime = 0.5f;
-        int num = 1;
+        int bombSpriteIndex = 1;
         while (t < 2.5f) {
             while (isPause) {
                 yield return null;
@@ -175,8 +175,8 @@ public class Named_Artillery : Monster {
             if (flipTime >= flipMaxTime) {
                 flipTime = 0;
                 flipMaxTime *= 0.8f;
-                sr_Bomb.sprite = arrSprite_Bomb[num];
-                num = num == 1 ? 0 : 1;
+                sr_Bomb.sprite = arrSprite_Bomb[bombSpriteIndex];
+                bombSpriteIndex = bombSpriteIndex == 1 ? 0 : 1;
                 SoundManager.instance.Play("named_artillery_timer");
             }
             t += Time.deltaTime;
