@@ -319,7 +319,7 @@ public class Monster : CharacterController
 		else
 		{
 			_currentHP -= damage;
-			if (hit != 0)
+			if (hit != HIT.NORMAL)
 			{
 				ShowDamageText(damage, hit == HIT.CRITICAL);
 			}

@@ -147,7 +147,7 @@ public class Boss_T3 : CharacterController
             UIManager.instance.iEnumeratorBossCountDownFlashEffect = null;
         }
 
-        QuestManager.instance.arrCurrentCount[8]++;
+        QuestManager.instance.arrCurrentCount[(int)QuestManager.GOAL_TYPE.BOSS_ALL]++;
         QuestManager.instance.arrCurrentCount[11]++;
     }
 
