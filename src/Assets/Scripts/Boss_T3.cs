@@ -330,7 +330,7 @@ public class Boss_T3 : CharacterController
                         yield return null;
                     }
 
-                    GameObject attack2 = Instantiate(obj_Skill2, transform.position + Vector3.left * 3f, Quaternion.identity);
+                    Instantiate(obj_Skill2, transform.position + Vector3.left * 3f, Quaternion.identity);
                     SoundManager.instance.Play("boss_T3_thunder");
                     yield return new WaitForSeconds(0.1f);
                     while (isPause)

@@ -481,13 +481,13 @@ public class Boss_T4 : CharacterController
     {
         Vector3 pos = ts_LeftExplosionPoint.position;
         pos.y = transform.position.y;
-        Transform ts = PoolManager.instance.ActivateObject("DustExplosion", pos);
+        PoolManager.instance.ActivateObject("DustExplosion", pos);
     }
 
     public void RightDustExplosion()
     {
         Vector3 pos = ts_RightExplosionPoint.position;
         pos.y = transform.position.y;
-        Transform ts = PoolManager.instance.ActivateObject("DustExplosion", pos);
+        PoolManager.instance.ActivateObject("DustExplosion", pos);
     }
 }
