@@ -259,25 +259,25 @@ public class Floor : MonoBehaviour
                 }
                 ts.localPosition = new Vector3(3.5f + monsterInterval * i, 0f, 0f);
 
-                CharacterController go = ts.GetComponent<CharacterController>();
+                CharacterController monster = ts.GetComponent<CharacterController>();
 
-                ((Monster)go).isHighMonster = isCreateHighMonster;
-                ((Monster)go).myFloorNum = floorNum;
+                ((Monster)monster).isHighMonster = isCreateHighMonster;
+                ((Monster)monster).myFloorNum = floorNum;
 
                 if (GameManager.instance.isPvPMode)
                 {
                     finalHP += finalHP * 0.02f;
                 }
-                go.hp = finalHP * (isCreateHighMonster ? 2 : 1);
-                arrMonster[i] = go;
+                monster.hp = finalHP * (isCreateHighMonster ? 2 : 1);
+                arrMonster[i] = monster;
 
                 if (GameManager.instance.isPvPMode && floorNum == 1)
                 {
                     arrMonster[i].isInAIFloor = true;
                 }
-                go.currentFloor = this;
+                monster.currentFloor = this;
 
-                lastMonster = go;
+                lastMonster = monster;
             }
         }
 
@@ -581,10 +581,10 @@ public class Floor : MonoBehaviour
         Transform namedTF = Instantiate(arrPref_Named[listNamedNum[GameManager.instance.towerCount][nextNamedNum]], Vector3.zero, Quaternion.identity, transform).transform;
         namedTF.localPosition = new Vector3(2.5f, 0, 1);
 
-        CharacterController go = namedTF.GetComponent<CharacterController>();
-        go.currentFloor = this;
+        CharacterController named = namedTF.GetComponent<CharacterController>();
+        named.currentFloor = this;
 
-        listNamed.Add(go);
+        listNamed.Add(named);
 
         float hpFactor = 0;
         switch (listNamedNum[GameManager.instance.towerCount][nextNamedNum])
@@ -615,7 +615,7 @@ public class Floor : MonoBehaviour
 
         if (isSaveFloor && isUpgradeNamed)
         {
-            ((Monster)go).Upgrade();
+            ((Monster)named).Upgrade();
         }
 
         listNamed[listNamed.Count - 1].BroadcastMessage("Initialize", SendMessageOptions.DontRequireReceiver);
@@ -624,7 +624,7 @@ public class Floor : MonoBehaviour
         if (namedTF.gameObject.name.Contains("Priest"))
         {
             int roll = Random.Range(1, 4);
-            ((Named)go).passive.Add((NAMED_PASSIVE_SKILL)roll);
+            ((Named)named).passive.Add((NAMED_PASSIVE_SKILL)roll);
             listNamedPassive.Add((NAMED_PASSIVE_SKILL)roll);
         }
     }
@@ -666,10 +666,10 @@ public class Floor : MonoBehaviour
         Transform namedTF = Instantiate(arrPref_Named[listNamedNum[GameManager.instance.towerCount][nextNamedNum]], Vector3.zero, Quaternion.identity, transform).transform;
         namedTF.localPosition = new Vector3(4 + delayTime * 0.3f, 0, addNamedCount++);
 
-        CharacterController go = namedTF.GetComponent<CharacterController>();
-        go.currentFloor = this;
+        CharacterController named = namedTF.GetComponent<CharacterController>();
+        named.currentFloor = this;
 
-        listNamed.Add(go);
+        listNamed.Add(named);
 
         float hpFactor = 0;
         switch (listNamedNum[GameManager.instance.towerCount][nextNamedNum])
@@ -725,12 +725,12 @@ public class Floor : MonoBehaviour
             {
                 roll = Random.Range(1, 4);
             }
-            ((Named)go).passive.Add((NAMED_PASSIVE_SKILL)roll);
+            ((Named)named).passive.Add((NAMED_PASSIVE_SKILL)roll);
             listNamedPassive.Add((NAMED_PASSIVE_SKILL)roll);
         }
         if (GameManager.instance.isPvPMode)
         {
-            go.SetAttack();
+            named.SetAttack();
             yield break;
         }
     }
@@ -1094,21 +1094,21 @@ public class Floor : MonoBehaviour
 
                         ts.localPosition = new Vector3(lastMonster.transform.position.x + monsterInterval, 0f, 0f);
 
-                        CharacterController go = ts.GetComponent<CharacterController>();
+                        CharacterController monster = ts.GetComponent<CharacterController>();
 
                         finalHP += finalHP * 0.02f;
-                        go.hp = finalHP * (isCreateHighMonster ? 2 : 1);
-                        arrMonster[i] = go;
+                        monster.hp = finalHP * (isCreateHighMonster ? 2 : 1);
+                        arrMonster[i] = monster;
 
                         if (GameManager.instance.isPvPMode && floorNum == 1)
                         {
                             arrMonster[i].isInAIFloor = true;
                         }
 
-                        go.currentFloor = this;
-                        go.Initialize();
-                        go.rb.velocity = lastMonster.rb.velocity;
-                        go.SetAttack();
+                        monster.currentFloor = this;
+                        monster.Initialize();
+                        monster.rb.velocity = lastMonster.rb.velocity;
+                        monster.SetAttack();
                         lastMonster = arrMonster[i];
                         break;
                     }
