@@ -175,7 +175,7 @@ public class Pet : MonoBehaviour {
         float damageFactor = DataManager.instance.PET_MULTI_ATTACK_FACTOR;
         float finalDamage = 0f;
         WaitForSeconds wait = new WaitForSeconds(0.65f);
-        WaitForSeconds wait2 = new WaitForSeconds(DataManager.instance.PET_MULTI_ATTACK_COOLTIME - 1.3f - 0.3f);
+        WaitForSeconds cooldownWait = new WaitForSeconds(DataManager.instance.PET_MULTI_ATTACK_COOLTIME - 1.3f - 0.3f);
         while(true) {
             if(isAttackEnable) {
                 if(isAI) {
@@ -250,7 +250,7 @@ public class Pet : MonoBehaviour {
                     }
                 }
             }
-            yield return wait2;
+            yield return cooldownWait;
         }
     }
 }
