@@ -119,7 +119,7 @@ public class UI_AdsButton : MonoBehaviour {
                 break;
             
             case AD_REWARD.GOLD_SKULL:
-                QuestManager.instance.arrCurrentCount[23] += goldReward[goldSkullGetCount];
+                QuestManager.instance.arrCurrentCount[(int)TYPE.GOLD_SKULL] += goldReward[goldSkullGetCount];
                 
                 GameManager.instance.goldSkullCount += goldReward[goldSkullGetCount++];
                 QuestManager.instance.arrCurrentCount[29]++;

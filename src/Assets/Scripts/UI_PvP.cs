@@ -91,12 +91,12 @@ public class UI_PvP : MonoBehaviour {
                 GameManager.instance.skullCount += count;
                 UIManager.instance.ShowGoldSkullEffect(MONEY.SKULL, count);
                 SetStartButton();
-                QuestManager.instance.arrCurrentCount[0] += count;
+                QuestManager.instance.arrCurrentCount[(int)TYPE.SKULL] += count;
                 break;
             case REWARD_TYPE.GOLD_SKULL:
                 GameManager.instance.goldSkullCount += count;
                 UIManager.instance.ShowGoldSkullEffect(MONEY.GOLDSKULL, count);
-                QuestManager.instance.arrCurrentCount[23] += count;
+                QuestManager.instance.arrCurrentCount[(int)TYPE.GOLD_SKULL] += count;
                 break;
             case REWARD_TYPE.ARMOR:
                 for (int i = 0; i < count; i++) {
@@ -107,7 +107,7 @@ public class UI_PvP : MonoBehaviour {
                     message = message.Replace("1", count.ToString());
                 }
                 UIManager.instance.ShowPopupMessage(message);
-                QuestManager.instance.arrCurrentCount[6] += count;
+                QuestManager.instance.arrCurrentCount[(int)TYPE.ARMOR] += count;
                 break;
             case REWARD_TYPE.SHIELD:
                 for (int i = 0; i < count; i++) {
@@ -118,7 +118,7 @@ public class UI_PvP : MonoBehaviour {
                     message = message.Replace("1", count.ToString());
                 }
                 UIManager.instance.ShowPopupMessage(message);
-                QuestManager.instance.arrCurrentCount[7] += count;
+                QuestManager.instance.arrCurrentCount[(int)TYPE.SHIELD] += count;
                 break;
             case REWARD_TYPE.SOUL:
                 GameManager.instance.soulCount += count;

@@ -57,7 +57,7 @@ public class UI_PvP_Result : MonoBehaviour {
         StartCoroutine(AddScoreCoroutine(score, addScore));
         text_GoldSkull.transform.parent.gameObject.SetActive(true);
         GameManager.instance.goldSkullCount += goldSkullCount;
-        QuestManager.instance.arrCurrentCount[23] += goldSkullCount;
+        QuestManager.instance.arrCurrentCount[(int)TYPE.GOLD_SKULL] += goldSkullCount;
 
         yield return new WaitForSeconds(2f);
         this.button.gameObject.SetActive(true);

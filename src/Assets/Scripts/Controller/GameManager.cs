@@ -221,7 +221,7 @@ public class GameManager : MonoBehaviour
         if (adSkullCount > 0)
         {
             skullCount += adSkullCount;
-            QuestManager.instance.arrCurrentCount[0] += adSkullCount;
+            QuestManager.instance.arrCurrentCount[(int)TYPE.SKULL] += adSkullCount;
             UIManager.instance.ShowGoldSkullEffect(MONEY.SKULL, adSkullCount);
 
             ObscuredPrefs.SetInt("AD_Result_SkullCount", 0);
