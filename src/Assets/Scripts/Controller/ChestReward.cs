@@ -434,7 +434,7 @@ public class ChestReward : MonoBehaviour
                 }
                 break;
             case REWARD_TYPE.NORMAL_SKULL:
-                sr_Grade.sprite = arrSprite_Grade[0];
+                sr_Grade.sprite = arrSprite_Grade[(int)ITEM_GRADE.NORMAL];
                 sr_Icon.sprite = sprite_Skull;
                 sr_Icon.transform.localRotation = Quaternion.identity;
                 text_Name.text = $"{JsonManager.instance.GetLanguageText("SKULL")} x{rq.count}";
@@ -447,11 +447,11 @@ public class ChestReward : MonoBehaviour
                 UIManager.instance.ShowGoldSkullEffect(MONEY.SKULL, rq.count);
                 break;
             case REWARD_TYPE.GOLD_SKULL:
-                sr_Grade.sprite = arrSprite_Grade[2];
+                sr_Grade.sprite = arrSprite_Grade[(int)ITEM_GRADE.LEGENDARY];
                 sr_Icon.sprite = sprite_GoldSkull;
                 sr_Icon.transform.localRotation = Quaternion.identity;
                 text_Name.text = $"{JsonManager.instance.GetLanguageText("GOLD_SKULL")} x{rq.count}";
-                text_Name.color = arrColor_Grade[2];
+                text_Name.color = arrColor_Grade[(int)ITEM_GRADE.LEGENDARY];
                 UIManager.instance.SetGoldSkullText(true);
                 if (obj_Gage != null)
                 {
@@ -491,12 +491,12 @@ public class ChestReward : MonoBehaviour
                         epicData.maxDamage = DataManager.instance.WEAPON_MAX_DAMAGE_SPEAR;
                         break;
                 }
-                epic_Weapon.minDamage = (float)Math.Round(epicData.minDamage * (epic_Weapon.itemLevel + 2) * DataManager.instance.WEAPON_DAMAGE_GRADE_FACTOR[3] * Mathf.Pow(DataManager.instance.WEAPON_TOWER_FACTOR, (epic_Weapon.itemLevel + 1) / 6),1);
-                epic_Weapon.maxDamage = (float)Math.Round(epicData.maxDamage * (epic_Weapon.itemLevel + 2) * DataManager.instance.WEAPON_DAMAGE_GRADE_FACTOR[3] * Mathf.Pow(DataManager.instance.WEAPON_TOWER_FACTOR, (epic_Weapon.itemLevel + 1) / 6),1);
+                epic_Weapon.minDamage = (float)Math.Round(epicData.minDamage * (epic_Weapon.itemLevel + 2) * DataManager.instance.WEAPON_DAMAGE_GRADE_FACTOR[(int)ITEM_GRADE.HELL] * Mathf.Pow(DataManager.instance.WEAPON_TOWER_FACTOR, (epic_Weapon.itemLevel + 1) / 6),1);
+                epic_Weapon.maxDamage = (float)Math.Round(epicData.maxDamage * (epic_Weapon.itemLevel + 2) * DataManager.instance.WEAPON_DAMAGE_GRADE_FACTOR[(int)ITEM_GRADE.HELL] * Mathf.Pow(DataManager.instance.WEAPON_TOWER_FACTOR, (epic_Weapon.itemLevel + 1) / 6),1);
                 epic_Weapon.damage = (float)Math.Round(UnityEngine.Random.Range(epic_Weapon.minDamage, epic_Weapon.maxDamage),1);
 
-                epic_Weapon.minCritical = arrWeaponMinCriticalWithGrade[3] + (epic_Weapon.itemLevel + 2) * 0.0015f;
-                epic_Weapon.maxCritical = arrWeaponMaxCriticalWithGrade[3] + (epic_Weapon.itemLevel + 2) * 0.003f;
+                epic_Weapon.minCritical = arrWeaponMinCriticalWithGrade[(int)ITEM_GRADE.HELL] + (epic_Weapon.itemLevel + 2) * 0.0015f;
+                epic_Weapon.maxCritical = arrWeaponMaxCriticalWithGrade[(int)ITEM_GRADE.HELL] + (epic_Weapon.itemLevel + 2) * 0.003f;
                 epic_Weapon.critical = UnityEngine.Random.Range(epic_Weapon.minCritical, epic_Weapon.maxCritical);
                 InventoryManager.instance.AddItem(epic_Weapon);
                 rq.item = epic_Weapon;
