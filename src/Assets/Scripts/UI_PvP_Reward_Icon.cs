@@ -20,25 +20,25 @@ public class UI_PvP_Reward_Icon : MonoBehaviour {
     public void Set(int score, bool isGetted) {
         switch (score % 600) {
             case 100:
-                image_Icon.sprite = arrSprite_Icon[0];
+                image_Icon.sprite = arrSprite_Icon[(int)PVP_REWARD_ICON.SKULL];
                 text_Count.text = string.Format("x{0}k", 10 + ((score / 600) * 2));
                 break;
             case 200:
-                image_Icon.sprite = arrSprite_Icon[2];
+                image_Icon.sprite = arrSprite_Icon[(int)PVP_REWARD_ICON.SHIELD];
                 image_Icon.rectTransform.localScale = new Vector3(0.5f, 0.5f, 1f);
                 text_Count.text = string.Format("x{0}", 1 + Mathf.FloorToInt((score / 600) * 0.5f));
                 break;
             case 300:
-                image_Icon.sprite = arrSprite_Icon[1];
+                image_Icon.sprite = arrSprite_Icon[(int)PVP_REWARD_ICON.GOLDSKULL];
                 text_Count.text = string.Format("x{0}", 300 + ((score / 600) * 50));
                 break;
             case 400:
-                image_Icon.sprite = arrSprite_Icon[3];
+                image_Icon.sprite = arrSprite_Icon[(int)PVP_REWARD_ICON.ARMOR];
                 image_Icon.rectTransform.localScale = new Vector3(0.5f, 0.5f, 1f);
                 text_Count.text = string.Format("x{0}", 1 + Mathf.FloorToInt((score / 600) * 0.5f));
                 break;
             case 500:
-                image_Icon.sprite = arrSprite_Icon[0];
+                image_Icon.sprite = arrSprite_Icon[(int)PVP_REWARD_ICON.SKULL];
                 text_Count.text = string.Format("x{0}k", 20 + ((score / 600) * 4));
                 break;
             case 0:
