@@ -26,7 +26,7 @@ public class UI_Quest : MonoBehaviour {
     }
 
     public void Initialize() {
-        for (int i = 0; i < 3; i++) {
+        for (int i = 0; i < QuestManager.QUEST_COUNT; i++) {
             if (QuestManager.instance.arrCurrentQuest[i].isComplete) {
                 arrText[i].text = string.Format("{0} <color=green>({1})</color>", JsonManager.instance.GetLanguageText(QuestManager.instance.arrCurrentQuest[i].text), JsonManager.instance.GetLanguageText("CLEAR"));
             }
