@@ -46,7 +46,7 @@ public class AutoSelectFont : MonoBehaviour {
                 text.font = isBold ? boldFont : dotFont;
                 
                 if (Application.systemLanguage != SystemLanguage.Korean) {
-                    text.fontSize = (int)((float)text.fontSize * 0.9f);
+                    text.fontSize = (int)(text.fontSize * 0.9f);
                 }
             } else {
                 text.font = isBold ? boldFont : font;

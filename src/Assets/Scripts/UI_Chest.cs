@@ -307,7 +307,6 @@ public class UI_Chest : MonoBehaviour {
 	IEnumerator ShakeCoroutine(float range)
 	{
 		float t = 0;
-		float range2 = Mathf.Lerp(0.05f, 0.3f, (cam_BG.orthographicSize-5)/25.5f);
 
 		Vector3 originPosInFloor = cam_BG.transform.position;
 
@@ -627,7 +626,7 @@ public class UI_Chest : MonoBehaviour {
 						{
 							obj_Gage.SetActive(true);
 
-							sr_GageStack.material.SetFloat("_Progress", ((float)pieceCount / 3.0f));								
+							sr_GageStack.material.SetFloat("_Progress", (pieceCount / 3.0f));								
 							text_GageStack.text = string.Format("{0}/3", pieceCount);
 
 							float t = 0;
@@ -635,7 +634,7 @@ public class UI_Chest : MonoBehaviour {
 							yield return new WaitForSeconds(0.3f);
 							while(t < 0.5f)
 							{
-								sr_GageStack.material.SetFloat("_Progress", Mathf.Lerp(((float)pieceCount /3.0f), ((float)(pieceCount+1) / 3.0f), t*2));
+								sr_GageStack.material.SetFloat("_Progress", Mathf.Lerp((pieceCount /3.0f), ((pieceCount+1) / 3.0f), t*2));
 								t+=Time.deltaTime;
 								yield return null;
 							}									
@@ -750,7 +749,7 @@ public class UI_Chest : MonoBehaviour {
 						{
 							obj_Gage.SetActive(true);
 
-							sr_GageStack.material.SetFloat("_Progress", ((float)pieceCount / 3.0f));								
+							sr_GageStack.material.SetFloat("_Progress", (pieceCount / 3.0f));								
 							text_GageStack.text = string.Format("{0}/3", pieceCount);
 
 							float t = 0;
@@ -758,7 +757,7 @@ public class UI_Chest : MonoBehaviour {
 							yield return new WaitForSeconds(0.3f);
 							while(t < 0.5f)
 							{
-								sr_GageStack.material.SetFloat("_Progress", Mathf.Lerp(((float)pieceCount /3.0f), ((float)(pieceCount+1) / 3.0f), t*2));
+								sr_GageStack.material.SetFloat("_Progress", Mathf.Lerp((pieceCount /3.0f), ((pieceCount+1) / 3.0f), t*2));
 								t+=Time.deltaTime;
 								yield return null;
 							}									

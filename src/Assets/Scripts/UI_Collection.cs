@@ -174,8 +174,8 @@ public class UI_Collection : MonoBehaviour {
                 break;
         }
         GoogleAnalyticsV3.instance.LogEvent("Game", "_GodWeapon", string.Format("_{0}", weaponData.type), 1);
-        item.minDamage = (float)System.Math.Round(weaponData.minDamage * (item.itemLevel + 2) * DataManager.instance.WEAPON_DAMAGE_GRADE_FACTOR[(int)ITEM_GRADE.HELL] * Mathf.Pow(DataManager.instance.WEAPON_TOWER_FACTOR, (float)((item.itemLevel + 1) / 6)), 1);
-        item.maxDamage = (float)System.Math.Round(weaponData.maxDamage * (item.itemLevel + 2) * DataManager.instance.WEAPON_DAMAGE_GRADE_FACTOR[(int)ITEM_GRADE.HELL] * Mathf.Pow(DataManager.instance.WEAPON_TOWER_FACTOR, (float)((item.itemLevel + 1) / 6)), 1);
+        item.minDamage = (float)System.Math.Round(weaponData.minDamage * (item.itemLevel + 2) * DataManager.instance.WEAPON_DAMAGE_GRADE_FACTOR[(int)ITEM_GRADE.HELL] * Mathf.Pow(DataManager.instance.WEAPON_TOWER_FACTOR, (item.itemLevel + 1) / 6), 1);
+        item.maxDamage = (float)System.Math.Round(weaponData.maxDamage * (item.itemLevel + 2) * DataManager.instance.WEAPON_DAMAGE_GRADE_FACTOR[(int)ITEM_GRADE.HELL] * Mathf.Pow(DataManager.instance.WEAPON_TOWER_FACTOR, (item.itemLevel + 1) / 6), 1);
         item.damage = (float)System.Math.Round(Random.Range(item.minDamage, item.maxDamage), 1);
         item.minCritical = arrWeaponMinCriticalWithGrade[(int)ITEM_GRADE.HELL] + ((item.itemLevel + 2) * 0.0015f);
         item.maxCritical = arrWeaponMaxCriticalWithGrade[(int)ITEM_GRADE.HELL] + ((item.itemLevel + 2) * 0.003f);

@@ -357,7 +357,7 @@ public class UI_Talent : MonoBehaviour
 
                 if (count >= 20)
                 {
-                    delay += Mathf.Lerp(0.025f, 0.125f, (float)(count - 20) / 10f);
+                    delay += Mathf.Lerp(0.025f, 0.125f, (count - 20) / 10f);
                 }
 
                 count++;

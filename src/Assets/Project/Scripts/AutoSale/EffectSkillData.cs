@@ -26,7 +26,7 @@ public class EffectSkillData : SkillData {
         }
 
         GameObject damgeEffect = Instantiate(prefSkillEffect, monsterPos, Quaternion.identity);
-        SkillEffectPrefab skill = (SkillEffectPrefab)damgeEffect.GetComponent<SkillEffectPrefab>();
+        SkillEffectPrefab skill = damgeEffect.GetComponent<SkillEffectPrefab>();
         skill.bubbleCount = bubbleCount;
         skill.damageFactor = damageFactor;
         switch(this.name) {
@@ -65,7 +65,7 @@ public class EffectSkillData : SkillData {
         }
 
         GameObject damgeEffect = Instantiate(prefSkillEffect, monsterPos, Quaternion.identity);
-        SkillEffectPrefab skill = (SkillEffectPrefab)damgeEffect.GetComponent<SkillEffectPrefab>();
+        SkillEffectPrefab skill = damgeEffect.GetComponent<SkillEffectPrefab>();
         skill.bubbleCount = bubbleCount;
         skill.damageFactor = damageFactor;
         switch (this.name) {
