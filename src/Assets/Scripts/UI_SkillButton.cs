@@ -5,12 +5,12 @@ public class UI_SkillButton : MonoBehaviour
 {
     public enum SKILLBUTTON
     {
-        DASH = 0x0,
-        DEFFENSE = 0x1,
-        ATTACK = 0x2
+        DASH = 0,
+        DEFFENSE = 1,
+        ATTACK = 2
     }
 
-    public UI_SkillButton.SKILLBUTTON type;
+    public SKILLBUTTON type;
 
     [Header("Button")]
     public Button button;

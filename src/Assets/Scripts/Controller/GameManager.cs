@@ -426,7 +426,7 @@ public class GameManager : MonoBehaviour
             if (towerCount * 111 + floorCount > ObscuredPrefs.GetInt("SendFloorClear", 0))
             {
                 GoogleAnalyticsV3.instance.LogEvent("Game", "_Stage", string.Format("_Clear{0}_{1:D3}", towerCount + 1, floorCount + 1), 1);
-                AppsFlyer.trackRichEvent(string.Format("TowerBreaker_Stage_Clear{0}_{1:D3}", towerCount + 1, floorCount + 1), new System.Collections.Generic.Dictionary<string, string>());
+                AppsFlyer.trackRichEvent(string.Format("TowerBreaker_Stage_Clear{0}_{1:D3}", towerCount + 1, floorCount + 1), new Dictionary<string, string>());
 
                 ObscuredPrefs.SetInt("SendFloorClear", towerCount * 111 + floorCount);
             }
