@@ -72,13 +72,13 @@ public class UI_AdsButton : MonoBehaviour {
                 AppsFlyer.trackRichEvent("TowerBreaker_ADS_Watch_RV", appsFlyerEvent);
                 AppsFlyer.trackRichEvent("TowerBreaker_ADS_Watch_AD", appsFlyerEvent);
                 
-                int rewardCount = ObscuredPrefs.GetInt("AD_Count", 0);
+                int adCount = ObscuredPrefs.GetInt("AD_Count", 0);
 
-                if (rewardCount < 3) {
-                    rewardCount++;
-                    ObscuredPrefs.SetInt("AD_Count", rewardCount);
+                if (adCount < 3) {
+                    adCount++;
+                    ObscuredPrefs.SetInt("AD_Count", adCount);
 
-                    if (rewardCount >= 3) {
+                    if (adCount >= 3) {
                         AppsFlyer.trackRichEvent("TowerBreaker_ADS_Watch_3time", appsFlyerEvent);
                     }
                 }

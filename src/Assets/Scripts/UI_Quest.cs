@@ -77,15 +77,15 @@ public class UI_Quest : MonoBehaviour {
         }
         else {
             if (MopubCommunicator.Instance.hasVideo()) {
-                var users = new Dictionary<string, string>();
-                AppsFlyer.trackRichEvent("TowerBreaker_ADS_Watch_RV", users);
-                AppsFlyer.trackRichEvent("TowerBreaker_ADS_Watch_AD", users);
+                var eventValues = new Dictionary<string, string>();
+                AppsFlyer.trackRichEvent("TowerBreaker_ADS_Watch_RV", eventValues);
+                AppsFlyer.trackRichEvent("TowerBreaker_ADS_Watch_AD", eventValues);
                 int AD_Count = ObscuredPrefs.GetInt("AD_Count", 0);
                 if (AD_Count < 3) {
                     AD_Count++;
                     ObscuredPrefs.SetInt("AD_Count", AD_Count);
                     if (AD_Count >= 3) {
-                        AppsFlyer.trackRichEvent("TowerBreaker_ADS_Watch_3time", users);
+                        AppsFlyer.trackRichEvent("TowerBreaker_ADS_Watch_3time", eventValues);
                     }
                 }
                 MopubCommunicator.Instance.showVideo(QuestChangeCallback);

@@ -18,9 +18,9 @@ public class UI_SetLanguage : MonoBehaviour {
             return;
         }
 
-        TextMeshPro textmesh2 = GetComponentInChildren<TextMeshPro>();
-        if (textmesh2 != null) {
-            textmesh2.text = JsonManager.instance.GetLanguageText(key);
+        TextMeshPro textmeshPro = GetComponentInChildren<TextMeshPro>();
+        if (textmeshPro != null) {
+            textmeshPro.text = JsonManager.instance.GetLanguageText(key);
             return;
         }
     }

@@ -268,41 +268,41 @@ public class UI_Talent : MonoBehaviour
 
         if (isLeft)
         {
-            var maxLevel = 9;
+            var belowMaxCount = 9;
 
             for (int i = 0; i < 9; i++)
             {
                 if (TalentManager.instance.IsMaxLevel((TALENT)i))
                 {
-                    maxLevel--;
+                    belowMaxCount--;
                 }
             }
 
-            if (maxLevel <= 1)
+            if (belowMaxCount <= 1)
             {
                 isOnlyOne = true;
             }
 
-            isOnlyTwo = (maxLevel == 2);
+            isOnlyTwo = (belowMaxCount == 2);
         }
         else
         {
-            var maxLevel = 9;
+            var belowMaxCount = 9;
 
             for (int i = 9; i < 18; i++)
             {
                 if (TalentManager.instance.IsMaxLevel((TALENT)i))
                 {
-                    maxLevel--;
+                    belowMaxCount--;
                 }
             }
 
-            if (maxLevel <= 1)
+            if (belowMaxCount <= 1)
             {
                 isOnlyOne = true;
             }
 
-            isOnlyTwo = (maxLevel == 2);
+            isOnlyTwo = (belowMaxCount == 2);
         }
 
         GameManager.instance.key--;

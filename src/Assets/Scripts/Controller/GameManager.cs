@@ -301,11 +301,11 @@ public class GameManager : MonoBehaviour
 
         if (towerCount > 0)
         {
-            int temp = towerCount;
+            int scoreTowerCount = towerCount;
 
             towerCount = UnityEngine.Random.Range(0, towerCount + 1);
 
-            if (towerCount < temp)
+            if (towerCount < scoreTowerCount)
             {
                 floorCount = 100;
             }

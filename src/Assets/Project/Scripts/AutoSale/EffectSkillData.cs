@@ -18,14 +18,14 @@ public class EffectSkillData : SkillData {
 
     public override void Cast(int bubbleCount) {
         GameManager.instance.playerController.animator.SetTrigger("SwordSkill");
-        Vector3 monsterPos = GameManager.instance.playerController.transform.position;
+        Vector3 effectPos = GameManager.instance.playerController.transform.position;
         if (isPlayerPosition && distanceFromPlayer != 0) {
-            monsterPos.x += distanceFromPlayer;
+            effectPos.x += distanceFromPlayer;
         } else {
-            monsterPos.x = 0;
+            effectPos.x = 0;
         }
 
-        GameObject damgeEffect = Instantiate(prefSkillEffect, monsterPos, Quaternion.identity);
+        GameObject damgeEffect = Instantiate(prefSkillEffect, effectPos, Quaternion.identity);
         SkillEffectPrefab skill = damgeEffect.GetComponent<SkillEffectPrefab>();
         skill.bubbleCount = bubbleCount;
         skill.damageFactor = damageFactor;
@@ -57,14 +57,14 @@ public class EffectSkillData : SkillData {
 
     public override void CastByAI(int bubbleCount) {
         GameManager.instance.aiController.animator.SetTrigger("SwordSkill");
-        Vector3 monsterPos = GameManager.instance.aiController.transform.position;
+        Vector3 effectPos = GameManager.instance.aiController.transform.position;
         if (isPlayerPosition && distanceFromPlayer != 0) {
-            monsterPos.x += distanceFromPlayer;
+            effectPos.x += distanceFromPlayer;
         } else {
-            monsterPos.x = 0;
+            effectPos.x = 0;
         }
 
-        GameObject damgeEffect = Instantiate(prefSkillEffect, monsterPos, Quaternion.identity);
+        GameObject damgeEffect = Instantiate(prefSkillEffect, effectPos, Quaternion.identity);
         SkillEffectPrefab skill = damgeEffect.GetComponent<SkillEffectPrefab>();
         skill.bubbleCount = bubbleCount;
         skill.damageFactor = damageFactor;
