@@ -26,7 +26,7 @@ public class UI_Quest : MonoBehaviour {
     }
 
     public void Initialize() {
-        for (int i = 0; i < 3; i++) {
+        for (int i = 0; i < QuestManager.QUEST_COUNT; i++) {
             if (QuestManager.instance.arrCurrentQuest[i].isComplete) {
                 arrText[i].text = string.Format("{0} <color=green>({1})</color>", JsonManager.instance.GetLanguageText(QuestManager.instance.arrCurrentQuest[i].text), JsonManager.instance.GetLanguageText("CLEAR"));
             }
@@ -77,15 +77,15 @@ public class UI_Quest : MonoBehaviour {
         }
         else {
             if (MopubCommunicator.Instance.hasVideo()) {
-                var users = new Dictionary<string, string>();
-                AppsFlyer.trackRichEvent("TowerBreaker_ADS_Watch_RV", users);
-                AppsFlyer.trackRichEvent("TowerBreaker_ADS_Watch_AD", users);
+                var eventValues = new Dictionary<string, string>();
+                AppsFlyer.trackRichEvent("TowerBreaker_ADS_Watch_RV", eventValues);
+                AppsFlyer.trackRichEvent("TowerBreaker_ADS_Watch_AD", eventValues);
                 int AD_Count = ObscuredPrefs.GetInt("AD_Count", 0);
                 if (AD_Count < 3) {
                     AD_Count++;
                     ObscuredPrefs.SetInt("AD_Count", AD_Count);
                     if (AD_Count >= 3) {
-                        AppsFlyer.trackRichEvent("TowerBreaker_ADS_Watch_3time", users);
+                        AppsFlyer.trackRichEvent("TowerBreaker_ADS_Watch_3time", eventValues);
                     }
                 }
                 MopubCommunicator.Instance.showVideo(QuestChangeCallback);

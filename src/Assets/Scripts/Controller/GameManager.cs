@@ -221,7 +221,7 @@ public class GameManager : MonoBehaviour
         if (adSkullCount > 0)
         {
             skullCount += adSkullCount;
-            QuestManager.instance.arrCurrentCount[0] += adSkullCount;
+            QuestManager.instance.arrCurrentCount[(int)TYPE.SKULL] += adSkullCount;
             UIManager.instance.ShowGoldSkullEffect(MONEY.SKULL, adSkullCount);
 
             ObscuredPrefs.SetInt("AD_Result_SkullCount", 0);
@@ -301,11 +301,11 @@ public class GameManager : MonoBehaviour
 
         if (towerCount > 0)
         {
-            int temp = towerCount;
+            int scoreTowerCount = towerCount;
 
             towerCount = UnityEngine.Random.Range(0, towerCount + 1);
 
-            if (towerCount < temp)
+            if (towerCount < scoreTowerCount)
             {
                 floorCount = 100;
             }
@@ -426,7 +426,7 @@ public class GameManager : MonoBehaviour
             if (towerCount * 111 + floorCount > ObscuredPrefs.GetInt("SendFloorClear", 0))
             {
                 GoogleAnalyticsV3.instance.LogEvent("Game", "_Stage", string.Format("_Clear{0}_{1:D3}", towerCount + 1, floorCount + 1), 1);
-                AppsFlyer.trackRichEvent(string.Format("TowerBreaker_Stage_Clear{0}_{1:D3}", towerCount + 1, floorCount + 1), new System.Collections.Generic.Dictionary<string, string>());
+                AppsFlyer.trackRichEvent(string.Format("TowerBreaker_Stage_Clear{0}_{1:D3}", towerCount + 1, floorCount + 1), new Dictionary<string, string>());
 
                 ObscuredPrefs.SetInt("SendFloorClear", towerCount * 111 + floorCount);
             }
