@@ -12,7 +12,7 @@ using Xunit;
 
 // J29 cloud save and load, J31 sign-in, leaderboard and Facebook, J32 analytics.
 // The services' stand-ins write what they are told to the log: each test reads the console.
-public class J15ServicesTests : IDisposable
+public class ServicesTests : IDisposable
 {
     // The backup server stand-in, in this process on a free loopback port, started once.
     static readonly Lazy<int> backupPort = new Lazy<int>(() =>
@@ -29,7 +29,7 @@ public class J15ServicesTests : IDisposable
     readonly TextWriter stdout = Console.Out;
     readonly StringWriter log = new StringWriter();
 
-    public J15ServicesTests()
+    public ServicesTests()
     {
         Console.SetOut(log);
     }
@@ -150,7 +150,7 @@ public class J15ServicesTests : IDisposable
         Game.Tap("button_Main_PvP");
         Engine.Run(1f);
         Game.Tap("button_Leaderboard");
-        Assert.Equal(2, J12.Count(log.ToString(), "Sign-in declined"));   // the tap asks to sign in again
+        Assert.Equal(2, ShopHelper.Count(log.ToString(), "Sign-in declined"));   // the tap asks to sign in again
         Assert.DoesNotContain("Leaderboard YOUR_PVP_LEADERBOARD_ID", log.ToString());
     }
 

@@ -91,7 +91,7 @@ static class J10
     }
 }
 
-public class J10WeaponSkillTests
+public class WeaponSkillTests
 {
     [Fact]
     public void AttacksChargeTheWeaponSkillAndItsButtonCastsIt()
@@ -172,7 +172,7 @@ public class J10WeaponSkillTests
     }
 }
 
-public class J10PassiveTests
+public class PassiveTests
 {
     [Fact]
     public void EquippedShieldAndArmourPassivesRaiseTheHeroAtRunStart()
@@ -229,7 +229,7 @@ public class J10PassiveTests
     }
 }
 
-public class J10PetTests
+public class PetTests
 {
     [Fact]
     public void OwnedPetsShowAndFightAndTheOthersStayHidden()

@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using Xunit;
 
 // J24-J26: talents, quests, the collection and its god weapon.
-static class J13
+static class TalentQuestHelper
 {
     public static string Text(string name)
     {
@@ -25,7 +25,7 @@ static class J13
 }
 
 // J24: the key gacha.
-public class J13TalentTests
+public class TalentTests
 {
     static void OpenAndDraw()
     {
@@ -46,11 +46,11 @@ public class J13TalentTests
         Assert.InRange(drawn, 6, 8);
         Assert.Equal(1, TalentManager.instance.GetLevel((TALENT)drawn));
         Assert.Equal(1, GameManager.instance.key);
-        Assert.Equal("1", J13.Text("text_Key"));
+        Assert.Equal("1", TalentQuestHelper.Text("text_Key"));
         Assert.Equal("Lv.1", Game.Find("TalentSlot" + drawn).transform.Find("text_Level").GetComponent<Text>().text);
-        Assert.Equal("Lv.1", J13.Text("text_InfoLevel"));
-        Assert.Equal((int)TalentManager.instance.arrValuePerLevel[drawn] + "%", J13.Text("text_InfoValue"));
-        Assert.Equal("Lv.1", J13.Text("text_TalentLevel"));
+        Assert.Equal("Lv.1", TalentQuestHelper.Text("text_InfoLevel"));
+        Assert.Equal((int)TalentManager.instance.arrValuePerLevel[drawn] + "%", TalentQuestHelper.Text("text_InfoValue"));
+        Assert.Equal("Lv.1", TalentQuestHelper.Text("text_TalentLevel"));
     }
 
     [Fact]
@@ -64,7 +64,7 @@ public class J13TalentTests
         OpenAndDraw();
         Assert.Equal(1, tm.GetLevel(TALENT.SKILL_DAMAGE_UP));
         Assert.Equal(0, GameManager.instance.key);
-        Assert.False(J13.Interactable("button_Get"));
+        Assert.False(TalentQuestHelper.Interactable("button_Get"));
 
         Game.Tap("button_Get");
         Engine.Run(5f);
@@ -74,43 +74,43 @@ public class J13TalentTests
 }
 
 // J25: the three daily quests.
-public class J13QuestTests
+public class QuestTests
 {
     [Fact]
     public void CompletedQuestsPayTheirRewardsAndThenTheAllCompleteReward()
     {
         // the skull quest is one short; the skulls an ad result left for the next boot bring it to 1000
-        Game.Load(() => { Game.Veteran(); J13.Quests("999,300,10"); ObscuredPrefs.SetInt("AD_Result_SkullCount", 1); });
+        Game.Load(() => { Game.Veteran(); TalentQuestHelper.Quests("999,300,10"); ObscuredPrefs.SetInt("AD_Result_SkullCount", 1); });
         Game.Tap("button_Main_Quest");
-        Assert.EndsWith("<color=green>(Clear)</color>", J13.Text("text_Quest1"));
-        Assert.False(J13.Interactable("button_AllCompleteReward"));
+        Assert.EndsWith("<color=green>(Clear)</color>", TalentQuestHelper.Text("text_Quest1"));
+        Assert.False(TalentQuestHelper.Interactable("button_AllCompleteReward"));
         int skull = GameManager.instance.skullCount, gold = GameManager.instance.goldSkullCount;
 
         for (int i = 0; i < 3; i++) Game.Tap("button_Complete" + i);
         Assert.Equal(skull + 500 + 300, GameManager.instance.skullCount);
         Assert.Equal(gold + 5, GameManager.instance.goldSkullCount);
         Assert.NotNull(Game.Find("Check2"));
-        Assert.True(J13.Interactable("button_AllCompleteReward"));
+        Assert.True(TalentQuestHelper.Interactable("button_AllCompleteReward"));
 
         Game.Tap("button_AllCompleteReward");
         Assert.Equal(gold + 5 + 10, GameManager.instance.goldSkullCount);
         Assert.NotNull(Game.Find("Check3"));
-        Assert.False(J13.Interactable("button_AllCompleteReward"));
+        Assert.False(TalentQuestHelper.Interactable("button_AllCompleteReward"));
     }
 
     [Fact]
     public void ChangeAfterTheAdGivesANewQuestFromZeroOnceAndNeverForADoneQuest()
     {
-        Game.Load(() => { Game.Veteran(); J13.Quests(string.Join(",", Enumerable.Range(0, 31).Select(i => i == 1 ? 300 : 1))); });
+        Game.Load(() => { Game.Veteran(); TalentQuestHelper.Quests(string.Join(",", Enumerable.Range(0, 31).Select(i => i == 1 ? 300 : 1))); });
         Game.Tap("button_Main_Quest");
-        Assert.False(J13.Interactable("button_Change0"));        // the kill quest is done
+        Assert.False(TalentQuestHelper.Interactable("button_Change0"));        // the kill quest is done
 
         Game.Tap("button_Change1");
         Quest quest = QuestManager.instance.arrCurrentQuest[1];
         Assert.Equal(1, ObscuredPrefs.GetInt("AD_Count", 0));    // the video was watched
         Assert.DoesNotContain(quest.questNum, new[] { 0, 1, 2 });
-        Assert.EndsWith(string.Format("<color=red>(0/{0})</color>", quest.needCount), J13.Text("text_Quest1"));
-        Assert.False(J13.Interactable("button_Change1"));
+        Assert.EndsWith(string.Format("<color=red>(0/{0})</color>", quest.needCount), TalentQuestHelper.Text("text_Quest1"));
+        Assert.False(TalentQuestHelper.Interactable("button_Change1"));
 
         Game.Tap("button_Change1");
         Assert.Same(quest, QuestManager.instance.arrCurrentQuest[1]);
@@ -137,7 +137,7 @@ public class J13QuestTests
 }
 
 // J26: five epic weapons forge a god weapon.
-public class J13CollectionTests
+public class CollectionTests
 {
     static void ShowCollection()
     {
@@ -151,14 +151,14 @@ public class J13CollectionTests
         Game.Load(() => Game.Veteran());
         for (int i = 0; i < 4; i++) UIManager.instance.AddEpicWeapon(i);
         ShowCollection();
-        Assert.Equal("4/5", J13.Text("text_Count"));
+        Assert.Equal("4/5", TalentQuestHelper.Text("text_Count"));
         Assert.Null(Game.Find("button_Get"));
         Game.Tap("obj_Shop_BackButton");
         Engine.Run(1f);
 
         UIManager.instance.AddEpicWeapon(4);
         ShowCollection();
-        Assert.Equal("5/5", J13.Text("text_Count"));
+        Assert.Equal("5/5", TalentQuestHelper.Text("text_Count"));
         Game.Tap("button_Get");
         Game.Tap("button_GodWeapon2");
 
@@ -177,7 +177,7 @@ public class J13CollectionTests
         UIManager.instance.AddEpicWeapon(0);
         ShowCollection();
 
-        Assert.Equal("4/5", J13.Text("text_Count"));
+        Assert.Equal("4/5", TalentQuestHelper.Text("text_Count"));
         Assert.Null(Game.Find("button_Get"));
     }
 

@@ -9,7 +9,7 @@ using UnityEngine.UI;
 using Xunit;
 
 // J20 shop, J21 in-app purchases, J22 restore and deferred grants, J23 boss package, J28 ad rewards.
-static class J12
+static class ShopHelper
 {
     // A player past the tutorials with these currencies. IapManager keeps the store's controller in statics until the
     // app quits (OnApplicationQuit): the previous test's app quits first, so this one's IapManager opens the store.
@@ -52,13 +52,13 @@ static class J12
     }
 }
 
-public class J12ShopTests
+public class ShopTests
 {
     [Fact]
     public void ShopBuysSkullsBoxesAndAPetWithTheCurrencies()
     {
-        J12.Boot(3700, 5500);
-        J12.OpenShop();
+        ShopHelper.Boot(3700, 5500);
+        ShopHelper.OpenShop();
         Assert.Equal(-39.89f, UIManager.instance.ts_Background_Camera.position.y, 2);
 
         Game.Tap("button_WhiteSkull1"); Game.Tap("button_Buy");      // 500 gold skulls -> 16500 skulls
@@ -77,8 +77,8 @@ public class J12ShopTests
     [Fact]
     public void ShopRefusesEachBuyWhenTheCurrencyIsShort()
     {
-        J12.Boot(99, 499);
-        J12.OpenShop();
+        ShopHelper.Boot(99, 499);
+        ShopHelper.OpenShop();
 
         Game.Tap("button_WhiteSkull0"); Game.Tap("button_Buy");
         for (int box = 0; box <= 4; box++) { Game.Tap("button_Box" + box); Game.Tap("button_Buy"); }
@@ -93,18 +93,18 @@ public class J12ShopTests
     }
 }
 
-public class J12IapTests
+public class IapTests
 {
     [Fact]
     public void EveryProductButtonAsksTheStoreAndTheUnpaidAnswerGrantsNothing()
     {
-        J12.Boot(0, 0);
-        J12.OpenShop();
+        ShopHelper.Boot(0, 0);
+        ShopHelper.OpenShop();
         string[] buttons = { "button_GoldSkull0", "button_GoldSkull1", "button_GoldSkull2", "button_GoldSkull3",
             "button_GoldSkull4", "button_Package0", "button_Package1", "button_Package2", "button_Package3",
             "button_WeaponLevelUp0", "button_WeaponLevelUp1", "button_Key1", "button_Key11" };
 
-        string log = J12.Log(() =>
+        string log = ShopHelper.Log(() =>
         {
             foreach (string b in buttons)
             {
@@ -116,7 +116,7 @@ public class J12IapTests
 
         foreach (string id in new[] { "gold_skull_250", "gold_skull_8000", "noads_pack", "key_pack", "red_soul_11", "key11", "pet0" })
             Assert.Contains("'" + id + "'", log);
-        Assert.Equal(buttons.Length + 1, J12.Count(log, "OnPurchaseFailed : PaymentDeclined"));
+        Assert.Equal(buttons.Length + 1, ShopHelper.Count(log, "OnPurchaseFailed : PaymentDeclined"));
         Assert.False(UIManager.instance.obj_InApp_Loading.activeSelf);
         Assert.Equal(0, ObscuredPrefs.GetInt("GoldSkull") + ObscuredPrefs.GetInt("Key") + ObscuredPrefs.GetInt("WeaponLevelUpScroll"));
         Assert.False(ObscuredPrefs.GetBool("Pet0") || ObscuredPrefs.GetBool("noads_pack") || ObscuredPrefs.GetBool("key_pack"));
@@ -126,10 +126,10 @@ public class J12IapTests
     [Fact]
     public void APaidPurchaseGrantsThroughRestoreManagerAndTheUiCallback()
     {
-        J12.Boot(10, 0);
-        J12.OpenShop();
+        ShopHelper.Boot(10, 0);
+        ShopHelper.OpenShop();
 
-        string log = J12.Log(() =>
+        string log = ShopHelper.Log(() =>
         {
             UnityPurchasing.TestApproveNextPurchase();
             Game.Tap("button_GoldSkull1");
@@ -147,13 +147,13 @@ public class J12IapTests
     }
 }
 
-public class J12RestoreTests
+public class RestoreTests
 {
     [Fact]
     public void APaidPackIsGrantedOnceByRestoreManager()
     {
-        J12.Boot(0, 0);
-        J12.OpenShop();
+        ShopHelper.Boot(0, 0);
+        ShopHelper.OpenShop();
         UnityPurchasing.TestApproveNextPurchase();
         Game.Tap("button_Package2");                                 // armor_pack
         Engine.Run(0.2f);
@@ -176,15 +176,15 @@ public class J12RestoreTests
     }
 }
 
-public class J12BossPackageTests
+public class BossPackageTests
 {
     [Fact]
     public void TheOfferAfterAFirstBossKillPreviewsTheEpicWeaponAndSellsIt()
     {
-        J12.Boot(0, 0, () =>
+        ShopHelper.Boot(0, 0, () =>
         {
             ObscuredPrefs.SetBool("FirstKillBoss0", true);
-            ObscuredPrefs.SetString("BossPackageTime0", J12.Ago(2));
+            ObscuredPrefs.SetString("BossPackageTime0", ShopHelper.Ago(2));
         });
         Assert.StartsWith("21:59:", Game.Find("BossPackage0").GetComponentInChildren<TextMeshPro>().text);
 
@@ -210,10 +210,10 @@ public class J12BossPackageTests
     [Fact]
     public void TheOfferIsGoneAfter24HoursOrOnceBought()
     {
-        J12.Boot(0, 0, () =>
+        ShopHelper.Boot(0, 0, () =>
         {
-            ObscuredPrefs.SetString("BossPackageTime0", J12.Ago(24.01));
-            ObscuredPrefs.SetString("BossPackageTime1", J12.Ago(1));
+            ObscuredPrefs.SetString("BossPackageTime0", ShopHelper.Ago(24.01));
+            ObscuredPrefs.SetString("BossPackageTime1", ShopHelper.Ago(1));
             ObscuredPrefs.SetBool("BossPackageBuyed1", true);
         });
 
@@ -221,7 +221,7 @@ public class J12BossPackageTests
     }
 }
 
-public class J12AdsTests
+public class AdsTests
 {
     static UI_AdsButton Ads(AD_REWARD reward)
     {
@@ -231,9 +231,9 @@ public class J12AdsTests
     [Fact]
     public void EachAdsButtonGrantsItsRewardAndStartsItsCooldown()
     {
-        J12.Boot(0, 0);
+        ShopHelper.Boot(0, 0);
 
-        string log = J12.Log(() => Game.Tap("button_Ads_AUTO_ATTACK"));
+        string log = ShopHelper.Log(() => Game.Tap("button_Ads_AUTO_ATTACK"));
         Assert.Contains("showVideo", log);
         Assert.True(GameManager.instance.isAuto);
         Assert.StartsWith("09:5", Ads(AD_REWARD.AUTO_ATTACK).text.text);
@@ -262,7 +262,7 @@ public class J12AdsTests
     [Fact]
     public void NoAdsGrantsWithoutAnAdAndTheTalentShortensTheCooldown()
     {
-        J12.Boot(0, 0, () =>
+        ShopHelper.Boot(0, 0, () =>
         {
             ObscuredPrefs.SetBool("NoAds", true);
             ObscuredPrefs.SetInt("Talent" + (int)TALENT.AD_COOLTIME_DOWN, 10);   // 10 x 5 %
@@ -270,7 +270,7 @@ public class J12AdsTests
         });
         Assert.Null(Game.Find("button_Ads_AUTO_ATTACK"));
 
-        string log = J12.Log(() => Game.Tap("button_Ads_WEAPON_BOX"));
+        string log = ShopHelper.Log(() => Game.Tap("button_Ads_WEAPON_BOX"));
 
         Assert.DoesNotContain("showVideo", log);
         Assert.Equal("1000000|", ObscuredPrefs.GetString("Chest"));
@@ -281,11 +281,11 @@ public class J12AdsTests
     [Fact]
     public void TheOtherAdPlacementsRunTheirCallbacks()
     {
-        J12.Boot(0, 1000, () => ObscuredPrefs.SetString("WeaponSaveData",
+        ShopHelper.Boot(0, 1000, () => ObscuredPrefs.SetString("WeaponSaveData",
             "0/0/0/0/0/0/SWORD_NAME_NORMAL_T0/1/7.2/10.8/9/0.009/0.038/0.02/0/0/0/-1|0/0/0/0/0/0/SWORD_NAME_NORMAL_T0/6/7.2/10.8/9/0.009/0.038/0.02/0/0/0/-1|"));
         int soul = GameManager.instance.soulCount;
 
-        string log = J12.Log(() =>
+        string log = ShopHelper.Log(() =>
         {
             Game.Tap("button_Main_Quest");                           // quest change
             int quest = QuestManager.instance.arrCurrentQuest[0].questNum;
@@ -301,7 +301,7 @@ public class J12AdsTests
             Game.Tap("button_Destroy_AD");
             Assert.Equal(soul + 2 * 3, GameManager.instance.soulCount);
         });
-        Assert.Equal(2, J12.Count(log, "showVideo"));
+        Assert.Equal(2, ShopHelper.Count(log, "showVideo"));
 
         GameManager.instance.Continue();                             // result x2, after the death's interstitial
         Engine.Run(1.5f);

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 
 // J18 opening chests, J19 the inventory, J30 the local save.
-public class J11InventoryTests
+public class InventoryTests
 {
     // a sword of that grade and item level, as WeaponSaveData holds it
     static string Sword(ITEM_GRADE grade, int level)

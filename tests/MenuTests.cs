@@ -9,7 +9,7 @@ using Xunit;
 
 // J01-J04, J33-J35: boot and main menu, key back-grant, tutorials, navigation and back key, language, rate prompt,
 // options.
-public class J08MenuTests
+public class MenuTests
 {
     static UIManager ui { get { return UIManager.instance; } }
 

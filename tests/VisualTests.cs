@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using Xunit;
 
 // V01-V15: the visual helpers, run from where the game calls them.
-public class J15VisualTests
+public class VisualTests
 {
     // A sword of that damage and enchant, as WeaponSaveData holds it.
     static string Sword(int damage, int enchant = 0, float critical = 0.01f)

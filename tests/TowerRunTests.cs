@@ -4,10 +4,10 @@ using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
-using static J09;
+using static RunHelper;
 
 // J05-J14: a tower run. RunTests covers the world-map start from a checkpoint.
-static class J09
+static class RunHelper
 {
     public static GameManager Gm { get { return GameManager.instance; } }
     public static UIManager Ui { get { return UIManager.instance; } }
@@ -74,7 +74,7 @@ static class J09
     }
 }
 
-public class J09StartTests
+public class RunStartTests
 {
     [Fact]
     public void ContinueStartsAtTheLastCheckpointWithTheTowersFloorHp()
@@ -130,7 +130,7 @@ public class J09StartTests
     }
 }
 
-public class J09CombatTests
+public class RunCombatTests
 {
     [Fact]
     public void DashGuardAndAKillFromTheButtons()
@@ -181,7 +181,7 @@ public class J09CombatTests
     }
 }
 
-public class J09ClimbTests
+public class RunClimbTests
 {
     [Fact]
     public void ClearingFloor110ClimbsToTheBossFloor()
@@ -199,7 +199,7 @@ public class J09ClimbTests
     }
 }
 
-public class J09NamedTests
+public class RunNamedTests
 {
     [Fact]
     public void TheFloorsNamedStandsAtItsSpotAndItsKillCountsItsQuestSlots()
@@ -277,7 +277,7 @@ public class J09NamedTests
     }
 }
 
-public class J09LootTests
+public class RunLootTests
 {
     [Fact]
     public void KilledMinionsDropSkullsIntoSkullAndTheResult()
@@ -321,7 +321,7 @@ public class J09LootTests
     }
 }
 
-public class J09BossTests
+public class RunBossTests
 {
     // Tower n's boss on floor 111: its class, and what its death records.
     [Theory]
@@ -370,7 +370,7 @@ public class J09BossTests
     }
 }
 
-public class J09ResultTests
+public class RunResultTests
 {
     [Fact]
     public void TheFirstKillsKeyIsKeptWhenOkIsTappedAsSoonAsItShows()
@@ -437,7 +437,7 @@ public class J09ResultTests
     }
 }
 
-public class J09AutoTests
+public class RunAutoTests
 {
     [Fact]
     public void AutoGivesTenMinutesAndTheHeldAttackRepeats()
@@ -460,7 +460,7 @@ public class J09AutoTests
     }
 }
 
-public class J09DevilTests
+public class RunDevilTests
 {
     [Theory]
     [InlineData(0, 10f)]

@@ -10,7 +10,7 @@ using UnityEngine.UI;
 using Xunit;
 
 // J27: PvP against the AI opponent.
-public class J14PvPTests
+public class PvPTests
 {
     // A player past floor 40 who has played `tries` matches today.
     static Action Save(int skull, int tries, int score = 50, int winning = 0, string weapon = null)
