@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// J18 opening chests, J19 the inventory, J30 the local save.
+// Opening chests, the inventory, the local save.
 public class InventoryTests
 {
     // a sword of that grade and item level, as WeaponSaveData holds it
@@ -55,9 +55,9 @@ public class InventoryTests
         return string.Join("|", Inv.listShield.Select(s => ((Shield)s).GetSaveData()));
     }
 
-    // ---------------------------------------------------------------- J18
+    // ---------------------------------------------------------------- opening chests
     [Fact]
-    public void J18_OpenTakesTheFirstChestAndRevealsEachRewardInTurn()
+    public void OpenTakesTheFirstChestAndRevealsEachRewardInTurn()
     {
         Game.Load(Player(chests: "5|-1|"));
         OpenPanel("button_Main_Chest");
@@ -91,7 +91,7 @@ public class InventoryTests
     }
 
     [Fact]
-    public void J18_TheBackKeyDuringAFastOpenLeavesTheGameAtNormalSpeed()
+    public void TheBackKeyDuringAFastOpenLeavesTheGameAtNormalSpeed()
     {
         Game.Load(Player(chests: "5|5|5|"));
         OpenPanel("button_Main_Chest");
@@ -109,7 +109,7 @@ public class InventoryTests
     }
 
     [Fact]
-    public void J18_OpenIsRefusedWhileTheBagIsFull()
+    public void OpenIsRefusedWhileTheBagIsFull()
     {
         Game.Load(Player(chests: "5|", weapons: string.Concat(Enumerable.Repeat(Starter, 20))));
         OpenPanel("button_Main_Chest");
@@ -122,9 +122,9 @@ public class InventoryTests
         Assert.Equal(20, Inv.listItem.Count);
     }
 
-    // ---------------------------------------------------------------- J19
+    // ---------------------------------------------------------------- the inventory
     [Fact]
-    public void J19_EquipEnchantDismantleRerollLevelUpAndUnlockFromTheInventory()
+    public void EquipEnchantDismantleRerollLevelUpAndUnlockFromTheInventory()
     {
         Game.Load(Player(weapons: Starter + Sword(ITEM_GRADE.UNIQUE, 6) + Sword(ITEM_GRADE.NORMAL, 6),
                          soul: 1000, skull: 1000, goldSkull: 2000, redSoul: 1, lastFloor: 130));
@@ -179,7 +179,7 @@ public class InventoryTests
     }
 
     [Fact]
-    public void J19_EachSpendIsRefusedWhenTheCurrencyIsShort()
+    public void EachSpendIsRefusedWhenTheCurrencyIsShort()
     {
         Game.Load(Player(weapons: Starter + Sword(ITEM_GRADE.UNIQUE, 6), soul: 5, skull: 100, goldSkull: 9, lastFloor: 130));
         GameManager gm = GameManager.instance;
@@ -211,7 +211,7 @@ public class InventoryTests
     }
 
     [Fact]
-    public void J19_LevelUpIsRefusedAboveTheHighestTierReached()
+    public void LevelUpIsRefusedAboveTheHighestTierReached()
     {
         Game.Load(Player(weapons: Starter + Sword(ITEM_GRADE.UNIQUE, 6), redSoul: 1, lastFloor: 45));   // tier 2 reached
         OpenPanel("button_Main_Inventory");
@@ -230,7 +230,7 @@ public class InventoryTests
     }
 
     [Fact]
-    public void J19_AnEnchantBigHitGivesTheCostBack()
+    public void AnEnchantBigHitGivesTheCostBack()
     {
         Game.Load(Player(weapons: Starter + Sword(ITEM_GRADE.UNIQUE, 6), soul: 100));
         DataManager.instance.WEAPON_ENCHANT_BIGHIT_PERCENT = 1f;   // the 10 % chance, made certain
@@ -248,7 +248,7 @@ public class InventoryTests
     }
 
     [Fact]
-    public void J19_DismantleAllOfAGradeKeepsTheEquippedOneAndItsIndex()
+    public void DismantleAllOfAGradeKeepsTheEquippedOneAndItsIndex()
     {
         string epic = Sword(ITEM_GRADE.EPIC, 6);
         Game.Load(() =>
@@ -273,7 +273,7 @@ public class InventoryTests
     }
 
     [Fact]
-    public void J19_ShieldArmourPetAndTrophyTabs()
+    public void ShieldArmourPetAndTrophyTabs()
     {
         Game.Load(() =>
         {
@@ -331,9 +331,9 @@ public class InventoryTests
         Assert.Equal(0.3f, GameManager.instance.playerController.boxBonus);
     }
 
-    // ---------------------------------------------------------------- J30
+    // ---------------------------------------------------------------- the local save
     [Fact]
-    public void J30_AFreshSaveHasTheStarterSwordAndProgressSurvivesARestart()
+    public void AFreshSaveHasTheStarterSwordAndProgressSurvivesARestart()
     {
         Game.Load();
         Assert.Single(Inv.listItem);

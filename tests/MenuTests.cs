@@ -7,7 +7,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// J01-J04, J33-J35: boot and main menu, key back-grant, tutorials, navigation and back key, language, rate prompt,
+// Boot and main menu, key back-grant, tutorials, navigation and back key, language, rate prompt,
 // options.
 public class MenuTests
 {
@@ -34,7 +34,7 @@ public class MenuTests
         Engine.Step();
     }
 
-    // J01
+    // boot and main menu
     [Fact]
     public void BootShowsTheSavedCountersAndAddsThePendingAdSkullsOnce()
     {
@@ -72,7 +72,7 @@ public class MenuTests
         Assert.False(ui.obj_Main_Chest_Badge.activeSelf);
     }
 
-    // J02
+    // key back-grant
     [Fact]
     public void KeysForReachedMilestonesAreGrantedOnceWithTheTalentNotice()
     {
@@ -105,7 +105,7 @@ public class MenuTests
         Assert.True(Active("obj_Popup_Update_Notice_Talent"));
     }
 
-    // J01: the daily PvP reset on a phone whose dates read day first
+    // the daily PvP reset on a phone whose dates read day first
     [Fact]
     public void ADayFirstPhoneReadsThePvPDayAsWrittenAndResetsTheTries()
     {
@@ -126,7 +126,7 @@ public class MenuTests
         finally { CultureInfo.CurrentCulture = culture; }
     }
 
-    // J03
+    // tutorials
     [Fact]
     public void AFreshSaveRunsTutorialOneIntoTheRun()
     {
@@ -198,7 +198,7 @@ public class MenuTests
         Assert.Equal("10000000|-2|5|", ObscuredPrefs.GetString("Chest"));
     }
 
-    // J04
+    // navigation and back key
     [Fact]
     public void EachMenuPanelOpensAndClosesThroughItsButtons()
     {
@@ -253,7 +253,7 @@ public class MenuTests
         Assert.True(Engine.quitRequested);
     }
 
-    // J33
+    // language
     [Fact]
     public void MenuAndPopupTextsComeFromTheLanguageTableWithItsFont()
     {
@@ -291,7 +291,7 @@ public class MenuTests
         }
     }
 
-    // J34
+    // rate prompt
     [Fact]
     public void TheRatePromptShowsOnceWhenTheRecordReaches40()
     {
@@ -308,7 +308,7 @@ public class MenuTests
         Assert.False(ui.obj_Rate.activeSelf);
     }
 
-    // J35
+    // options
     [Fact]
     public void EscapeInARunPausesUnderTheOptionsAndClosingResumes()
     {

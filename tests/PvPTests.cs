@@ -9,7 +9,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-// J27: PvP against the AI opponent.
+// PvP against the AI opponent.
 public class PvPTests
 {
     // A player past floor 40 who has played `tries` matches today.

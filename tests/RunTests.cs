@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// J05: the world map's floor buttons start a run at a reached checkpoint.
+// The world map's floor buttons start a run at a reached checkpoint.
 public class RunTests
 {
     [Fact]

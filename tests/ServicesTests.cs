@@ -10,7 +10,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// J29 cloud save and load, J31 sign-in, leaderboard and Facebook, J32 analytics.
+// Cloud save and load, sign-in, leaderboard and Facebook, analytics.
 // The services' stand-ins write what they are told to the log: each test reads the console.
 public class ServicesTests : IDisposable
 {
@@ -72,9 +72,9 @@ public class ServicesTests : IDisposable
     }
 
     [Fact]
-    public void J29_CloudSaveThenLoadOnAFreshSaveBringsEveryKeyBackAndAStoppedServerShowsNotConnected()
+    public void CloudSaveThenLoadOnAFreshSaveBringsEveryKeyBackAndAStoppedServerShowsNotConnected()
     {
-        SignInAs("j29-" + Guid.NewGuid().ToString("N"));
+        SignInAs("backup-" + Guid.NewGuid().ToString("N"));
         Game.Load(() =>
         {
             Game.Veteran(45);
@@ -110,9 +110,9 @@ public class ServicesTests : IDisposable
     }
 
     [Fact]
-    public void J29_ABackupCutShortLoadsWhatItHoldsAndReloadsMain()
+    public void ABackupCutShortLoadsWhatItHoldsAndReloadsMain()
     {
-        string id = "j29-" + Guid.NewGuid().ToString("N");
+        string id = "backup-" + Guid.NewGuid().ToString("N");
         SignInAs(id);
         Game.Load(() => { Game.Veteran(45); ObscuredPrefs.SetInt("Skull", 1234); });
         string[] values = SaveLoadManager.instance.GetSaveData().Split('#');
@@ -133,7 +133,7 @@ public class ServicesTests : IDisposable
     }
 
     [Fact]
-    public void J29_J31_WithoutSignInCloudSaveAsksToSignInAndTheLeaderboardShowsNothing()
+    public void WithoutSignInCloudSaveAsksToSignInAndTheLeaderboardShowsNothing()
     {
         SignInAs("none");
         Game.Load(() => { Game.Veteran(45); ObscuredPrefs.SetInt("PvPScore", 700); });
@@ -155,21 +155,21 @@ public class ServicesTests : IDisposable
     }
 
     [Fact]
-    public void J31_BootSignsInReportsThePvPScoreAndTheLeaderboardButtonShowsIt()
+    public void BootSignsInReportsThePvPScoreAndTheLeaderboardButtonShowsIt()
     {
-        SignInAs("j31-player");
+        SignInAs("signed-in-player");
         Game.Load(() => { Game.Veteran(45); ObscuredPrefs.SetInt("PvPScore", 1234); });
         Assert.Contains("FB.ActivateApp()\n", log.ToString());
-        Assert.Contains("Signed in as j31-player", log.ToString());
+        Assert.Contains("Signed in as signed-in-player", log.ToString());
 
         Game.Tap("button_Main_PvP");
         Engine.Run(1f);
         Game.Tap("button_Leaderboard");
-        Assert.Contains("Leaderboard YOUR_PVP_LEADERBOARD_ID: j31-player 1234", log.ToString());
+        Assert.Contains("Leaderboard YOUR_PVP_LEADERBOARD_ID: signed-in-player 1234", log.ToString());
     }
 
     [Fact]
-    public void J32_ClearingATenthFloorSendsTheStageClearToAnalytics()
+    public void ClearingATenthFloorSendsTheStageClearToAnalytics()
     {
         Game.Load(StrongAt20);
         GameManager.instance.Continue();
@@ -181,7 +181,7 @@ public class ServicesTests : IDisposable
     }
 
     [Fact]
-    public void J32_AStageClearAlreadySentIsNotSentAgain()
+    public void AStageClearAlreadySentIsNotSentAgain()
     {
         Game.Load(() => { StrongAt20(); ObscuredPrefs.SetInt("SendFloorClear", 20); });
         GameManager.instance.Continue();

@@ -8,7 +8,7 @@ using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Xunit;
 
-// J20 shop, J21 in-app purchases, J22 restore and deferred grants, J23 boss package, J28 ad rewards.
+// The shop, in-app purchases, restore and deferred grants, the boss package, ad rewards.
 static class ShopHelper
 {
     // A player past the tutorials with these currencies. IapManager keeps the store's controller in statics until the

@@ -7,7 +7,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-// J15-J17: weapon skills, shield and armour passives, pets in battle.
+// Weapon skills, shield and armour passives, pets in battle.
 static class J10
 {
     public static PlayerController Player { get { return GameManager.instance.playerController; } }

@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// J24-J26: talents, quests, the collection and its god weapon.
+// Talents, quests, the collection and its god weapon.
 static class TalentQuestHelper
 {
     public static string Text(string name)
@@ -24,7 +24,7 @@ static class TalentQuestHelper
     }
 }
 
-// J24: the key gacha.
+// The key gacha.
 public class TalentTests
 {
     static void OpenAndDraw()
@@ -73,7 +73,7 @@ public class TalentTests
     }
 }
 
-// J25: the three daily quests.
+// The three daily quests.
 public class QuestTests
 {
     [Fact]
@@ -136,7 +136,7 @@ public class QuestTests
     }
 }
 
-// J26: five epic weapons forge a god weapon.
+// Five epic weapons forge a god weapon.
 public class CollectionTests
 {
     static void ShowCollection()

@@ -6,7 +6,7 @@ using UnityEngine.EventSystems;
 using Xunit;
 using static RunHelper;
 
-// J05-J14: a tower run. RunTests covers the world-map start from a checkpoint.
+// A tower run. RunTests covers the world-map start from a checkpoint.
 static class RunHelper
 {
     public static GameManager Gm { get { return GameManager.instance; } }

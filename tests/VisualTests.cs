@@ -6,7 +6,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-// V01-V15: the visual helpers, run from where the game calls them.
+// The visual helpers, run from where the game calls them.
 public class VisualTests
 {
     // A sword of that damage and enchant, as WeaponSaveData holds it.
@@ -49,7 +49,7 @@ public class VisualTests
     }
 
     [Fact]
-    public void V01_ACameraShakeEventShakesTheCameraAroundItsPlace()
+    public void ACameraShakeEventShakesTheCameraAroundItsPlace()
     {
         Load();
         GameManager.instance.Continue();
@@ -72,7 +72,7 @@ public class VisualTests
     }
 
     [Fact]
-    public void V01_ClimbingAFloorMovesTheCameraUpByTheFloorsHeight()
+    public void ClimbingAFloorMovesTheCameraUpByTheFloorsHeight()
     {
         Load(0, () => ObscuredPrefs.SetString("WeaponSaveData", Sword(1000)));
         Transform cam = GameManager.instance.cameraController.transform;
@@ -88,7 +88,7 @@ public class VisualTests
     }
 
     [Fact]
-    public void V02_TheBootsAberrationFadesOutAndTheWorldMapBlursTheWorld()
+    public void TheBootsAberrationFadesOutAndTheWorldMapBlursTheWorld()
     {
         Load();
         PostProcessingController pp = Player.PPController;
@@ -103,7 +103,7 @@ public class VisualTests
     }
 
     [Fact]
-    public void V03_AKilledMonsterFallsApartIntoItsRagdollThatFadesToGrey()
+    public void AKilledMonsterFallsApartIntoItsRagdollThatFadesToGrey()
     {
         Load();
         GameManager.instance.Continue();
@@ -126,7 +126,7 @@ public class VisualTests
     }
 
     [Fact]
-    public void V03_TheHerosShadowCopiesTheBodyAndFollowsTheHero()
+    public void TheHerosShadowCopiesTheBodyAndFollowsTheHero()
     {
         Load();
         GameManager.instance.Continue();
@@ -144,7 +144,7 @@ public class VisualTests
     }
 
     [Fact]
-    public void V05_TheFpsCounterShowsTheFrameRateInGreen()
+    public void TheFpsCounterShowsTheFrameRateInGreen()
     {
         Load();
         Text fps = Game.Find("text_FPS").GetComponent<Text>();
@@ -154,7 +154,7 @@ public class VisualTests
     }
 
     [Fact]
-    public void V10_AHitShowsItsDamageAboveTheMonsterForASecond()
+    public void AHitShowsItsDamageAboveTheMonsterForASecond()
     {
         Load(0, () => ObscuredPrefs.SetString("WeaponSaveData", Sword(1234, 0, 1f)));
         GameManager.instance.Continue();
@@ -176,7 +176,7 @@ public class VisualTests
 
     // the option panel's toggles, turned off on the menu, hold in the next run
     [Fact]
-    public void V01_V10_TheOptionTogglesTurnCameraShakeAndDamageNumbersOff()
+    public void TheOptionTogglesTurnCameraShakeAndDamageNumbersOff()
     {
         Load(0, () => ObscuredPrefs.SetString("WeaponSaveData", Sword(1234, 0, 1f)));
         Game.Tap("button_Main_Option");
@@ -195,7 +195,7 @@ public class VisualTests
     }
 
     [Fact]
-    public void V11_TheAdsGoldSkullRewardFliesSkullsToTheGoldSkullCounter()
+    public void TheAdsGoldSkullRewardFliesSkullsToTheGoldSkullCounter()
     {
         Load();
         Game.Tap("button_Ads_GOLD_SKULL");
@@ -216,7 +216,7 @@ public class VisualTests
     [Theory]
     [InlineData(5, false, 0, 0f)]
     [InlineData(25, true, 1, 550f)]
-    public void V12_TheMenuWeaponAuraFollowsTheEnchant(int enchant, bool on, int color, float rate)
+    public void TheMenuWeaponAuraFollowsTheEnchant(int enchant, bool on, int color, float rate)
     {
         Load(0, () => ObscuredPrefs.SetString("WeaponSaveData", Sword(10, enchant)));
         var aura = UIManager.instance.ps_WeaponAura.GetComponent<SpriteToParticlesAsset.SpriteToParticles>();
@@ -230,7 +230,7 @@ public class VisualTests
     [InlineData(0, "ani_StabEffect")]
     [InlineData(1, "ani_SpearAttack1")]
     [InlineData(2, "ani_ClawAttack")]
-    public void V13_AnAttackPlacesItsWeaponsEffectAheadOfTheHeroWhereverHeStands(int weaponType, string effect)
+    public void AnAttackPlacesItsWeaponsEffectAheadOfTheHeroWhereverHeStands(int weaponType, string effect)
     {
         Load(0, () => ObscuredPrefs.SetString("WeaponSaveData", Weapon(weaponType, 1)));
         GameManager.instance.Continue();
@@ -251,7 +251,7 @@ public class VisualTests
 
     // The sword's chain: stab, up, down; the up and down swings each put their own effect at its own place
     [Fact]
-    public void V13_TheSwordsUpAndDownSwingsEachPlaceTheirOwnEffect()
+    public void TheSwordsUpAndDownSwingsEachPlaceTheirOwnEffect()
     {
         Load(0, () => ObscuredPrefs.SetString("WeaponSaveData", Weapon(0, 1)));
         GameManager.instance.Continue();
@@ -280,7 +280,7 @@ public class VisualTests
     }
 
     [Fact]
-    public void V14_ARunFadesTheTopGradationIn()
+    public void ARunFadesTheTopGradationIn()
     {
         Load();
         Image top = UIManager.instance.image_GradationTop;
@@ -294,7 +294,7 @@ public class VisualTests
     }
 
     [Fact]
-    public void V15_TheGuardHoldsWhilePressedAndDropsWhenTheFingerSlidesOff()
+    public void TheGuardHoldsWhilePressedAndDropsWhenTheFingerSlidesOff()
     {
         Load();
         GameManager.instance.Continue();
