@@ -6,7 +6,7 @@ using UnityEngine.UI;
 
 public static partial class MainScene
 {
-    // ---------------------------------------------------------------- inventory (J19)
+    // ---------------------------------------------------------------- inventory
     static void BuildInventory()
     {
         UI_Inventory inv = Ui<UI_Inventory>("panel_Inventory", canvas, false);
@@ -143,7 +143,7 @@ public static partial class MainScene
         inv.text_DevilPower = Txt("text_DevilPower", info);
     }
 
-    // ---------------------------------------------------------------- chests (J18)
+    // ---------------------------------------------------------------- chests
     static UI_Chest chestPanel;
 
     static void BuildChestPanel()
@@ -180,7 +180,7 @@ public static partial class MainScene
         // the chest prefabs and their weapon data are made with the other prefabs (BuildChests)
     }
 
-    // ---------------------------------------------------------------- collection (J26)
+    // ---------------------------------------------------------------- collection
     static void BuildCollection()
     {
         UI_Collection col = Add<UI_Collection>("UI_Collection", null);
@@ -215,7 +215,7 @@ public static partial class MainScene
         return data;
     }
 
-    // ---------------------------------------------------------------- shop (J20, J21)
+    // ---------------------------------------------------------------- shop
     static void BuildShop()
     {
         UI_Shop shop = Ui<UI_Shop>("obj_UI_Shop", canvas, false);
@@ -268,7 +268,7 @@ public static partial class MainScene
         popup.button_Close = Btn("button_Close", popup.transform);
     }
 
-    // ---------------------------------------------------------------- PvP (J27)
+    // ---------------------------------------------------------------- PvP
     static void BuildPvP()
     {
         UI_PvP pvp = Ui<UI_PvP>("panel_PvP", canvas, false);
@@ -348,7 +348,7 @@ public static partial class MainScene
         result.button = Btn("button_OK", result.transform, ui.Click_ExitTower, null, false);
     }
 
-    // ---------------------------------------------------------------- talents (J24)
+    // ---------------------------------------------------------------- talents
     static void BuildTalent()
     {
         UI_Talent talent = Ui<UI_Talent>("panel_Talent", canvas, false);
@@ -399,7 +399,7 @@ public static partial class MainScene
         talent.arrColor_ParticleColor = Colors(3);
     }
 
-    // ---------------------------------------------------------------- quests (J25)
+    // ---------------------------------------------------------------- quests
     static void BuildQuest()
     {
         UI_Quest quest = Ui<UI_Quest>("panel_Quest", canvas, false);
@@ -418,12 +418,12 @@ public static partial class MainScene
         Btn("button_Quest_Close", t, quest.Close);
     }
 
-    // ---------------------------------------------------------------- boss package (J23)
+    // ---------------------------------------------------------------- boss package
     static void BuildBossPackagePopup()
     {
         Transform popup = Cover(Ui<Image>("obj_BossPackage", canvas, false)).transform;
         ui.obj_BossPackage = popup.gameObject;
-        popup.gameObject.AddComponent<BossPackagePopupAnimation>().animator = popup.gameObject.AddComponent<Animator>();   // its shine (V08)
+        popup.gameObject.AddComponent<BossPackagePopupAnimation>().animator = popup.gameObject.AddComponent<Animator>();   // its shine
         ui.arrObj_BossPackageButton = bossPackageSigns;
         ui.arrObj_TopIcon = Objs(Towers, "TopIcon", popup, false);
         ui.arrObj_WeaponIcon = Objs(Towers, "WeaponIcon", popup, false);

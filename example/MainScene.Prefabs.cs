@@ -9,7 +9,7 @@ public static partial class MainScene
 {
     static void BuildPrefabs()
     {
-        // pools (J05, J06, J09, J10, V10, V11)
+        // pools
         Monster minion = Minion<Monster>("Monster");
         Monster high = Minion<Monster>("Monster2");
         high.skullCount = 2;
@@ -22,7 +22,7 @@ public static partial class MainScene
         poolManager.arrPrefab = new[] { minion.gameObject, high.gameObject, RunChest().gameObject, Go("Blood", prefabs), Go("Kill_Effect", prefabs),
             damage, skull, Add<SpriteRenderer>("GoldSkull", prefabs).gameObject, Go("DustExplosion", prefabs) };
 
-        // named monsters (J08) and bosses (J11), shared by every floor
+        // named monsters and bosses, shared by every floor
         GameObject[] named = NamedPrefabs();
         GameObject[] bosses = BossPrefabs();
         foreach (Floor floor in tower.arrFloor)
@@ -58,7 +58,7 @@ public static partial class MainScene
         return c;
     }
 
-    // ragdoll: two parts that copy the body's sprites and fall when it dies; the head carries the Skull drop (J09)
+    // ragdoll: two parts that copy the body's sprites and fall when it dies; the head carries the Skull drop
     static Rigidbody2D[] Ragdoll(CharacterController c, out GameObject regdoll, Monster skullOwner)
     {
         regdoll = Go("obj_RegDoll", c.transform, false);
@@ -100,7 +100,7 @@ public static partial class MainScene
         m.obj_UpgradeParticle = Go("obj_UpgradeParticle", m.transform, false);
     }
 
-    // a minion of the line (J06): walks at the player, hits on contact
+    // a minion of the line: walks at the player, hits on contact
     static T Minion<T>(string name) where T : Monster
     {
         T m = Character<T>(name, LayerMonster, "Monster");
@@ -111,7 +111,7 @@ public static partial class MainScene
         return m;
     }
 
-    // J08: index = the number Floor draws (0 Golem, 1 Priest, 2 Assassin, 3 Archer, 4 Bomber, 5 Artillery, 6 Charger)
+    // index = the number Floor draws (0 Golem, 1 Priest, 2 Assassin, 3 Archer, 4 Bomber, 5 Artillery, 6 Charger)
     static GameObject[] NamedPrefabs()
     {
         var list = new List<Monster>
@@ -164,7 +164,7 @@ public static partial class MainScene
         return m;
     }
 
-    // J11: tower 1 and 2 carry Boss_T2 (bossNum 0 and 1), then Boss_T3, Boss_T4, Boss_T5; boss chest codes 100000 + item level
+    // tower 1 and 2 carry Boss_T2 (bossNum 0 and 1), then Boss_T3, Boss_T4, Boss_T5; boss chest codes 100000 + item level
     static GameObject[] BossPrefabs()
     {
         var list = new List<CharacterController>();
@@ -234,7 +234,7 @@ public static partial class MainScene
         return list.Select(b => b.gameObject).ToArray();
     }
 
-    // J10: the chest met on a floor (pool "Chest"): parts by tower
+    // the chest met on a floor (pool "Chest"): parts by tower
     static Chest RunChest()
     {
         Chest chest = Character<Chest>("Chest", LayerNamed, "Named");
@@ -257,7 +257,7 @@ public static partial class MainScene
         return chest;
     }
 
-    // ---------------------------------------------------------------- chest panel (J18): one prefab a tier and kind
+    // ---------------------------------------------------------------- chest panel: one prefab a tier and kind
     static void BuildChests()
     {
         UI_Chest c = chestPanel;
@@ -317,7 +317,7 @@ public static partial class MainScene
             .Select((w, i) => Weapon("EpicData_T" + i, w)).ToArray();
     }
 
-    // ---------------------------------------------------------------- weapon skills (J15, J16)
+    // ---------------------------------------------------------------- weapon skills
     static void BuildSkillData()
     {
         im.arrSwordSkillData = new SkillData[] { Skill<SwordEffect>("SWORD_SKILL_ACTIVE1", 1.5f), Skill<SwordSkill2>("SWORD_SKILL_ACTIVE2", 0f) };

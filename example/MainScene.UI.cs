@@ -22,7 +22,7 @@ public static partial class MainScene
         ui.curveBackgroundCamMove = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
         ui.obj_Background_Shop = Go("Background_Shop", null, false);
 
-        // the menu character (J01/J12): weapon aura, trophies
+        // the menu character: weapon aura, trophies
         ui.ts_Character = menuCharacter;
         ui.ani_Character = menuCharacter.GetComponent<Animator>();
         ui.arrObj_Trophy = Objs(6, "Trophy", menuCharacter, false);
@@ -49,16 +49,16 @@ public static partial class MainScene
         BuildBossPackagePopup();
         BuildPopups();
 
-        // the green FPS counter (V05), an overlay of its own
+        // the green FPS counter, an overlay of its own
         ShowFPS fps = Add<ShowFPS>("FPS", null);
         fps.text = Txt("text_FPS", fps.transform);
-        // the gradations at the top and bottom of a run's screen (V14): clear until a run fades them in
+        // the gradations at the top and bottom of a run's screen: clear until a run fades them in
         ui.image_GradationTop = Ui<Image>("image_GradationTop", ui.obj_InGameUI.transform);
         ui.image_GradationBottom = Ui<Image>("image_GradationBottom", ui.obj_InGameUI.transform);
         ui.image_GradationTop.color = ui.image_GradationBottom.color = new Color(1f, 1f, 1f, 0f);
     }
 
-    // ---------------------------------------------------------------- currencies (J01): always on screen
+    // ---------------------------------------------------------------- currencies: always on screen
     static void BuildTopBar()
     {
         Transform top = Ui<RectTransform>("panel_Top", canvas);
@@ -79,7 +79,7 @@ public static partial class MainScene
         ui.ani_chest = ui.text_ChestCount.gameObject.AddComponent<Animator>();
     }
 
-    // ---------------------------------------------------------------- main menu (J01, J04, J13, J28)
+    // ---------------------------------------------------------------- main menu
     static void BuildMenu()
     {
         Transform menu = Ui<RectTransform>("panel_Menu", canvas, false);     // shown 1.5 s after the intro
@@ -105,12 +105,12 @@ public static partial class MainScene
         foreach (string b in new[] { "World", "Continue", "Inventory", "Chest", "Shop", "PvP", "Talent", "Quest", "Collection", "Option" })
             Lang(menu.Find("button_Main_" + b), "MENU_" + b.ToUpper());
 
-        // the debug start (J05): floor number, 1-based (111 = the boss floor)
+        // the debug start: floor number, 1-based (111 = the boss floor)
         gm.input_Floor = Ui<InputField>("input_Floor", menu);
         gm.input_Floor.text = "1";
         Btn("button_Debug_GameStart", menu, gm.Debug_GameStart);
 
-        // ads buttons (J28): auto attack, gold skulls, weapon box; cooldowns in minutes
+        // ads buttons: auto attack, gold skulls, weapon box; cooldowns in minutes
         AdsButton(menu, AD_REWARD.AUTO_ATTACK, 10);
         AdsButton(menu, AD_REWARD.GOLD_SKULL, 30);
         AdsButton(menu, AD_REWARD.WEAPON_BOX, 60);
@@ -137,7 +137,7 @@ public static partial class MainScene
         button.onClick.AddListener(ads.Click);
     }
 
-    // ---------------------------------------------------------------- world map (J03, J05)
+    // ---------------------------------------------------------------- world map
     static void BuildWorldMap()
     {
         UI_WorldMap map = Ui<UI_WorldMap>("panel_Worldmap", canvas, false);
@@ -150,10 +150,10 @@ public static partial class MainScene
         map.arrButton_Floor = Enumerable.Range(0, 6).Select(i => Btn("button_Floor" + i, grid, null, (i * 20 + 1) + "F")).ToArray();
     }
 
-    // ---------------------------------------------------------------- in-run HUD, action and skill buttons (J05-J15, J12)
+    // ---------------------------------------------------------------- in-run HUD, action and skill buttons
     static void BuildInGame()
     {
-        // action buttons (J06): dash, defend, attack in a grid; UI_Button.OnPressDown wired to the player
+        // action buttons: dash, defend, attack in a grid; UI_Button.OnPressDown wired to the player
         Transform actions = Ui<RectTransform>("panel_ActionButtons", canvas, false);
         ui.panel_ActionButtons = actions.gameObject;
         Transform grid = Ui<GridLayoutGroup>("Grid_ActionButtons", actions).transform;
@@ -171,7 +171,7 @@ public static partial class MainScene
         ui.image_CooltimeDashButton = Ui<Image>("image_Cooltime", ui.button_Dash.transform);
         ui.image_CooltimeDeffenseButton = Ui<Image>("image_Cooltime", ui.button_Deffense.transform);
         ui.image_CooltimeDashButton.enabled = ui.image_CooltimeDeffenseButton.enabled = false;
-        // demonization (J14): frame shown at run start when the DEVIL talent is learnt
+        // demonization: frame shown at run start when the DEVIL talent is learnt
         ui.image_DemonizationFrame = Ui<Image>("image_DemonizationFrame", actions, false);
         ui.image_DemonizationFrame.gameObject.AddComponent<Animator>();
         ui.arrSprite_DemonizationFrame = Sprites("DemonizationFrame", 2);
@@ -180,7 +180,7 @@ public static partial class MainScene
         ui.button_Demonization.interactable = false;
         ui.stp_Demonization = ui.button_Demonization.gameObject.AddComponent<SpriteToParticlesAsset.SpriteToParticles>();
 
-        // skill buttons (J15): dash (armour), defend (shield), attack (weapon); active in the scene, so each button's Awake
+        // skill buttons: dash (armour), defend (shield), attack (weapon); active in the scene, so each button's Awake
         // subscribes to GameStart (its bubbles by the item's grade) before UIManager.Start hides the panel
         Transform skills = Ui<RectTransform>("panel_SkillButtons", canvas);
         ui.panel_SkillButtons = skills.gameObject;
@@ -222,17 +222,17 @@ public static partial class MainScene
         ingame.obj_MinionCount = Ui<RectTransform>("obj_MinionCount", hud).gameObject;
         ui.arrObj_InGameMinion = Arr<Animator>(54, "Minion", ingame.obj_MinionCount.transform, false);
         ui.text_Turn = Txt("text_Turn", hud, "", false);
-        Button auto = Btn("button_Auto", hud, ui.Click_Auto);                                          // J13
+        Button auto = Btn("button_Auto", hud, ui.Click_Auto);
         ui.text_Auto = Txt("text_Auto", auto.transform);
         ingame.button_pause = Btn("button_pause", hud, () => { ui.panel_Option.SetActive(true); ui.ui_Option.Show(true); ui.Click_Pause(); });
-        // the boss bar (J11)
+        // the boss bar
         ui.obj_BossHP = Ui<RectTransform>("obj_BossHP", hud, false).gameObject;
         ui.image_BossHP = Ui<Image>("image_BossHP", ui.obj_BossHP.transform);
         ui.text_BossHP = Txt("text_BossHP", ui.obj_BossHP.transform);
         ui.image_BossTime = Ui<Image>("image_BossTime", ui.obj_BossHP.transform);
         ui.text_BossCountDown = Txt("text_BossCountDown", ui.obj_BossHP.transform);
         ui.text_BossCountDownEffect = Txt("text_BossCountDownEffect", ui.obj_BossHP.transform);
-        // the result (J12)
+        // the result
         ingame.obj_Result = Ui<RectTransform>("obj_Result", hud, false).gameObject;
         Transform result = ingame.obj_Result.transform;
         ingame.ani_ResultBG = result.gameObject.AddComponent<Animator>();
@@ -262,7 +262,7 @@ public static partial class MainScene
         return new UI_InGame.ChestIcon { minNum = min, maxNum = max, sprite = Asset<Sprite>("ChestIcon" + min) };
     }
 
-    // ---------------------------------------------------------------- popups, tutorial, loading overlays (J03, J04, J02)
+    // ---------------------------------------------------------------- popups, tutorial, loading overlays
     static void BuildPopups()
     {
         Transform popup = Cover(Ui<Image>("panel_Popup", canvas, false)).transform;
@@ -297,7 +297,7 @@ public static partial class MainScene
         ui.text_Tutorial = Tmp("text_Tutorial", ui.ts_Tutorial);
     }
 
-    // A label as the scene holds it (J33): UI_SetLanguage puts the language table's text for key in it and AutoSelectFont
+    // A label as the scene holds it: UI_SetLanguage puts the language table's text for key in it and AutoSelectFont
     // picks its font. On t's "Label" (made when t has none).
     static void Lang(Transform t, string key)
     {
@@ -306,7 +306,7 @@ public static partial class MainScene
         label.gameObject.AddComponent<AutoSelectFont>();
     }
 
-    // ---------------------------------------------------------------- options (J35)
+    // ---------------------------------------------------------------- options
     static void BuildOption()
     {
         UI_Option option = Ui<UI_Option>("panel_Option", canvas, false);
@@ -323,7 +323,7 @@ public static partial class MainScene
         Lang(option.transform.Find("button_ExitTower"), "EXIT");
         Btn("button_Restore", option.transform, () => IapManager.Instance.RestorePurchases());   // the store gives owned packs back
         Lang(option.transform.Find("button_Restore"), "RESTORE");
-        // cloud backup (J29), and the damage-number and vibration toggles with their checkmarks
+        // cloud backup, and the damage-number and vibration toggles with their checkmarks
         Btn("button_CloudSave", option.transform, option.Click_CloudSave);
         Btn("button_CloudSaveTime", option.transform, option.Click_CloudSaveTime);
         Btn("button_CloudLoad", option.transform, option.Click_CloudLoad);

@@ -29,7 +29,7 @@ public static partial class MainScene
         BuildPlayers();
     }
 
-    // J05: 5 recycled floors + the boss floor (last, isTop); sprite arrays 3 a tower (1 a tower on the top floor)
+    // 5 recycled floors + the boss floor (last, isTop); sprite arrays 3 a tower (1 a tower on the top floor)
     static void BuildTower()
     {
         tower = Add<Tower>("Tower", null);
@@ -123,7 +123,7 @@ public static partial class MainScene
         shield.size = new Vector2(0.2f, 1f); shield.offset = new Vector2(0f, 0.5f);
         player.hitDistance = 0.8f;                           // a minion at the raised shield (0.5 out + its half width) is blocked
         player.PPController = Add<PostProcessingController>("PostProcessing", null);
-        player.pref_SummonDemon = Add<Summon_Demon>("Summon_Demon", prefabs).gameObject;   // J14: sweeps the floor
+        player.pref_SummonDemon = Add<Summon_Demon>("Summon_Demon", prefabs).gameObject;   // sweeps the floor
         BoxCollider2D demon = player.pref_SummonDemon.AddComponent<BoxCollider2D>();
         demon.isTrigger = true; demon.size = new Vector2(1f, 2f); demon.offset = new Vector2(0f, 1f);
         player.pref_SummonDemon.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
@@ -132,7 +132,7 @@ public static partial class MainScene
         gm.aiController.arrPet = Pets(gm.aiController.transform, gm.aiController.transform);   // they come and go with it
         gm.aiController.gameObject.SetActive(false);     // GameManager.PvPGameStart activates it
 
-        // the boss-package signs on the menu (J23): world objects tapped with OnMouseUp
+        // the boss-package signs on the menu: world objects tapped with OnMouseUp
         Transform signs = Go("BossPackages", null).transform;
         bossPackageSigns = new GameObject[Towers];
         for (int i = 0; i < Towers; i++)
@@ -221,7 +221,7 @@ public static partial class MainScene
         animator.AddEvent("ClawSkill2", 0.3f, "PlaySoundClawSkill2_Scratch");
     }
 
-    // J17: six pets following their master (Pet0 auto attack, 1 mimic, 2 +hp, 3 single shot, 4 area lightning, 5 key finder)
+    // six pets following their master (Pet0 auto attack, 1 mimic, 2 +hp, 3 single shot, 4 area lightning, 5 key finder)
     static Pet[] Pets(Transform master, Transform parent)
     {
         if (parent == null) parent = Go(master.name + "_Pets", null).transform;
