@@ -468,7 +468,7 @@ public class RunDevilTests
     public void KillsFillTheDevilGaugeAndDevilModeSummonsTheDemonForItsTime(int timeUp, float drain)
     {
         // DEVIL learnt, DEVIL_GAGE_UP at its top (+25 % a kill: 80 kills), from the 54 minions of floor 20
-        Load(20, 1e7f, () => { ObscuredPrefs.SetInt("Talent7", 1); ObscuredPrefs.SetInt("Talent16", 5); ObscuredPrefs.SetInt("Talent17", timeUp); });
+        Load(20, 1e7f, () => { ObscuredPrefs.SetInt("Talent" + (int)TALENT.DEVIL, 1); ObscuredPrefs.SetInt("Talent" + (int)TALENT.DEVIL_GAGE_UP, 5); ObscuredPrefs.SetInt("Talent" + (int)TALENT.DEVIL_TIME_UP, timeUp); });
         DebugStart(20);
         Assert.True(Ui.image_DemonizationFrame.gameObject.activeSelf);
         Assert.False(Ui.button_Demonization.interactable);

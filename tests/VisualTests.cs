@@ -12,7 +12,7 @@ public class VisualTests
     // A sword of that damage and enchant, as WeaponSaveData holds it.
     static string Sword(int damage, int enchant = 0, float critical = 0.01f)
     {
-        return Weapon(0, damage, enchant, critical);
+        return Weapon((int)WEAPON_TYPE.SWORD, damage, enchant, critical);
     }
 
     // A weapon of that WEAPON_TYPE (0 sword, 1 spear, 2 claw).
@@ -253,7 +253,7 @@ public class VisualTests
     [Fact]
     public void TheSwordsUpAndDownSwingsEachPlaceTheirOwnEffect()
     {
-        Load(0, () => ObscuredPrefs.SetString("WeaponSaveData", Weapon(0, 1)));
+        Load(0, () => ObscuredPrefs.SetString("WeaponSaveData", Weapon((int)WEAPON_TYPE.SWORD, 1)));
         GameManager.instance.Continue();
         Assert.True(Game.RunUntil(() => UIManager.instance.button_Dash.interactable, 5f));
         Transform[] swings = { Player.ani_AttackEffectUp.transform, Player.ani_AttackEffectDown.transform };
