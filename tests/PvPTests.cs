@@ -29,8 +29,8 @@ public class PvPTests
 
     static string Text(string name)
     {
-        Component c = Game.Find(name).GetComponent<Text>();
-        return c != null ? ((Text)c).text : Game.Find(name).GetComponent<TMP_Text>().text;
+        Text c = Game.Find(name).GetComponent<Text>();
+        return c != null ? c.text : Game.Find(name).GetComponent<TMP_Text>().text;
     }
 
     static void OpenPvP()
