@@ -92,8 +92,8 @@ public static partial class MainScene
         Set(m, "sr_Weapon", body.Find("sr_Weapon").GetComponent<SpriteRenderer>());
         Set(m, "sr_Shield", body.Find("sr_Shield").GetComponent<SpriteRenderer>());
         Set(m, "sr_Leg", new[] { body.Find("sr_Leg0").GetComponent<SpriteRenderer>(), body.Find("sr_Leg1").GetComponent<SpriteRenderer>() });
-        foreach (string parts in new[] { "arrSprite_Body", "arrSprite_Weapon", "arrSprite_Head", "arrSprite_Shield", "arrSprite_Leg" })
-            Set(m, parts, Sprites(m.name + parts.Substring(10), 3 * Towers));
+        foreach (string field in new[] { "arrSprite_Body", "arrSprite_Weapon", "arrSprite_Head", "arrSprite_Shield", "arrSprite_Leg" })
+            Set(m, field, Sprites(m.name + field.Substring(10), 3 * Towers));
         GameObject regdoll;
         m.arrRg2D = Ragdoll(m, out regdoll, m);
         m.obj_RegDoll = regdoll;
