@@ -9,8 +9,8 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-// J27: PvP against the AI opponent.
-public class J14PvPTests
+// PvP against the AI opponent.
+public class PvPTests
 {
     // A player past floor 40 who has played `tries` matches today.
     static Action Save(int skull, int tries, int score = 50, int winning = 0, string weapon = null)
@@ -29,8 +29,8 @@ public class J14PvPTests
 
     static string Text(string name)
     {
-        Component c = Game.Find(name).GetComponent<Text>();
-        return c != null ? ((Text)c).text : Game.Find(name).GetComponent<TMP_Text>().text;
+        Text c = Game.Find(name).GetComponent<Text>();
+        return c != null ? c.text : Game.Find(name).GetComponent<TMP_Text>().text;
     }
 
     static void OpenPvP()
@@ -158,7 +158,7 @@ public class J14PvPTests
     [Fact]
     public void TheBotsSummonedSwordsAllHitWithTheBotsDamage()
     {
-        Game.Load(Save(skull: 5000, tries: 0, weapon: J10.Weapon(ITEM_GRADE.HELL, WEAPON_TYPE.SWORD, 2, 1, 1)));
+        Game.Load(Save(skull: 5000, tries: 0, weapon: J10.Weapon(ITEM_GRADE.HELL, WEAPON_TYPE.SWORD, (int)SWORD_SKILL.SUMMON_SWORD, 1, 1)));
         StartMatch();
         HoldGuard();
         AIController ai = GameManager.instance.aiController;

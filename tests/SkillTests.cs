@@ -7,7 +7,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-// J15-J17: weapon skills, shield and armour passives, pets in battle.
+// Weapon skills, shield and armour passives, pets in battle.
 static class J10
 {
     public static PlayerController Player { get { return GameManager.instance.playerController; } }
@@ -91,7 +91,7 @@ static class J10
     }
 }
 
-public class J10WeaponSkillTests
+public class WeaponSkillTests
 {
     [Fact]
     public void AttacksChargeTheWeaponSkillAndItsButtonCastsIt()
@@ -172,7 +172,7 @@ public class J10WeaponSkillTests
     }
 }
 
-public class J10PassiveTests
+public class PassiveTests
 {
     [Fact]
     public void EquippedShieldAndArmourPassivesRaiseTheHeroAtRunStart()
@@ -243,7 +243,7 @@ public class J10PassiveTests
     }
 }
 
-public class J10PetTests
+public class PetTests
 {
     [Fact]
     public void OwnedPetsShowAndFightAndTheOthersStayHidden()
