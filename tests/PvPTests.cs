@@ -158,7 +158,7 @@ public class PvPTests
     [Fact]
     public void TheBotsSummonedSwordsAllHitWithTheBotsDamage()
     {
-        Game.Load(Save(skull: 5000, tries: 0, weapon: J10.Weapon(ITEM_GRADE.HELL, WEAPON_TYPE.SWORD, (int)SWORD_SKILL.SUMMON_SWORD, 1, 1)));
+        Game.Load(Save(skull: 5000, tries: 0, weapon: SkillHelper.Weapon(ITEM_GRADE.HELL, WEAPON_TYPE.SWORD, (int)SWORD_SKILL.SUMMON_SWORD, 1, 1)));
         StartMatch();
         HoldGuard();
         AIController ai = GameManager.instance.aiController;

@@ -8,7 +8,7 @@ using UnityEngine.UI;
 using Xunit;
 
 // Weapon skills, shield and armour passives, pets in battle.
-static class J10
+static class SkillHelper
 {
     public static PlayerController Player { get { return GameManager.instance.playerController; } }
 
@@ -96,17 +96,17 @@ public class WeaponSkillTests
     [Fact]
     public void AttacksChargeTheWeaponSkillAndItsButtonCastsIt()
     {
-        J10.Load(J10.Weapon(ITEM_GRADE.HELL, WEAPON_TYPE.SWORD, (int)SWORD_SKILL.EARTH_CUTTING));
-        J10.StartRun();
+        SkillHelper.Load(SkillHelper.Weapon(ITEM_GRADE.HELL, WEAPON_TYPE.SWORD, (int)SWORD_SKILL.EARTH_CUTTING));
+        SkillHelper.StartRun();
         Button skill = Game.Find("button_Skill_ATTACK").GetComponent<Button>();
         Assert.False(skill.interactable);
 
         // 20 hits of the sword fill the first bubble
-        Assert.True(J10.Fight(() => skill.interactable, 40f));
+        Assert.True(SkillHelper.Fight(() => skill.interactable, 40f));
         Engine.Run(0.2f);   // the last swing lands
 
-        List<float> losses = J10.Losses(1.5f, () => Game.Tap("button_Skill_ATTACK"));
-        J10.AllEqual(J10.Player.skillDamage * DataManager.instance.WEAPON_SKILL_ACTIVE1_SWORD_DAMAGE[0], losses);
+        List<float> losses = SkillHelper.Losses(1.5f, () => Game.Tap("button_Skill_ATTACK"));
+        SkillHelper.AllEqual(SkillHelper.Player.skillDamage * DataManager.instance.WEAPON_SKILL_ACTIVE1_SWORD_DAMAGE[0], losses);
         Assert.True(losses.Count > 1);      // the wave cuts through the line
         Assert.False(skill.interactable);   // the bubble is spent
     }
@@ -124,13 +124,13 @@ public class WeaponSkillTests
     [InlineData(ITEM_GRADE.GOD, WEAPON_TYPE.SWORD, 0, 25, 3f)]         // GodSkill: strikes
     public void EachWeaponCastsItsSkillOnTheEnemiesInItsArea(ITEM_GRADE grade, WEAPON_TYPE type, int skill, int level, float factor)
     {
-        J10.Load(J10.Weapon(grade, type, skill, level));
-        J10.StartRun();
-        J10.HoldGuard();
-        J10.Near(1.5f);
+        SkillHelper.Load(SkillHelper.Weapon(grade, type, skill, level));
+        SkillHelper.StartRun();
+        SkillHelper.HoldGuard();
+        SkillHelper.Near(1.5f);
 
-        List<float> losses = J10.Losses(3f, () => InventoryManager.instance.CastWeaponSkill(1));
-        J10.AllEqual(J10.Player.skillDamage * factor, losses);
+        List<float> losses = SkillHelper.Losses(3f, () => InventoryManager.instance.CastWeaponSkill(1));
+        SkillHelper.AllEqual(SkillHelper.Player.skillDamage * factor, losses);
     }
 
     // Incarnation and T5_Incarnation: a spirit buffs the hero by weapon type for 15 s, then the buff ends
@@ -141,10 +141,10 @@ public class WeaponSkillTests
     [InlineData(WEAPON_TYPE.SPEAR, 25)]
     public void EpicSpiritsBuffTheHeroByWeaponTypeUntilTheyLeave(WEAPON_TYPE type, int level)
     {
-        J10.Load(J10.Weapon(ITEM_GRADE.EPIC, type, 0, level));
-        J10.StartRun();
-        J10.HoldGuard();
-        PlayerController p = J10.Player;
+        SkillHelper.Load(SkillHelper.Weapon(ITEM_GRADE.EPIC, type, 0, level));
+        SkillHelper.StartRun();
+        SkillHelper.HoldGuard();
+        PlayerController p = SkillHelper.Player;
         float critical = p.critical, range = p.attackRange;
 
         InventoryManager.instance.CastWeaponSkill(1);
@@ -178,9 +178,9 @@ public class PassiveTests
     public void EquippedShieldAndArmourPassivesRaiseTheHeroAtRunStart()
     {
         // the figures the inventory shows: shield 4 CRITICAL +10 %; armour 10 CLAW_POWER_UP +50 % and CRITICAL +10 %
-        J10.Load(J10.Weapon(ITEM_GRADE.NORMAL, WEAPON_TYPE.CLAW), 4, 10);
-        J10.StartRun();
-        PlayerController p = J10.Player;
+        SkillHelper.Load(SkillHelper.Weapon(ITEM_GRADE.NORMAL, WEAPON_TYPE.CLAW), 4, 10);
+        SkillHelper.StartRun();
+        PlayerController p = SkillHelper.Player;
 
         Assert.Equal(0.01f + 0.1f + 0.1f, p.critical, 4);
         Assert.Equal(3f, p.currentHP);
@@ -194,21 +194,21 @@ public class PassiveTests
     [InlineData(4, WEAPON_TYPE.CLAW, 1.15f)]
     public void ArmourPowerUpNeedsItsWeaponType(int armor, WEAPON_TYPE type, float factor)
     {
-        J10.Load(J10.Weapon(ITEM_GRADE.NORMAL, type), 0, armor);
-        J10.StartRun();
-        Assert.Equal(10f * factor, J10.Player.finalDamage, 3);
+        SkillHelper.Load(SkillHelper.Weapon(ITEM_GRADE.NORMAL, type), 0, armor);
+        SkillHelper.StartRun();
+        Assert.Equal(10f * factor, SkillHelper.Player.finalDamage, 3);
     }
 
     // shield 10: SHIELD_PUSH 10 % and CRITICAL; a guard hits the front minion for a tenth of the damage
     [Fact]
     public void PushShieldHitsTheFrontMinionOnEachGuard()
     {
-        J10.Load(J10.Weapon(ITEM_GRADE.NORMAL, WEAPON_TYPE.SWORD), 10);
-        J10.StartRun();
+        SkillHelper.Load(SkillHelper.Weapon(ITEM_GRADE.NORMAL, WEAPON_TYPE.SWORD), 10);
+        SkillHelper.StartRun();
 
         // frame by frame: each loss in a frame is one guard's hit, and it falls on the minion in front at that frame
-        J10.HoldGuard();
-        Floor floor = J10.Player.currentFloor;
+        SkillHelper.HoldGuard();
+        Floor floor = SkillHelper.Player.currentFloor;
         List<float> hits = new List<float>();
         for (int frame = 0; frame < 4 * 60; frame++)
         {
@@ -223,23 +223,23 @@ public class PassiveTests
             }
         }
         Assert.NotEmpty(hits);
-        Assert.All(hits, d => Assert.Equal(J10.Player.finalDamage * 0.1f, d, 3));
+        Assert.All(hits, d => Assert.Equal(SkillHelper.Player.finalDamage * 0.1f, d, 3));
     }
 
     // shield 1: POWER_UP_PER_ATTACK, +0.2 % a swing
     [Fact]
     public void EachSwingAddsDamageWithThePowerUpShield()
     {
-        J10.Load(J10.Weapon(ITEM_GRADE.NORMAL, WEAPON_TYPE.SWORD), 1);
-        J10.StartRun();
+        SkillHelper.Load(SkillHelper.Weapon(ITEM_GRADE.NORMAL, WEAPON_TYPE.SWORD), 1);
+        SkillHelper.StartRun();
         Assert.True(Game.RunUntil(() => UIManager.instance.button_Attack.interactable, 5f));
         for (int i = 0; i < 5; i++)
         {
             Game.Tap("button_Attack");
             Engine.Run(0.3f);
         }
-        Assert.Equal(5 * 0.002f, J10.Player.damageUpPerAttack, 4);
-        Assert.Equal(10f * (1f + 5 * 0.002f), J10.Player.finalDamage, 3);
+        Assert.Equal(5 * 0.002f, SkillHelper.Player.damageUpPerAttack, 4);
+        Assert.Equal(10f * (1f + 5 * 0.002f), SkillHelper.Player.finalDamage, 3);
     }
 }
 
@@ -248,14 +248,14 @@ public class PetTests
     [Fact]
     public void OwnedPetsShowAndFightAndTheOthersStayHidden()
     {
-        J10.Load(J10.Weapon(ITEM_GRADE.NORMAL, WEAPON_TYPE.CLAW), 0, 0, 2, 3, 4, 5);
-        Pet[] pets = J10.Player.arrPet;
+        SkillHelper.Load(SkillHelper.Weapon(ITEM_GRADE.NORMAL, WEAPON_TYPE.CLAW), 0, 0, 2, 3, 4, 5);
+        Pet[] pets = SkillHelper.Player.arrPet;
         Assert.Equal(new[] { false, false, true, true, true, true }, pets.Select(p => p.gameObject.activeSelf));
 
-        J10.StartRun();
-        Assert.Equal(4f, J10.Player.currentHP);    // Pet2: a heart more
-        float damage = J10.Player.finalDamage * 2.3f;   // claw
-        List<float> losses = J10.Losses(8f, J10.HoldGuard);
+        SkillHelper.StartRun();
+        Assert.Equal(4f, SkillHelper.Player.currentHP);    // Pet2: a heart more
+        float damage = SkillHelper.Player.finalDamage * 2.3f;   // claw
+        List<float> losses = SkillHelper.Losses(8f, SkillHelper.HoldGuard);
         Assert.Contains(losses, d => Math.Abs(d - damage) < 0.01f);                                           // Pet3: single shot
         Assert.Contains(losses, d => Math.Abs(d - damage * DataManager.instance.PET_MULTI_ATTACK_FACTOR) < 0.01f);   // Pet4: lightning
     }
@@ -263,8 +263,8 @@ public class PetTests
     [Fact]
     public void AutoPetTurnsTheAttackButtonToAuto()
     {
-        J10.Load(J10.Weapon(ITEM_GRADE.NORMAL, WEAPON_TYPE.SWORD), 0, 0, 0);
-        J10.StartRun();
+        SkillHelper.Load(SkillHelper.Weapon(ITEM_GRADE.NORMAL, WEAPON_TYPE.SWORD), 0, 0, 0);
+        SkillHelper.StartRun();
         Assert.True(GameManager.instance.isAuto);
         Assert.Same(UIManager.instance.sprite_Attack_Auto, UIManager.instance.button_Attack.GetComponent<Image>().sprite);
     }
@@ -272,9 +272,9 @@ public class PetTests
     [Fact]
     public void MimicPetMakesTheFloorChestHigh()
     {
-        J10.Load(J10.Weapon(ITEM_GRADE.NORMAL, WEAPON_TYPE.SPEAR, 0, 1, 1000), 0, 0, 1);   // floors 1 and 2 have no chest
-        J10.StartRun();
-        Assert.True(J10.Fight(() => ObscuredPrefs.GetString("Chest", "") != "", 90f));
+        SkillHelper.Load(SkillHelper.Weapon(ITEM_GRADE.NORMAL, WEAPON_TYPE.SPEAR, 0, 1, 1000), 0, 0, 1);   // floors 1 and 2 have no chest
+        SkillHelper.StartRun();
+        Assert.True(SkillHelper.Fight(() => ObscuredPrefs.GetString("Chest", "") != "", 90f));
         Assert.Equal("10000|", ObscuredPrefs.GetString("Chest", ""));
     }
 }
