@@ -37,7 +37,7 @@ namespace UnityEngine
             public readonly Dictionary<string, int> turns = new Dictionary<string, int>();
         }
 
-        State S { get { return s_States.GetValue(this, a => new State()); } }
+        State RuntimeState { get { return s_States.GetValue(this, a => new State()); } }
 
         /// <summary>Host API: an animation event of this animator's clips. key = a trigger name (fires on SetTrigger),
         /// a bool name (fires when it turns true), or "Name=3" (fires when the int Name becomes 3), optionally with the
@@ -80,30 +80,30 @@ namespace UnityEngine
         public void SetBool(string name, bool value)
         {
             bool old;
-            S.bools.TryGetValue(name, out old);
-            S.bools[name] = value;
+            RuntimeState.bools.TryGetValue(name, out old);
+            RuntimeState.bools[name] = value;
             if (value && !old) Fire(name);
         }
 
         public bool GetBool(string name)
         {
             bool v;
-            S.bools.TryGetValue(name, out v);
+            RuntimeState.bools.TryGetValue(name, out v);
             return v;
         }
 
         public void SetInteger(string name, int value)
         {
             int old;
-            S.ints.TryGetValue(name, out old);
-            S.ints[name] = value;
+            RuntimeState.ints.TryGetValue(name, out old);
+            RuntimeState.ints[name] = value;
             if (value != old) Fire(name + "=" + value);
         }
 
         public int GetInteger(string name)
         {
             int v;
-            S.ints.TryGetValue(name, out v);
+            RuntimeState.ints.TryGetValue(name, out v);
             return v;
         }
 
@@ -144,13 +144,13 @@ namespace UnityEngine
             foreach (KeyValuePair<string, List<EventDecl>> e in m_Events)
                 if (Matches(e.Key, key))
                     foreach (EventDecl d in e.Value)
-                        S.pending.Add(new Pending { remaining = d.delay, decl = d });
+                        RuntimeState.pending.Add(new Pending { remaining = d.delay, decl = d });
             foreach (KeyValuePair<string, string[]> c in m_Chains)
                 if (Matches(c.Key, key))
                 {
                     int turn;
-                    S.turns.TryGetValue(c.Key, out turn);
-                    S.turns[c.Key] = turn + 1;
+                    RuntimeState.turns.TryGetValue(c.Key, out turn);
+                    RuntimeState.turns[c.Key] = turn + 1;
                     Fire(c.Value[turn % c.Value.Length]);
                 }
         }

@@ -17,7 +17,7 @@ namespace UnityEngine
             public MonoBehaviour owner;
             public string method;
             public double due;
-            public bool cancelled;
+            public bool done;
         }
 
         internal static void Reset() { running.Clear(); invokes.Clear(); }
@@ -134,16 +134,16 @@ namespace UnityEngine
         internal static void CancelInvoke(MonoBehaviour owner, string method)
         {
             foreach (InvokeEntry e in invokes)
-                if (ReferenceEquals(e.owner, owner) && (method == null || e.method == method)) e.cancelled = true;
+                if (ReferenceEquals(e.owner, owner) && (method == null || e.method == method)) e.done = true;
         }
 
         internal static void RunInvokes()
         {
-            invokes.RemoveAll(e => e.cancelled || e.owner == null);
+            invokes.RemoveAll(e => e.done || e.owner == null);
             foreach (InvokeEntry e in invokes.ToArray())
             {
-                if (e.cancelled || Time.scaledTime + 1e-5 < e.due) continue;
-                e.cancelled = true;
+                if (e.done || Time.scaledTime + 1e-5 < e.due) continue;
+                e.done = true;
                 if (e.owner == null) continue;
                 if (!Messages.Call(e.owner, e.method))
                     Debug.LogError("Trying to Invoke method: " + e.owner.GetType().Name + "." + e.method + " couldn't be called.");

@@ -10,12 +10,12 @@ namespace UnityEngine
     {
         const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
         static readonly Dictionary<KeyValuePair<Type, string>, MethodInfo> noArgs = new Dictionary<KeyValuePair<Type, string>, MethodInfo>();
-        static readonly Dictionary<KeyValuePair<Type, string>, MethodInfo> anyArgs = new Dictionary<KeyValuePair<Type, string>, MethodInfo>();
+        static readonly Dictionary<KeyValuePair<Type, string>, MethodInfo> upToOneArg = new Dictionary<KeyValuePair<Type, string>, MethodInfo>();
 
         // The most derived method of that name taking no parameters (or, with oneParameterToo, at most one).
         internal static MethodInfo Find(Type type, string name, bool oneParameterToo)
         {
-            Dictionary<KeyValuePair<Type, string>, MethodInfo> cache = oneParameterToo ? anyArgs : noArgs;
+            Dictionary<KeyValuePair<Type, string>, MethodInfo> cache = oneParameterToo ? upToOneArg : noArgs;
             KeyValuePair<Type, string> key = new KeyValuePair<Type, string>(type, name);
             MethodInfo found;
             if (cache.TryGetValue(key, out found)) return found;
