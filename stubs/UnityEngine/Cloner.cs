@@ -63,7 +63,7 @@ namespace UnityEngine
             }
 
             if (!root.pendingLoad && root.activeInHierarchy) Engine.Activate(root);
-            return original is GameObject ? (Object)root : map[original];
+            return original is GameObject ? root : map[original];
         }
 
         static GameObject CloneTree(GameObject src, Dictionary<Object, Object> map, List<KeyValuePair<Component, Component>> pairs)
