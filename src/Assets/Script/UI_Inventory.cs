@@ -249,17 +249,17 @@ public class UI_Inventory : MonoBehaviour
         {
             if (i < InventoryManager.instance.listItem.Count)
             {
-                Weapon tempWeapon = InventoryManager.instance.listItem[i] as Weapon;
+                Weapon weapon = InventoryManager.instance.listItem[i] as Weapon;
 
                 arrWeaponSlot[i].image_IconBG.enabled = true;
-                arrWeaponSlot[i].image_IconBG.sprite = arrSprite_WeaponSlotIconBG[(int)tempWeapon.grade];
-                arrWeaponSlot[i].image_Icon.sprite = tempWeapon.icon;
+                arrWeaponSlot[i].image_IconBG.sprite = arrSprite_WeaponSlotIconBG[(int)weapon.grade];
+                arrWeaponSlot[i].image_Icon.sprite = weapon.icon;
                 arrWeaponSlot[i].image_Icon.SetNativeSize();
                 arrWeaponSlot[i].button.interactable = true;
                 arrWeaponSlot[i].image_Icon.enabled = true;
-                if (tempWeapon.enchant > 0)
+                if (weapon.enchant > 0)
                 {
-                    arrWeaponSlot[i].text_Enchant.text = string.Format("+{0}", tempWeapon.enchant);
+                    arrWeaponSlot[i].text_Enchant.text = string.Format("+{0}", weapon.enchant);
                 }
                 else
                 {
@@ -348,10 +348,10 @@ public class UI_Inventory : MonoBehaviour
     {
         text_DevilPower.text = string.Format(JsonManager.instance.GetLanguageText("DEVIL_POWER_LINESLICE"), InventoryManager.instance.devilPower * 100.0f);
 
-        int temp = Mathf.RoundToInt(InventoryManager.instance.devilPower * GetBonusDevilPower() * 100);
-        if (temp > 0)
+        int bonusPercent = Mathf.RoundToInt(InventoryManager.instance.devilPower * GetBonusDevilPower() * 100);
+        if (bonusPercent > 0)
         {
-            text_DevilPower.text += string.Format(" + {0}%", temp);
+            text_DevilPower.text += string.Format(" + {0}%", bonusPercent);
         }
     }
 
@@ -389,9 +389,9 @@ public class UI_Inventory : MonoBehaviour
         }
         else
         {
-            int temp = ObscuredPrefs.GetInt(string.Format("ShieldPieceCount{0}", 11), 0);
+            int pieceCount = ObscuredPrefs.GetInt(string.Format("ShieldPieceCount{0}", 11), 0);
 
-            arrImage_ShieldTierFrame[3].fillAmount = temp / 3f;
+            arrImage_ShieldTierFrame[3].fillAmount = pieceCount / 3f;
         }
 
         for (int i = 0; i < arrObj_ShieldTierFillIcon.Length; i++)
@@ -421,9 +421,9 @@ public class UI_Inventory : MonoBehaviour
         }
         else
         {
-            int temp = ObscuredPrefs.GetInt(string.Format("ArmorPieceCount{0}", 11), 0);
+            int pieceCount = ObscuredPrefs.GetInt(string.Format("ArmorPieceCount{0}", 11), 0);
 
-            arrImage_ArmorTierFrame[3].fillAmount = temp / 3f;
+            arrImage_ArmorTierFrame[3].fillAmount = pieceCount / 3f;
         }
 
         for (int i = 0; i < arrObj_ArmorTierFillIcon.Length; i++)
@@ -538,21 +538,21 @@ public class UI_Inventory : MonoBehaviour
 
                     weapon = InventoryManager.instance.listItem[i] as Weapon;
 
-                    float temp = weapon.itemLevel;
-                    temp *= DataManager.instance.WEAPON_DESTROY_GRADE_FACTOR[(int)weapon.grade];
-                    temp += weapon.getSoul;
+                    float soul = weapon.itemLevel;
+                    soul *= DataManager.instance.WEAPON_DESTROY_GRADE_FACTOR[(int)weapon.grade];
+                    soul += weapon.getSoul;
 
-                    destroyGetSoul += Mathf.Clamp(Mathf.FloorToInt(temp), 1, int.MaxValue);
+                    destroyGetSoul += Mathf.Clamp(Mathf.FloorToInt(soul), 1, int.MaxValue);
                 }
             }
         }
         else
         {
-            float temp = weapon.itemLevel;
-            temp *= DataManager.instance.WEAPON_DESTROY_GRADE_FACTOR[(int)weapon.grade];
-            temp += weapon.getSoul;
+            float soul = weapon.itemLevel;
+            soul *= DataManager.instance.WEAPON_DESTROY_GRADE_FACTOR[(int)weapon.grade];
+            soul += weapon.getSoul;
 
-            destroyGetSoul = Mathf.Clamp(Mathf.FloorToInt(temp), 1, int.MaxValue);
+            destroyGetSoul = Mathf.Clamp(Mathf.FloorToInt(soul), 1, int.MaxValue);
         }
 
         destroyGetSoul = Mathf.Clamp(Mathf.FloorToInt(destroyGetSoul * (TalentManager.instance.GetValue(TALENT.GET_SOUL_UP) + 1f)), 1, int.MaxValue);
@@ -628,9 +628,9 @@ public class UI_Inventory : MonoBehaviour
 
                     obj_Enchant.GetComponentInChildren<Text>().text = enchantNeedSoul.ToString();
 
-                    Button temp = obj_Enchant.GetComponentInChildren<Button>();
-                    temp.interactable = GameManager.instance.soulCount >= enchantNeedSoul;
-                    temp.GetComponent<Image>().color = temp.interactable ? Color.white : Color.gray;
+                    Button enchantButton = obj_Enchant.GetComponentInChildren<Button>();
+                    enchantButton.interactable = GameManager.instance.soulCount >= enchantNeedSoul;
+                    enchantButton.GetComponent<Image>().color = enchantButton.interactable ? Color.white : Color.gray;
 
                     Weapon weapon = (Weapon)selectedItem;
 
@@ -690,9 +690,9 @@ public class UI_Inventory : MonoBehaviour
             {
                 obj_Enchant.GetComponentInChildren<Text>().text = enchantNeedSoul.ToString();
 
-                Button temp = obj_Enchant.GetComponentInChildren<Button>();
-                temp.interactable = GameManager.instance.soulCount >= enchantNeedSoul;
-                temp.GetComponent<Image>().color = temp.interactable ? Color.white : Color.gray;
+                Button enchantButton = obj_Enchant.GetComponentInChildren<Button>();
+                enchantButton.interactable = GameManager.instance.soulCount >= enchantNeedSoul;
+                enchantButton.GetComponent<Image>().color = enchantButton.interactable ? Color.white : Color.gray;
 
                 System.Text.StringBuilder builder = new System.Text.StringBuilder();
                 if (weapon.damage < 100f)
@@ -722,7 +722,7 @@ public class UI_Inventory : MonoBehaviour
                 if (Random.value < DataManager.instance.WEAPON_ENCHANT_BIGHIT_PERCENT)
                 {
                     SoundManager.instance.Play("ui_inventory_bighit");
-                    StartCoroutine(ShowBigHitCoroutine(true, goldEffectSoul, temp));
+                    StartCoroutine(ShowBigHitCoroutine(true, goldEffectSoul, enchantButton));
                     
                     // 별점
                     if (ObscuredPrefs.GetBool("PleaseRate", false) == false)
@@ -850,7 +850,7 @@ public class UI_Inventory : MonoBehaviour
         GameManager.instance.AddSoul(isWithAD ? destroyGetSoul * 2 : destroyGetSoul);
         UIManager.instance.ShowGoldSkullEffect(MONEY.SOUL, isWithAD ? destroyGetSoul * 2 : destroyGetSoul);
 
-        int GoldEffectSoul = Mathf.Clamp(Mathf.RoundToInt((isWithAD ? destroyGetSoul * 2 : destroyGetSoul) * DataManager.instance.WEAPON_DESTROY_BIGHIT_FACTOR), 1, int.MaxValue);
+        int goldEffectSoul = Mathf.Clamp(Mathf.RoundToInt((isWithAD ? destroyGetSoul * 2 : destroyGetSoul) * DataManager.instance.WEAPON_DESTROY_BIGHIT_FACTOR), 1, int.MaxValue);
 
         if (isDestroyCheckboxOn)
         {
@@ -905,7 +905,7 @@ public class UI_Inventory : MonoBehaviour
         if (Random.value < DataManager.instance.WEAPON_DESTROY_BIGHIT_PERCENT)
         {
             SoundManager.instance.Play("ui_inventory_bighit");
-            StartCoroutine(ShowBigHitCoroutine(false, GoldEffectSoul));
+            StartCoroutine(ShowBigHitCoroutine(false, goldEffectSoul));
             QuestManager.instance.arrCurrentCount[26]++;
         }
         else
@@ -1032,9 +1032,9 @@ public class UI_Inventory : MonoBehaviour
         obj_Title.SetActive(true);
         text_Title.text = JsonManager.instance.GetLanguageText("STATUS_LEVELUP");
 
-        int lastTower = ObscuredPrefs.GetInt("LastFloorCount", 0);
+        int lastFloorCount = ObscuredPrefs.GetInt("LastFloorCount", 0);
         int lastTowerCount = ObscuredPrefs.GetInt("LastTowerCount", 0);
-        int maxNum = ((lastTower / 111) * 6) + ((lastTower % 111) / 20);
+        int maxNum = ((lastFloorCount / 111) * 6) + ((lastFloorCount % 111) / 20);
         maxNum = Mathf.Clamp(maxNum, 0, (GameManager.instance.maxTowerCount * 6) - 1);
 
         Button btn = obj_LevelUp.GetComponentInChildren<Button>();
@@ -1057,9 +1057,9 @@ public class UI_Inventory : MonoBehaviour
 
     public void Callback_LevelUp()
     {
-        int lastTower = ObscuredPrefs.GetInt("LastFloorCount", 0);
+        int lastFloorCount = ObscuredPrefs.GetInt("LastFloorCount", 0);
         int lastTowerCount = ObscuredPrefs.GetInt("LastTowerCount", 0);
-        int maxNum = ((lastTower / 111) * 6) + ((lastTower % 111) / 20);
+        int maxNum = ((lastFloorCount / 111) * 6) + ((lastFloorCount % 111) / 20);
         maxNum = Mathf.Clamp(maxNum, 0, (GameManager.instance.maxTowerCount * 6) - 1);
 
         Weapon weapon = selectedItem as Weapon;
@@ -1086,10 +1086,10 @@ public class UI_Inventory : MonoBehaviour
 
             weapon.itemLevel++;
 
-            float temp = weapon.itemLevel;
-            temp *= DataManager.instance.WEAPON_DESTROY_GRADE_FACTOR[(int)weapon.grade];
-            temp += weapon.getSoul;
-            int goldSoulEffect = Mathf.Clamp(Mathf.FloorToInt(temp), 1, int.MaxValue) * 2;
+            float soul = weapon.itemLevel;
+            soul *= DataManager.instance.WEAPON_DESTROY_GRADE_FACTOR[(int)weapon.grade];
+            soul += weapon.getSoul;
+            int goldSoulEffect = Mathf.Clamp(Mathf.FloorToInt(soul), 1, int.MaxValue) * 2;
             if (weapon.enchant > 0)
             {
                 GameManager.instance.soulCount += goldSoulEffect;
@@ -1286,35 +1286,35 @@ public class UI_Inventory : MonoBehaviour
 
             case ITEM_TYPE.SHIELD:
                 {
-                    Shield Shield = item as Shield;
-                    image_InfoIcon.sprite = Shield.icon;
+                    Shield shield = item as Shield;
+                    image_InfoIcon.sprite = shield.icon;
                     image_InfoIcon.transform.localRotation = Quaternion.identity;
 
-                    text_InfoName.text = JsonManager.instance.GetLanguageText(Shield.name);
+                    text_InfoName.text = JsonManager.instance.GetLanguageText(shield.name);
                     image_InfoIcon.SetNativeSize();
-                    text_InfoItemLevel.text = string.Format("Lv.{0} <color={1}>{2}</color>", Shield.level, arrGradeColorHex[(int)Shield.grade], JsonManager.instance.GetLanguageText(Shield.grade.ToString()));
+                    text_InfoItemLevel.text = string.Format("Lv.{0} <color={1}>{2}</color>", shield.level, arrGradeColorHex[(int)shield.grade], JsonManager.instance.GetLanguageText(shield.grade.ToString()));
 
-                    text_InfoType.text = string.Format(JsonManager.instance.GetLanguageText("DEVIL_POWER"), Shield.devilPower * 100);
+                    text_InfoType.text = string.Format(JsonManager.instance.GetLanguageText("DEVIL_POWER"), shield.devilPower * 100);
                     for (int i = 0; i < arrText_InfoShieldAndArmorPassiveSkill.Length; i++)
                     {
                         arrText_InfoShieldAndArmorPassiveSkill[i].gameObject.SetActive(false);
                     }
 
-                    if (InventoryManager.instance.arrShieldPassiveSkillData[Shield.num].listPassive.Count == 0)
+                    if (InventoryManager.instance.arrShieldPassiveSkillData[shield.num].listPassive.Count == 0)
                     {
                         text_InfoShieldAndArmorSkill.text = JsonManager.instance.GetLanguageText("SKILL_NONE");
                     }
                     else
                     {
-                        for (int i = 0; i < InventoryManager.instance.arrShieldPassiveSkillData[Shield.num].listPassive.Count; i++)
+                        for (int i = 0; i < InventoryManager.instance.arrShieldPassiveSkillData[shield.num].listPassive.Count; i++)
                         {
                             arrText_InfoShieldAndArmorPassiveSkill[i].gameObject.SetActive(true);
-                            arrText_InfoShieldAndArmorPassiveSkill[i].text = string.Format(JsonManager.instance.GetLanguageText(InventoryManager.instance.arrShieldPassiveSkillData[Shield.num].listPassive[i].ToString()), arrShieldPassivePercent[Shield.num - 1, i]);
+                            arrText_InfoShieldAndArmorPassiveSkill[i].text = string.Format(JsonManager.instance.GetLanguageText(InventoryManager.instance.arrShieldPassiveSkillData[shield.num].listPassive[i].ToString()), arrShieldPassivePercent[shield.num - 1, i]);
                         }
 
-                        if (Shield.grade != ITEM_GRADE.NORMAL)
+                        if (shield.grade != ITEM_GRADE.NORMAL)
                         {
-                            text_InfoShieldAndArmorSkill.text = JsonManager.instance.GetLanguageText("SHIELD_SKILL") + string.Format(" Lv.{0}", (int)Shield.grade);
+                            text_InfoShieldAndArmorSkill.text = JsonManager.instance.GetLanguageText("SHIELD_SKILL") + string.Format(" Lv.{0}", (int)shield.grade);
                         }
                         else
                         {
@@ -1326,35 +1326,35 @@ public class UI_Inventory : MonoBehaviour
 
             case ITEM_TYPE.ARMOR:
                 {
-                    Armor Armor = item as Armor;
-                    image_InfoIcon.sprite = Armor.icon;
+                    Armor armor = item as Armor;
+                    image_InfoIcon.sprite = armor.icon;
                     image_InfoIcon.transform.localRotation = Quaternion.identity;
 
-                    text_InfoName.text = JsonManager.instance.GetLanguageText(Armor.name);
+                    text_InfoName.text = JsonManager.instance.GetLanguageText(armor.name);
                     image_InfoIcon.SetNativeSize();
-                    text_InfoItemLevel.text = string.Format("Lv.{0} <color={1}>{2}</color>", Armor.level, arrGradeColorHex[(int)Armor.grade], JsonManager.instance.GetLanguageText(Armor.grade.ToString()));
+                    text_InfoItemLevel.text = string.Format("Lv.{0} <color={1}>{2}</color>", armor.level, arrGradeColorHex[(int)armor.grade], JsonManager.instance.GetLanguageText(armor.grade.ToString()));
 
-                    text_InfoType.text = string.Format(JsonManager.instance.GetLanguageText("DEVIL_POWER"), Mathf.RoundToInt(Armor.devilPower * 100));
+                    text_InfoType.text = string.Format(JsonManager.instance.GetLanguageText("DEVIL_POWER"), Mathf.RoundToInt(armor.devilPower * 100));
                     for (int i = 0; i < arrText_InfoShieldAndArmorPassiveSkill.Length; i++)
                     {
                         arrText_InfoShieldAndArmorPassiveSkill[i].gameObject.SetActive(false);
                     }
 
-                    if (InventoryManager.instance.arrArmorPassiveSkillData[Armor.num].listPassive.Count == 0)
+                    if (InventoryManager.instance.arrArmorPassiveSkillData[armor.num].listPassive.Count == 0)
                     {
                         text_InfoShieldAndArmorSkill.text = JsonManager.instance.GetLanguageText("SKILL_NONE");
                     }
                     else
                     {
-                        for (int i = 0; i < InventoryManager.instance.arrArmorPassiveSkillData[Armor.num].listPassive.Count; i++)
+                        for (int i = 0; i < InventoryManager.instance.arrArmorPassiveSkillData[armor.num].listPassive.Count; i++)
                         {
                             arrText_InfoShieldAndArmorPassiveSkill[i].gameObject.SetActive(true);
-                            arrText_InfoShieldAndArmorPassiveSkill[i].text = string.Format(JsonManager.instance.GetLanguageText(InventoryManager.instance.arrArmorPassiveSkillData[Armor.num].listPassive[i].ToString()), arrArmorPassivePercent[Armor.num - 1, i]);
+                            arrText_InfoShieldAndArmorPassiveSkill[i].text = string.Format(JsonManager.instance.GetLanguageText(InventoryManager.instance.arrArmorPassiveSkillData[armor.num].listPassive[i].ToString()), arrArmorPassivePercent[armor.num - 1, i]);
                         }
 
-                        if (Armor.grade != ITEM_GRADE.NORMAL)
+                        if (armor.grade != ITEM_GRADE.NORMAL)
                         {
-                            text_InfoShieldAndArmorSkill.text = JsonManager.instance.GetLanguageText("ARMOR_SKILL") + string.Format(" Lv.{0}", (int)Armor.grade);
+                            text_InfoShieldAndArmorSkill.text = JsonManager.instance.GetLanguageText("ARMOR_SKILL") + string.Format(" Lv.{0}", (int)armor.grade);
                         }
                         else
                         {
@@ -1499,11 +1499,11 @@ public class UI_Inventory : MonoBehaviour
     {
         srWeapon.sprite = equipedWeapon.sprite;
         srShield.sprite = InventoryManager.instance.arrSprite_Shield[ObscuredPrefs.GetInt("EquipedShieldNum", 0)];
-        int tempArmorTier = ObscuredPrefs.GetInt("EquipedArmorNum", 0);
-        srHead.sprite = InventoryManager.instance.arrSprite_Head[tempArmorTier];
-        srBody.sprite = InventoryManager.instance.arrSprite_Body[tempArmorTier];
-        srLegL.sprite = InventoryManager.instance.arrSprite_Leg[tempArmorTier];
-        srLegR.sprite = InventoryManager.instance.arrSprite_Leg[tempArmorTier];
+        int armorTier = ObscuredPrefs.GetInt("EquipedArmorNum", 0);
+        srHead.sprite = InventoryManager.instance.arrSprite_Head[armorTier];
+        srBody.sprite = InventoryManager.instance.arrSprite_Body[armorTier];
+        srLegL.sprite = InventoryManager.instance.arrSprite_Leg[armorTier];
+        srLegR.sprite = InventoryManager.instance.arrSprite_Leg[armorTier];
     }
 
     public void Click_Tab(int state)
@@ -1592,9 +1592,9 @@ public class UI_Inventory : MonoBehaviour
     /// <param name="caseNum"></param>
     public void AddWeaponBox(int caseNum, bool isBuy = true)
     {
-        int lastTowerCount = ObscuredPrefs.GetInt("LastFloorCount", 0);
-        int lastTower = ObscuredPrefs.GetInt("LastTowerCount", 0);
-        int maxNum = ((lastTowerCount / 111) * 6) + ((lastTowerCount % 111) / 20);
+        int lastFloorCount = ObscuredPrefs.GetInt("LastFloorCount", 0);
+        int lastTowerCount = ObscuredPrefs.GetInt("LastTowerCount", 0);
+        int maxNum = ((lastFloorCount / 111) * 6) + ((lastFloorCount % 111) / 20);
         maxNum = Mathf.Clamp(maxNum, 0, (GameManager.instance.maxTowerCount * 6) - 1);
 
         switch (caseNum)
@@ -1713,12 +1713,12 @@ public class UI_Inventory : MonoBehaviour
         // 선택한 슬롯도 반복해서 클릭했고 트로피 이미지가 있으면 트로피 착용/해제
         if (currentSelectPvPNum == slotNum && arrPvP[slotNum].obj_Icon.activeSelf)
         {
-            int temp = slotNum;
+            int equipNum = slotNum;
 
             if (ObscuredPrefs.GetInt("PvP_Equip_Num", -1) == slotNum)
             {
                 ObscuredPrefs.SetInt("PvP_Equip_Num", -1);
-                temp = -1;
+                equipNum = -1;
             }
             else
             {
@@ -1727,8 +1727,8 @@ public class UI_Inventory : MonoBehaviour
 
             for (int i = 0; i < arrPvP.Length; i++)
             {
-                arrPvP[i].SetEquip(i == temp);
-                UIManager.instance.arrObj_Trophy[i].SetActive(i == temp);
+                arrPvP[i].SetEquip(i == equipNum);
+                UIManager.instance.arrObj_Trophy[i].SetActive(i == equipNum);
             }
         }
         else
