@@ -1665,8 +1665,8 @@ public class UI_Inventory : MonoBehaviour
 
     public void RefreshShieldAndArmorTab()
     {
-        arrObj_Tab[1].BroadcastMessage("Initialize", SendMessageOptions.DontRequireReceiver);
-        arrObj_Tab[2].BroadcastMessage("Initialize", SendMessageOptions.DontRequireReceiver);
+        arrObj_Tab[(int)INVENTORY_STATE.SHIELD].BroadcastMessage("Initialize", SendMessageOptions.DontRequireReceiver);
+        arrObj_Tab[(int)INVENTORY_STATE.ARMOR].BroadcastMessage("Initialize", SendMessageOptions.DontRequireReceiver);
         ShieldFrameFill();
         ArmorFrameFill();
         

@@ -686,7 +686,7 @@ public class UIManager : MonoBehaviour
         ts_Tutorial.gameObject.SetActive(true);
 
         // Step14
-        Button btn_ArmorTab = uI_Inventory.arrImage_Tab[2].GetComponent<Button>();
+        Button btn_ArmorTab = uI_Inventory.arrImage_Tab[(int)INVENTORY_STATE.ARMOR].GetComponent<Button>();
         oldParent = btn_ArmorTab.transform.parent;
         btn_ArmorTab.transform.parent = ts_Tutorial;
         btn_ArmorTab.onClick.AddListener(NextTutorial);
