@@ -464,8 +464,8 @@ public class UIManager : MonoBehaviour
         Transform oldParent = null;
         isTutorial = true;
         // give chest
-            string str = CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetString("Chest", string.Empty);
-        CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetString("Chest", "10000000|-2|" + str);
+            string chestList = CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetString("Chest", string.Empty);
+        CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetString("Chest", "10000000|-2|" + chestList);
         CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetBool("Tutorial2", true);
         obj_Gift.SetActive(true);
 
@@ -705,8 +705,8 @@ public class UIManager : MonoBehaviour
         ts_Tutorial.gameObject.SetActive(true);
 
         // Step15
-        var prefab = ts_Tutorial.GetChild(0).GetComponent<Image>();
-        prefab.enabled = false;
+        var image_Blind = ts_Tutorial.GetChild(0).GetComponent<Image>();
+        image_Blind.enabled = false;
         SetPositionTutorialFinger(uI_Inventory.arrImage_ArmorTierFrame[1].transform);
         text_Tutorial.text = JsonManager.instance.GetLanguageText(string.Format("TUTORIAL2_{0}", tutorialMessageCount++) );
         while ( !isNextTutorial)
@@ -1050,8 +1050,8 @@ public class UIManager : MonoBehaviour
             button_Main_PvP.transform.GetChild(1).gameObject.SetActive(true);
         }
 
-        string str = CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetString("Chest", string.Empty);
-        if ( string.IsNullOrEmpty(str) )
+        string chestList = CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetString("Chest", string.Empty);
+        if ( string.IsNullOrEmpty(chestList) )
         {
             obj_Main_Chest_Badge.SetActive(false);
             button_Main_Chest.interactable = false;
@@ -1059,8 +1059,8 @@ public class UIManager : MonoBehaviour
         else
         {
             obj_Main_Chest_Badge.SetActive(true);
-            string[] temp = str.Split('|');
-            text_BadgeCount.text = temp.Length > 100 ? "99+" : (temp.Length - 1).ToString();
+            string[] arrChest = chestList.Split('|');
+            text_BadgeCount.text = arrChest.Length > 100 ? "99+" : (arrChest.Length - 1).ToString();
             button_Main_Chest.interactable = true;
         }
 
@@ -1525,19 +1525,19 @@ public class UIManager : MonoBehaviour
     IEnumerator BossCountDownFlashEffectCoroutine()
     {
         bool isEnable = true;
-        float t = 5f, addTIme = 0f, flashTime = 0.5f;
+        float t = 5f, addTime = 0f, flashTime = 0.5f;
         while (t >= 0f && !GameManager.instance.currentFloor.listNamed[0].isPause)
         {
-            if(addTIme >= flashTime)
+            if(addTime >= flashTime)
             {
                 isEnable = !isEnable;
                 text_BossCountDown.gameObject.SetActive(isEnable);
                 flashTime = Mathf.Lerp(flashTime, 0.02f, Time.deltaTime * 10f);
-                addTIme = 0f;
+                addTime = 0f;
             }
 
             t -= Time.deltaTime;
-            addTIme += Time.deltaTime;
+            addTime += Time.deltaTime;
             yield return null;
         }
 
@@ -1842,8 +1842,8 @@ public class UIManager : MonoBehaviour
         if (!isShow)
         {
             yield return new WaitForSeconds(0.5f);
-            string str = CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetString("Chest", string.Empty);
-            if (string.IsNullOrEmpty(str))
+            string chestList = CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetString("Chest", string.Empty);
+            if (string.IsNullOrEmpty(chestList))
             {
                 obj_Main_Chest_Badge.SetActive(false);
                 button_Main_Chest.interactable = false;
@@ -1851,8 +1851,8 @@ public class UIManager : MonoBehaviour
             else
             {
                 obj_Main_Chest_Badge.SetActive(true);
-                string[] temp = str.Split('|');
-                text_BadgeCount.text = (temp.Length - 1).ToString();
+                string[] arrChest = chestList.Split('|');
+                text_BadgeCount.text = (arrChest.Length - 1).ToString();
                 button_Main_Chest.interactable = true;
             }
             button_Main_Chest.GetComponent<Image>().color = button_Main_Chest.interactable ? Color.white : Color.gray;
@@ -1865,8 +1865,7 @@ public class UIManager : MonoBehaviour
     {
         GameManager.instance.isAuto = true;
 
-        string key = "Auto";
-        DateTime t = DateTime.Parse(CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetString(key, DateTime.MinValue.ToString()));
+        DateTime t = DateTime.Parse(CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetString("Auto", DateTime.MinValue.ToString()));
         if (t.Subtract(DateTime.Now).TotalSeconds < 0)
         {
             GameManager.instance.autoTime = DateTime.Now.AddMinutes(10);
