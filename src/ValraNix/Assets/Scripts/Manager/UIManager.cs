@@ -297,7 +297,7 @@ public class UIManager : MonoBehaviour
         // 개인정보 제공 동의창 출력.
         Percent.CrossPromotion.showPrivacyWindow(true);
 
-        if( ((TimeSpan)DateTime.Now.Subtract(DateTime.Parse(ObscuredPrefs.GetString("PvP_LASTTIME", DateTime.MinValue.ToString(CultureInfo.InvariantCulture)), CultureInfo.InvariantCulture))).TotalDays > 1 )
+        if( DateTime.Now.Subtract(DateTime.Parse(ObscuredPrefs.GetString("PvP_LASTTIME", DateTime.MinValue.ToString(CultureInfo.InvariantCulture)), CultureInfo.InvariantCulture)).TotalDays > 1 )
         {
             CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetInt("PvP_TRY_COUNT", 0);
 
@@ -787,7 +787,7 @@ public class UIManager : MonoBehaviour
 	// Update is called once per frame
 	void Update ()
     {
-        if ((Input.GetKeyDown(KeyCode.Escape) && !isTutorial))
+        if (Input.GetKeyDown(KeyCode.Escape) && !isTutorial)
         {
             if (instance.panel_Popup.activeSelf) instance.HidePopup();
             else if (uI_Inventory.obj_Reroll.activeSelf || uI_Inventory.obj_Destroy.activeSelf || uI_Inventory.obj_Enchant.activeSelf)
