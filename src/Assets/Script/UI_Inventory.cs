@@ -182,18 +182,18 @@ public class UI_Inventory : MonoBehaviour
     public Text text_DestroyGetSoulWithAD;
 
     private bool isInitialized;
-    private bool isBeforeAwake;
+    private bool isAwake;
 
     #region Unity function
 
     private void Awake()
     {
-        isBeforeAwake = true;
+        isAwake = true;
     }
 
     private void OnEnable()
     {
-        if (isBeforeAwake && !UIManager.instance.isTutorial)
+        if (isAwake && !UIManager.instance.isTutorial)
         {
             SetWeaponSlotParent();
         }
