@@ -20,8 +20,6 @@ namespace UnityEngine
         // Set by Application.Quit.
         public static bool quitRequested;
         static readonly List<Action> nextFrame = new List<Action>();           // callbacks a stand-in service answers on the next frame
-        // Every exception the game's code threw into the engine (logged, and the frame went on, as in Unity).
-        public static readonly List<Exception> exceptions = new List<Exception>();
 
         // ---- host API ----
         public static void Reset(string persistentDataPath)
@@ -43,7 +41,6 @@ namespace UnityEngine
             fixedAccumulator = 0;
             inFrame = false;
             quitRequested = false;
-            exceptions.Clear();
             nextFrame.Clear();
             Directory.CreateDirectory(persistentDataPath);
             Application.persistentDataPath = persistentDataPath;
@@ -118,7 +115,6 @@ namespace UnityEngine
         internal static void Report(Exception e)
         {
             while (e is TargetInvocationException && e.InnerException != null) e = e.InnerException;
-            exceptions.Add(e);
             Debug.LogException(e);
         }
 
